@@ -1,0 +1,29 @@
+/*
+ * A dodge power-up that moves the player between two lanes. Initialise must run first, because it
+ * records the starting position used as the left lane.
+ */
+using UnityEngine;
+
+public class Esquivator : BasePowerUP
+{
+    public bool OnLeft = true;
+    private Vector3 m_initialPosition;
+
+    public void Switch(Player player)
+    {
+        OnLeft = !OnLeft;
+        Vector3 pos = player.transform.position;
+        // The left lane is the recorded x and the right lane is 12 units further. For example, a
+        // start x of -6 gives -6 or 6.
+        pos.x = m_initialPosition.x + (OnLeft?0:12);
+        player.transform.position = pos;
+
+        FMODUnity.RuntimeManager.PlayOneShot("event:/SD/Bot/SFX_Bot_PowerUp_Dodge_01");
+    }
+
+    public override void Initialise(Player player)
+    {
+        base.Initialise(player);
+        m_initialPosition = player.transform.position;
+    }
+}

@@ -1,0 +1,172 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Assertions;
+using DG.Tweening;
+using FMODUnity;
+
+public enum ASTEROID_TYPE
+{
+    NONE = 0,
+    NORMAL = 1,
+    GOLD = 2,
+}
+
+public class HyperJumpAsteroid : MonoBehaviour
+{
+    public List<Sprite> RandomSprites;
+    public Sprite DestoyedSprite;
+
+    public SpriteRenderer _asteroidVisual;
+    [HideInInspector]
+    public bool Destroyed = false;
+
+    private float _rotationSpeed;
+
+    public GameObject ImpactFX;
+    public GameObject GoldVisual;
+
+    public HyperJumpAsteroidSquare Square;
+
+    private HyperJumpAsteroidManager m_manager;
+    private CameraRoot m_cameraRoot;
+    private SpriteRenderer m_renderer;
+    private int m_line;
+    private ASTEROID_TYPE m_type;
+
+    private ASTEROID_TYPE m_localType;
+
+    public void Initialise(HyperJumpAsteroidManager manager, bool destroyed, int line, ASTEROID_TYPE type = ASTEROID_TYPE.NORMAL, ASTEROID_TYPE localType = ASTEROID_TYPE.NORMAL)
+    {
+        m_cameraRoot = GameObject.FindGameObjectWithTag("CameraRoot").GetComponent<CameraRoot>();
+        m_renderer = GetComponentInChildren<SpriteRenderer>();
+        m_manager = manager;
+        _asteroidVisual = GetComponent<SpriteRenderer>();
+
+        Destroyed = destroyed;
+        if (!destroyed)
+        {
+            _asteroidVisual.sprite = RandomSprites[Random.Range(0, RandomSprites.Count)];
+
+            GetComponent<Collider2D>().enabled = true;
+        }
+        else
+        {
+            GetComponent<Collider2D>().enabled = false;
+            _asteroidVisual.sprite = DestoyedSprite;
+        }
+
+        transform.localPosition = new Vector3(Square.AsteroidCount() * 5.0f + Square.XOffset, Square.GetY(), 0.0f);
+        m_line = line;
+        m_type = type;
+
+        m_localType = localType;
+        if (m_localType == ASTEROID_TYPE.NORMAL)
+        {
+            transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, Random.Range(0f, 360f)));
+            _asteroidVisual.enabled = true;
+            GoldVisual.SetActive(false);
+        }
+        else
+        {
+            _asteroidVisual.enabled = false;
+            GoldVisual.SetActive(true);
+        }
+
+        _asteroidVisual.color = Color.white;
+    }
+
+    void Update()
+    {
+        if(Square.Ready)
+        {
+            transform.position += new Vector3(Square.XSpeed * Time.deltaTime, 0.0f, 0.0f);
+
+            Vector3 bot = m_cameraRoot.mainCamera.WorldToViewportPoint(m_renderer.bounds.min);
+            if (bot.x > 1.05f)
+            {
+                Vector3 pos = m_renderer.transform.position;
+                pos -= new Vector3(Square.AsteroidCount() * 5, 0f, 0f);
+                m_renderer.transform.position = pos;
+            }
+
+            Vector3 top = m_cameraRoot.mainCamera.WorldToViewportPoint(m_renderer.bounds.max);
+            if (top.x < -0.05f)
+            {
+                Vector3 pos = m_renderer.transform.position;
+                pos += new Vector3(Square.AsteroidCount() * 5, 0f, 0f);
+                m_renderer.transform.position = pos;
+            }
+        }
+    }
+
+    public void OnCollid(Player player)
+    {
+        if (LocalSaveData.instance.AsteroidLineCollide != m_line)
+        {
+            LocalSaveData.instance.AsteroidLineCollide = m_line;
+            switch (m_localType)
+            {
+                case ASTEROID_TYPE.NORMAL: OnCollidNormal(player); break;
+                case ASTEROID_TYPE.GOLD: OnCollidGold(player); break;
+            }
+        }
+    }
+
+    private void OnCollidGold(Player player)
+    {
+        Instantiate(ImpactFX, _asteroidVisual.transform.position, player.transform.rotation);
+        for (int i=0;i<15;i++)
+        {
+            player.GivePieces(transform.position + new Vector3(0.0f, 2.0f, 0.0f), true, false, -1);
+        }
+
+        TimeManager.instance.SetDefaultTimeScale(0.1f);
+        TimeManager.instance.SetTimeScale(0f, 0.1f);
+        StartCoroutine(DeactivateCoroutine());
+        Destroyed = true;
+
+        TimeManager.instance.SetTimeScaleDelayed(1f, 0.3f, float.MaxValue);
+    }
+
+    private void OnCollidNormal(Player player)
+    {
+        player.Tanker.RemoveFuel(m_manager.FuelPerAsteroid);
+        TimeManager.instance.SetDefaultTimeScale(0.1f);
+        TimeManager.instance.SetTimeScale(0f, 0.1f);
+        if (player.Tanker.CurrentFuelCharge > 0.0f)
+        {
+            LocalSaveData.instance.AsteroidDestroyCount++;
+            Instantiate(ImpactFX, _asteroidVisual.transform.position, player.transform.rotation);
+            RuntimeManager.PlayOneShot("event:/SD/Enemy/SFX_Enemy_Asteroid_Crush_01");
+
+            for (int i = 0; i < 3; i++)
+            {
+                player.GivePieces(transform.position + new Vector3(0.0f, 2.0f, 0.0f), true, false, -1);
+            }
+
+            StartCoroutine(DeactivateCoroutine());
+            Destroyed = true;
+            player.ChallengeManager.OnAsteroidDestroy();
+
+            TimeManager.instance.SetTimeScaleDelayed(1f, 0.3f, float.MaxValue);
+        }
+        else
+        {
+            TimeManager.instance.SetDefaultTimeScale(0.1f);
+            TimeManager.instance.SetTimeScaleDelayed(1f, 1f, float.MaxValue);
+        }
+    }
+
+    private IEnumerator DeactivateCoroutine()
+    {
+        TweenAlpha.AddTween(_asteroidVisual.gameObject, 0.75f, 0.0f, 0.75f);
+        yield return new WaitForSeconds(0.75f);
+        gameObject.SetActive(false);
+    }
+
+    public int GetAsteroidType()
+    {
+        return (int)m_type;
+    }
+}

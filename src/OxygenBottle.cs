@@ -1,0 +1,59 @@
+using UnityEngine;
+
+public class OxygenBottle : MonoBehaviour
+{
+    [HideInInspector]
+    public float MaxFillAmount = 3.0f;
+    [HideInInspector]
+    public bool ConsumeOxygen = true;
+
+    public GameObject Visual;
+
+    private float m_currentFill = 3.0f;
+    private FMOD.Studio.EventInstance m_warningSound;
+
+    public void Initialise()
+    {
+        Visual.SetActive(false);
+    }
+
+    public bool UpdateBottle(bool hasReactor)
+    {
+        if (!ConsumeOxygen)
+            return true;
+
+        bool fill = m_currentFill < 1.5f;
+        if (fill && !Visual.activeSelf)
+        {
+            m_warningSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_Death_Warning_01");
+            m_warningSound.start();
+        }
+        Visual.SetActive(fill && hasReactor);
+
+        m_currentFill -= Time.deltaTime;
+
+        return m_currentFill > 0.0f;
+    }
+
+    public void OnJump()
+    {
+        transform.rotation = Quaternion.identity;
+        ConsumeOxygen = true;
+    }
+
+    public void Refill()
+    {
+        m_currentFill = MaxFillAmount;
+        Visual.SetActive(false);
+    }
+
+    public void Empty()
+    {
+        m_currentFill = 0.5f;
+    }
+
+    public void OnUseReactor()
+    {
+        m_warningSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// PATTERNS CONTAINER
+public class PatternModuleInfo : MonoBehaviour
+{
+    public int ID;
+}

@@ -1,0 +1,19 @@
+/*
+ * Forwards animation events from the power-up animator to its PowerUpGift.
+ */
+using UnityEngine;
+
+public class PowerUpAnimatorListener : MonoBehaviour
+{
+    public PowerUpGift Provider;
+
+    public void TakeOff()
+    {
+        Provider.TakeOff();
+    }
+
+    public void OnShuttleDestroy()
+    {
+        Provider.OnShuttleDestroy();
+    }
+}

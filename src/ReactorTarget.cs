@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ReactorTarget : PooledObject
+{
+
+	public void Close(bool immediate)
+    {
+        gameObject.SetActive(false);
+    }
+
+    public void Disable()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TweenScale : TweenBase
+{
+    public Vector3 From;
+    public Vector3 To;
+
+    public static TweenScale AddTween( GameObject target, Vector3 from, Vector3 to, float duration )
+    {
+        List<Keyframe> key = new List<Keyframe>();
+        key.Add( new Keyframe( 0, 0 ) );
+        key.Add( new Keyframe( 1, 1 ) );
+
+        return AddTween( target, from, to, duration, key.ToArray() );
+    }
+
+    public static TweenScale AddTween( GameObject target, Vector3 from, Vector3 to, float duration, Keyframe[] keys )
+    {
+        TweenScale tween = target.AddComponent<TweenScale>();
+        tween.Target = target;
+        tween.From = from;
+        tween.To = to;
+        tween.Duration = duration;
+        tween.Curve = new AnimationCurve();
+        tween.Curve.keys = keys;
+
+        return tween;
+    }
+
+    public override void ApplyModification( float evaluation )
+    {
+        float initialEvaluation = Mathf.Max( 1.0f - evaluation, 0 );
+        float targetEvaluation = Mathf.Max( evaluation, 0 );
+
+        Vector3 vector = this.To * targetEvaluation + this.From * initialEvaluation;
+        this.Target.transform.localScale = vector;
+    }
+
+}
