@@ -38,7 +38,7 @@ public class Coin : CollectibleFollower
 
     public override void OnPowerUpCollid(BasePowerUP powerup)
     {
-        if(m_state == CollectibleState.IDLE)
+        if(m_state == FollowerState.Static)
             powerup.OnCollidWithObject(gameObject);
     }
 

@@ -5,12 +5,16 @@ using UnityEngine.UI;
 using DG.Tweening;
 using FMODUnity;
 
+/// <summary>
+/// Serializable, so Unity stores and edits these threshold, fuel and gold values inline.
+/// </summary>
 [System.Serializable]
 public class MeteorReward
 {
     public float Treshold;
     public RectTransform RectElemTransform;
 
+    // Ammount of fuel reward
     public float Fuel;
     public int Gold;
 }

@@ -2,7 +2,6 @@
  * Forwards a player hit to Parent with DestroyOnHit cleared, then plays a one-shot sound.
  */
 using FMODUnity;
-using Jumper;
 using UnityEngine;
 
 public class LaserCollider : MonoBehaviour, IJumperCollider

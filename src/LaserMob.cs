@@ -34,7 +34,7 @@ public class LaserMob : BaseEnemy
                 lr.SetPosition(0,this.transform.position);
                 lr.SetPosition(1,enemy.transform.position );
                 LaserTrigger.transform.localScale = new Vector3(1,diference.magnitude, 1);
-                LaserTrigger.transform.rotation = Quaternion.Euler(0, 0, NawakTools.GetAngle(diference));
+                LaserTrigger.transform.rotation = Quaternion.Euler(0, 0, MelleriaTools.GetAngle(diference));
             }
         }
     }

@@ -99,7 +99,7 @@ public class PadLauncher : MonoBehaviour
 
         for (int i = 0; i < 10; i++)
         {
-            m_player.GivePiecesOffset(Camera.main.ViewportToWorldPoint(new Vector3(0.9f, 0.6f, 0)), new Vector3(-UnityEngine.Random.value, 1.0f, 0) * 0.5f, true);
+            m_player.GivePiecesOffset(Camera.main.ViewportToWorldPoint(new Vector3(0.9f, 0.6f, 0)), new Vector3(-UnityEngine.Random.value, 1.0f, 0) * 0.5f, true, true);
         }
     }
 

@@ -164,7 +164,7 @@ public class PlayerUIRoot : MonoBehaviour
     {
         string txt = string.Empty;
 
-        txt += m_player.RunInformation.GetRunGold().GetReadableInt();
+        txt += PlanetTools.GetReadableInt(m_player.RunInformation.GetRunGold());
 
         MoneyLabel.text = txt;
     }

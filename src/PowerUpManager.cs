@@ -58,7 +58,7 @@ public class PowerUpManager : MonoBehaviour
             // Example: thresholds at levels 2 and 5 with 3 patterns finished. If the first upgrade
             // is still at level 0, its type is returned. Otherwise level 5 fails 5 < 3 and None
             // comes back.
-            if (player.Charac.GetUpgradeLevel(threshold.type.PowerUpToUpgrade()) <= 0 && threshold.level < m_patternFinished)
+            if (player.Charac.GetUpgradeLevel(PlanetTools.PowerUpToUpgrade(threshold.type)) <= 0 && threshold.level < m_patternFinished)
             {
                 return Thresolds[i].type;
             }
@@ -73,7 +73,7 @@ public class PowerUpManager : MonoBehaviour
             PowerupThreshold threshold = Thresolds[i];
             if (type == threshold.type)
             {
-                UpgradeButtonType upgrade = type.PowerUpToUpgrade();
+                UpgradeButtonType upgrade = PlanetTools.PowerUpToUpgrade(type);
                 int level = player.Charac.GetUpgradeLevel(upgrade);
                 // Max keeps an upgrade that is already higher from being lowered to 1.
                 player.Charac.SetLevel(upgrade, Mathf.Max(level, 1));

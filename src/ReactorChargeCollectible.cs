@@ -10,7 +10,7 @@ public class ReactorChargeCollectible : CollectibleFollower
 
     public override void OnPowerUpCollid(BasePowerUP powerup)
     {
-        if (m_state == State.NONE)
+        if (m_state == FollowerState.Static)
             powerup.OnCollidWithObject(gameObject);
     }
 }

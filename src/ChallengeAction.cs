@@ -1,0 +1,23 @@
+/*
+ * The actions that challenges count.
+ */
+public enum ChallengeAction
+{
+    ECLATOR_MINE_DESTROY,
+    BOT_KILL,
+    MAGNETOR_COLLECTED,
+    PLANETE_DESTROYED,
+    COIN_COLLECTED,
+    ASTEROID_DESTROYED,
+    PERFECT,
+    PERFECT_START,
+    INITIAL_START,
+    LOOTBOX,
+    SHIELD_BROKEN,
+    REACTOR_USED,
+    LANDING,
+    BUMPER,
+    POWERUP_COLLECTED,
+    ONE_RUN_POWERUP_COLLECTED,
+    FUEL_COLLECTED
+}

@@ -1,0 +1,41 @@
+// The stand-in's own UI hooks for the host and tests (no Unity counterpart): which UI objects count
+// as under the pointer (hit areas, read by EventSystem.RaycastAll), pressing a Button by object
+// name, and clearing all UI state between runs.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace UnityStandIn
+{
+    public static class UIHost
+    {
+        private static readonly Dictionary<GameObject, Rect> s_HitAreas = new Dictionary<GameObject, Rect>(ReferenceEqualityComparer.Instance);
+
+        // That object's Graphics (with raycastTarget) count as under the pointer inside screenRect (pixels).
+        public static void SetHitArea(GameObject go, Rect screenRect) => s_HitAreas[go] = screenRect;
+
+        internal static bool TryGetHitArea(GameObject go, out Rect area) => s_HitAreas.TryGetValue(go, out area);
+
+        // Presses the Button on an active object of that name, as a tap would: only when the button is
+        // enabled and interactable and no enclosing CanvasGroup blocks it (interactable or blocksRaycasts
+        // off). Among several, the most recently enabled one. Returns whether a button was pressed.
+        public static bool Click(string objectName)
+        {
+            Selectable[] live = Selectable.s_StandInEnabled.ToArray();
+            for (int i = live.Length - 1; i >= 0; i--)
+                if (live[i] is Button button && button != null && button.gameObject.name == objectName
+                    && button.StandInGroupsAllow(false) && button.StandInPress())
+                    return true;
+            return false;
+        }
+
+        public static void Reset()
+        {
+            s_HitAreas.Clear();
+            Graphic.s_StandInEnabled.Clear();
+            Selectable.s_StandInEnabled.Clear();
+            EventSystem.s_StandInEnabled.Clear();
+        }
+    }
+}
