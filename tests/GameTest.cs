@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -26,7 +28,20 @@ public abstract class GameTest : IDisposable
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
     }
 
-    protected void Boot() => Host.Game.Boot(DataPath);
+    /// <summary>A new start of the app: the game's static state as a new process would have it.</summary>
+    protected void Boot()
+    {
+        foreach (var (field, value) in s_initialStatics)
+            field.SetValue(null, value);
+        Host.Game.Boot(DataPath);
+    }
+
+    static readonly List<(FieldInfo, object)> s_initialStatics = typeof(Player).Assembly.GetTypes()
+        .Where(t => !t.ContainsGenericParameters)
+        .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        .Where(f => !f.IsInitOnly && !f.IsLiteral)
+        .Select(f => (f, f.GetValue(null)))
+        .ToList();
 
     protected void Wait(float seconds) => Engine.Run(seconds);
 

@@ -62,6 +62,9 @@ namespace Host.Assets
             (ChallengeAction.ECLATOR_MINE_DESTROY, 4, 10, 3, 300),
         };
 
+        /// <summary>Orbit speed: degrees a second around a planet of scale 1 (Player.initial_speed).</summary>
+        public const float OrbitSpeed = 300;
+
         /// <summary>Eye sprites (EyeRoot.Eyes): the last one stands for "random" (Player.ChangeEyes).</summary>
         public const int EyeCount = 4;
 
@@ -154,6 +157,7 @@ namespace Host.Assets
                     player.Collider = collider;
                     player.Eyes = eyes;
                     player.SkinName = new List<string>(Skins.ProductNames);
+                    player.initial_speed = OrbitSpeed;
 
                     player.DefaultMagnetor = DefaultMagnetor(go);
                     player.Launcher = Child<PadLauncher>("Launcher", go.transform, l => l.GaugeSpeed = 1.5f);
@@ -182,11 +186,6 @@ namespace Host.Assets
                 });
             });
             return prefab.GetComponent<Player>();
-        }
-
-        static T Child<T>(string name, Transform parent, Action<T> preset) where T : Component
-        {
-            return Add(Host.Build.Obj(name, parent), preset);
         }
 
         static EyeRoot Eyes(Transform visualRoot)

@@ -12,7 +12,8 @@ namespace Host.Assets
     {
         /// <summary>
         /// The ownership key of each skin, by id: empty for the skin everyone has, "LootSkinNNN" for a
-        /// skin found in lootboxes, a store product id for a skin bought in the store.
+        /// skin found in lootboxes, a store product id for a skin bought in the store, another key for
+        /// the daily challenge's weekly reward.
         /// </summary>
         public static readonly string[] ProductNames =
         {
@@ -20,7 +21,11 @@ namespace Host.Assets
             "LootSkin001",
             Purchaser.s_skinAstrobot,
             Purchaser.s_skinDevilbot,
+            "DailySkin004",
         };
+
+        /// <summary>The skin won by winning every daily challenge of a week (CalendarController.RewardSkin).</summary>
+        public const int DailyRewardSkin = 4;
 
         public static int Count => ProductNames.Length;
 

@@ -42,7 +42,6 @@ namespace Host.Assets
                 ButtonOn(ad, popup.OnPopupAdValidate);
                 ad.AddComponent<CanvasGroup>();
                 ButtonOn(popup.CancelButton, popup.OnCancel);
-                popup.ValidateButton.name = "ValidateButton";
                 SetLayer(go, LayerMask.NameToLayer("UI"));
             }, true).GetComponent<Popup>();
         }

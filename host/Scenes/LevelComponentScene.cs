@@ -233,7 +233,7 @@ namespace Host.Scenes
         /// </summary>
         public static ToShopButton ShopButton(Transform group, ShopRoot shop, PlayerUIRoot playerUI, bool onGameOver)
         {
-            var button = Child<ToShopButton>("ShopButton", group, b =>
+            var button = Child<ToShopButton>(onGameOver ? "GameOverShopButton" : "ShopButton", group, b =>
             {
                 b.ShopRoot = shop;
                 b.playerUI = playerUI;
@@ -302,7 +302,8 @@ namespace Host.Scenes
             }
             Build.Obj("ClearSave", options.Panel.transform);
             Build.Obj("Achievement", options.Panel.transform);
-            Button("CloseButton", options.Panel.transform, options.Close);
+            options.LevelDebugField.gameObject.name = "InputField";
+            Button("OptionCloseButton", options.Panel.transform, options.Close);
             return OnUILayer(options);
         }
 
@@ -319,7 +320,7 @@ namespace Host.Scenes
             group.blocksRaycasts = false;
 
             GameObject calendar = Build.Obj("Calendar", go.transform);
-            var controller = Add<CalendarController>(calendar, c => c.RewardSkin = Skins.Load(Skins.Count - 1));
+            var controller = Add<CalendarController>(calendar, c => c.RewardSkin = Skins.Load(Skins.DailyRewardSkin));
             for (int day = 0; day < 7; day++)
             {
                 var item = Build.Child<CalendarDateItem>("Day" + day, calendar.transform, true);

@@ -190,7 +190,9 @@ namespace Host.Scenes
                 t.InputLocker = Build.Obj("InputLocker", (Transform)null, true);
                 t.InputLocker.AddComponent<Canvas>();
                 t.InputLocker.AddComponent<CanvasGroup>();
-                Build.Child<Image>("Blocker", t.InputLocker.transform);
+                // Taps land on it until the cutscene removes it, so the bot cannot be launched before.
+                Build.Hit(Build.Child<Image>("Blocker", t.InputLocker.transform), new Rect(0, 0, Screen.width, Screen.height));
+                SetLayer(t.InputLocker, LayerMask.NameToLayer("UI"));
             });
         }
     }

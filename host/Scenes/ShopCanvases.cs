@@ -70,7 +70,7 @@ namespace Host.Scenes
                 ShopPanel panel = Page(shop.PanelRoot.transform, page);
                 foreach (UpgradeButtonType type in upgrades)
                     Upgrade<ShopUpgradeButton>("Upgrade_" + type, panel, type);
-                Tab(shop.TabRoot.transform, i, title, panel);
+                Tab(shop.TabRoot.transform, "Button (" + i + ")", title, panel);
             }
 
             ShopPanel offers = Page(shop.PanelRoot.transform, ShopPageType.MYSTERYBOX);
@@ -80,7 +80,7 @@ namespace Host.Scenes
                 offer.RealType = type;
                 offer.ItemPackage = product;
             }
-            Tab(shop.TabRoot.transform, Pages.Length, "SHOP_OFFERS", offers);
+            Tab(shop.TabRoot.transform, "Button (" + Pages.Length + ")", "SHOP_OFFERS", offers);
 
             return OnUILayer(shop);
         }
@@ -102,9 +102,9 @@ namespace Host.Scenes
             return upgrade;
         }
 
-        static ShopTabButton Tab(Transform tabRoot, int index, string title, ShopPanel panel)
+        static ShopTabButton Tab(Transform tabRoot, string name, string title, ShopPanel panel)
         {
-            var tab = Build.Child<ShopTabButton>("Button (" + index + ")", tabRoot, true);
+            var tab = Build.Child<ShopTabButton>(name, tabRoot, true);
             tab.Title = title;
             tab.PanelToActivate = panel;
             ButtonOn(tab.gameObject, tab.OnClic);
@@ -131,9 +131,9 @@ namespace Host.Scenes
                 p.SkinPanelView = SkinList(p.PanelRoot.transform);
                 p.EyePanelView = EyeList(p.PanelRoot.transform);
             });
-            Tab(skins.TabRoot.transform, 0, "SKIN_TAB", skins.SkinPanelView);
-            Tab(skins.TabRoot.transform, 1, "EYES_TAB", skins.EyePanelView);
-            Button("CloseButton", skins.Panel.transform, skins.Close);
+            Tab(skins.TabRoot.transform, "SkinTab", "SKIN_TAB", skins.SkinPanelView);
+            Tab(skins.TabRoot.transform, "EyeTab", "EYES_TAB", skins.EyePanelView);
+            Button("SkinCloseButton", skins.Panel.transform, skins.Close);
             return OnUILayer(skins);
         }
 
@@ -141,6 +141,7 @@ namespace Host.Scenes
         {
             var recap = Child<SkinRecapView>("RecapView", parent, r =>
                 r.BuyFX = Build.Child<ParticleController>("BuyFX", r.transform, true), true);
+            recap.BuyButton.gameObject.name = "SkinBuyButton";
             Build.Add<Image>(recap.BuyButton.gameObject);
             recap.BuyAnimation = InspectorTween<TweenScale>(recap.BuyButton.gameObject);
             recap.BuyButton.onClick.AddListener(recap.OnBuy);

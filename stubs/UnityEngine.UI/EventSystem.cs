@@ -22,7 +22,7 @@ namespace UnityEngine.EventSystems
             List<Graphic> hits = new List<Graphic>();
             foreach (Graphic graphic in Graphic.s_StandInEnabled)
                 if (graphic != null && graphic.raycastTarget && graphic.IsActive()
-                    && UnityStandIn.UIHost.TryGetHitArea(graphic.gameObject, out Rect area)
+                    && UnityStandIn.UIHost.TryGetHitArea(graphic, out Rect area)
                     && area.Contains(new Vector3(eventData.position.x, eventData.position.y, 0f))
                     && graphic.StandInGroupsAllow(false))
                     hits.Add(graphic);

@@ -12,6 +12,7 @@ namespace UnityEngine.UI
         internal static readonly List<Graphic> s_StandInEnabled = new List<Graphic>();
         private static long s_StandInCreated;
         [NonSerialized] internal long m_StandInOrder = ++s_StandInCreated;
+        internal Rect? m_StandInHitArea; // set by UIHost.SetHitArea; copied by Instantiate like the rest of the Graphic
 
         public Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;

@@ -10,12 +10,19 @@ namespace UnityStandIn
 {
     public static class UIHost
     {
-        private static readonly Dictionary<GameObject, Rect> s_HitAreas = new Dictionary<GameObject, Rect>(ReferenceEqualityComparer.Instance);
-
         // That object's Graphics (with raycastTarget) count as under the pointer inside screenRect (pixels).
-        public static void SetHitArea(GameObject go, Rect screenRect) => s_HitAreas[go] = screenRect;
+        public static void SetHitArea(GameObject go, Rect screenRect)
+        {
+            foreach (Component c in go.m_Components)
+                if (c is Graphic graphic)
+                    graphic.m_StandInHitArea = screenRect;
+        }
 
-        internal static bool TryGetHitArea(GameObject go, out Rect area) => s_HitAreas.TryGetValue(go, out area);
+        internal static bool TryGetHitArea(Graphic graphic, out Rect area)
+        {
+            area = graphic.m_StandInHitArea ?? default;
+            return graphic.m_StandInHitArea.HasValue;
+        }
 
         // Presses the Button on an active object of that name, as a tap would: only when the button is
         // enabled and interactable and no enclosing CanvasGroup blocks it (interactable or blocksRaycasts
@@ -32,7 +39,6 @@ namespace UnityStandIn
 
         public static void Reset()
         {
-            s_HitAreas.Clear();
             Graphic.s_StandInEnabled.Clear();
             Selectable.s_StandInEnabled.Clear();
             EventSystem.s_StandInEnabled.Clear();

@@ -51,6 +51,10 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message ?? "Null");
         public static void LogWarning(object message) => Console.WriteLine("[Warning] " + message);
         public static void LogError(object message) => Console.WriteLine("[Error] " + message);
-        internal static void LogException(Exception e) => Console.WriteLine("[Exception] " + e);
+        internal static void LogException(Exception e)
+        {
+            UnityStandIn.Engine.Exceptions.Add(e);
+            Console.WriteLine("[Exception] " + e);
+        }
     }
 }

@@ -11,8 +11,12 @@ namespace UnityStandIn
     {
         public const float FrameTime = 1f / 60f;
 
+        /// <summary>Exceptions that game code threw since the last Reset (Unity logs them and plays on).</summary>
+        public static readonly List<Exception> Exceptions = new List<Exception>();
+
         public static void Reset(string persistentDataPath)
         {
+            Exceptions.Clear();
             Lifecycle.Reset();
             Scenes.Reset();
             Resources.Reset();
@@ -70,6 +74,15 @@ namespace UnityStandIn
                 if (Time.s_Unscaled >= end) return false;
                 Step();
             }
+        }
+
+        // As the app goes to the background (true) or comes back (false): OnApplicationPause to every behaviour that has woken.
+        public static void Pause(bool paused)
+        {
+            foreach (var mb in Lifecycle.s_Behaviours.ToArray())
+                if (!mb.m_Destroyed && mb.m_Awoken)
+                    foreach (var m in Messages.Find(mb.GetType(), "OnApplicationPause"))
+                        if (m.GetParameters().Length == 1) Messages.Invoke(mb, m, new object[] { paused });
         }
 
         // As the player quits: OnApplicationQuit to every behaviour that has woken, then every scene object is destroyed.
