@@ -20,6 +20,7 @@ public class PadElements : MonoBehaviour
         PadValueChange(0.0f);
 
         PadDoor.Initialise();
+        PadHyperJumpReactor.Initialise();
     }
 
     public void PadValueChange(float percent)

@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
     {
         DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataPath);
+        GC.KeepAlive(s_initialStatics); // taken before any test changes the game's statics
     }
 
     public virtual void Dispose()

@@ -71,11 +71,14 @@ namespace UnityStandIn
 
         internal static void RunPending()
         {
-            if (s_Pending.Count == 0) return;
-            var batch = s_Pending.ToArray();
-            s_Pending.Clear();
-            foreach (var p in batch)
-                if (p.load) Load(p.name, p.mode); else Unload(p.name, p.op);
+            // A load asked for while a scene loads (an additive scene from an Awake) is in place before that scene's first Start.
+            while (s_Pending.Count > 0)
+            {
+                var batch = s_Pending.ToArray();
+                s_Pending.Clear();
+                foreach (var p in batch)
+                    if (p.load) Load(p.name, p.mode); else Unload(p.name, p.op);
+            }
         }
 
         internal static void Load(string name, LoadSceneMode mode)
