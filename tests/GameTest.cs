@@ -3,6 +3,8 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
@@ -60,6 +62,19 @@ public abstract class GameTest : IDisposable
     {
         Assert.True(UIHost.Click(objectName), "no button to press: " + objectName);
         Engine.Run(0.1f);
+    }
+
+    /// <summary>From a fresh start to the Endless level, as a returning player gets there.</summary>
+    protected void ToEndless(bool openShop = false)
+    {
+        Boot();
+        LevelControler.s_openShopOnLoad = openShop;
+        ObscuredPrefs.SetInt("BotCount", 1);
+        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
+        Wait(2.5f);
+        Tap();
+        Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
+        Wait(1f);
     }
 
     protected static T Find<T>() where T : Component => Engine.Live<T>().FirstOrDefault();

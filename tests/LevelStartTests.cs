@@ -8,19 +8,6 @@ using Xunit;
 /// <summary>S4 level bootstrap.</summary>
 public class LevelStartTests : GameTest
 {
-    /// <summary>From a fresh start to the Endless level, as a returning player gets there.</summary>
-    protected void ToEndless(bool openShop = false)
-    {
-        Boot();
-        LevelControler.s_openShopOnLoad = openShop;
-        ObscuredPrefs.SetInt("BotCount", 1);
-        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
-        Wait(2.5f);
-        Tap();
-        Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
-        Wait(1f);
-    }
-
     [Fact]
     public void TheLevelIsBuiltWithThePlayerOnThePad()
     {
