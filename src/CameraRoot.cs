@@ -7,8 +7,9 @@
  * - Fix: stays where it is.
  * Tracking itself has no delay; a change of target or offset is eased out over time, and
  * DistanceToTarget is the way left to the target. Each second leaves m_remainingAfterOneSecond of
- * the way, and below 0.01 the rest is dropped, so the camera always arrives. An immediate call
- * snaps at once.
+ * the way, at no more than m_maxSpeed units a second (so a long way, such as the intro's pull-back,
+ * is travelled), and below 0.01 the rest is dropped, so the camera always arrives. An immediate
+ * call applies even when it repeats the current target; SetPosition snaps.
  * In cinematic mode the easing runs on unscaled time, so the camera keeps framing while a death
  * or a power-up slows or freezes the game.
  * Initialise hands the player and the level state to the canvases of the rig, OnGameStart,
@@ -39,6 +40,7 @@ public class CameraRoot : MonoBehaviour
 
     [Header("Follow")]
     [SerializeField] private float m_remainingAfterOneSecond = 0.02f;
+    [SerializeField] private float m_maxSpeed = 40f;
 
     [HideInInspector]
     public World CurrentWorld;
@@ -61,6 +63,9 @@ public class CameraRoot : MonoBehaviour
     private bool m_gameStarted;
     private LevelState m_state;
 
+    // Whether the level initialised last was the daily challenge's own scene, whose mode ends with it.
+    private static bool s_dailyScene;
+
     public void Awake()
     {
         m_goal = transform.position;
@@ -70,6 +75,11 @@ public class CameraRoot : MonoBehaviour
     {
         m_state = state;
         m_gameStarted = false;
+
+        // Leaving (or reloading) the daily scene does not re-enter the daily mode through the portal.
+        if (s_dailyScene)
+            LocalSaveData.instance.GameMode = LevelState.Endless;
+        s_dailyScene = state == LevelState.DailyChallenge;
 
         PlayerUI.Initialise(player, state);
         ShopRoot.Initialise(player);
@@ -174,16 +184,7 @@ public class CameraRoot : MonoBehaviour
         if (target != null)
             m_goal = GetFollowPoint();
 
-        if (immediate)
-        {
-            m_lag = Vector3.zero;
-            transform.position = m_goal;
-        }
-        else
-        {
-            m_lag = transform.position - m_goal;
-        }
-
+        m_lag = transform.position - m_goal;
         DistanceToTarget = m_lag.magnitude;
     }
 
@@ -210,7 +211,8 @@ public class CameraRoot : MonoBehaviour
             m_goal = GetFollowPoint();
 
         float deltaTime = m_cinematique ? Time.unscaledDeltaTime : Time.deltaTime;
-        m_lag *= Mathf.Pow(m_remainingAfterOneSecond, deltaTime);
+        float step = m_lag.magnitude * (1 - Mathf.Pow(m_remainingAfterOneSecond, deltaTime));
+        m_lag -= m_lag.normalized * Mathf.Min(step, m_maxSpeed * deltaTime);
         if (m_lag.magnitude < 0.01f)
             m_lag = Vector3.zero;
 

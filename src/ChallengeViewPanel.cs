@@ -37,11 +37,11 @@ public class ChallengeViewPanel : MonoBehaviour
 
 
         NextBtn.SetActive(false);
+        ChallengeRoot.Initialise(player);
         gameObject.SetActive(false);
         Fader.alpha = 0;
         PanelRoot.transform.localScale = Vector3.zero;
 
-        ChallengeRoot.Initialise(player);
         ChallengeRoot.OnRejectAsked = OpenRejectPopup;
         
         GetComponent<Canvas>().worldCamera = FindObjectOfType<CameraRoot>().uiCamera;

@@ -175,7 +175,7 @@ public class LootboxPanel : MonoBehaviour
     public bool BoxClosed()
     {
 
-        return m_hasWatchAd = false;
+        return m_hasWatchAd == false;
     }
     
     public void SetBoxCount(int boxCount)

@@ -1472,6 +1472,7 @@ public class Player : MonoBehaviour
         _animator.SetTrigger("OnStop");
         OnConsumeItem(ItemConsumeType.BONUS_SHIELD);
         Collider.enabled = true;
+        gameObject.layer = DefaultCollision;
         PlayerTrail.ChangeTrailStat(3);
         _rigidbody.bodyType = RigidbodyType2D.Dynamic;
         _rigidbody.AddForce(new Vector2(0, force_hyperjump), ForceMode2D.Impulse);

@@ -162,6 +162,8 @@ public class PlayerStatistique : ScriptableObject {
         this.m_typeToLevel.Add(UpgradeButtonType.PROPULSOR, EnginLevel);
         this.m_typeToLevel.Add(UpgradeButtonType.METEOR, MeteorLevel);
         this.m_typeToLevel.Add(UpgradeButtonType.ESQUIVATOR, EsquivLevel);
+        this.m_typeToLevel.Add(UpgradeButtonType.ECLATOR, ObscuredPrefs.GetInt("ECLATOR"));
+        this.m_typeToLevel.Add(UpgradeButtonType.INVADOR, ObscuredPrefs.GetInt("INVADOR"));
         this.LoadFuel();
         this.LoadStart();
         this.LoadBonus();
@@ -245,6 +247,8 @@ public class PlayerStatistique : ScriptableObject {
         SaveManager.SetInt("PROPULSOR", this.m_typeToLevel[UpgradeButtonType.PROPULSOR]);
         SaveManager.SetInt("METEOR", this.m_typeToLevel[UpgradeButtonType.METEOR]);
         SaveManager.SetInt("ESQUIVATOR", this.m_typeToLevel[UpgradeButtonType.ESQUIVATOR]);
+        SaveManager.SetInt("ECLATOR", this.m_typeToLevel[UpgradeButtonType.ECLATOR]);
+        SaveManager.SetInt("INVADOR", this.m_typeToLevel[UpgradeButtonType.INVADOR]);
     }
 
     public string GetIntSavedDatas() {

@@ -35,7 +35,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
     public static string s_turboLootboxpromo = "com.pelnerix.cosmobot.turbolootboxpromo";
     public static string s_skinAstrobotpromo = "com.pelnerix.cosmobot.astrobotpromo";
     public static string s_skinDevilbotpromo = "com.pelnerix.cosmobot.devilbotpromo";
-    public static string s_skinLicornobotpromo = "com.pelnerix.cosmobot.licornobotpromo";
+    public static string s_skinLicornobotpromo = "com.pelnerix.cosmobot.licornobot2promo";
     public static string s_skinMegabotpromo = "com.pelnerix.cosmobot.megabotpromo";
     public static string s_skinMetalbotpromo = "com.pelnerix.cosmobot.metalbotpromo";
     public static string s_skinLapinobotpromo = "com.pelnerix.cosmobot.lapinobotpromo";
@@ -281,7 +281,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
         if (m_skinList.Contains(product))
         {
             Debug.Log("ProcessPurchase: PASS. Product: '" + args.purchasedProduct.definition.id + "'");
-            PurchaseSaver.UnlockSkin(args.purchasedProduct.definition.id);
+            PurchaseSaver.UnlockSkin(product);
         }
 
         if(OnPurchaseCompleteAction != null)

@@ -169,7 +169,7 @@ public class SkinRecapView : MonoBehaviour
             if (Purchaser.instance != null && Purchaser.instance.IsBuyableItem(m_curentSkin.ProductName))
             {
                 Purchaser.instance.OnPurchaseCompleteAction = OnBuyCallback;
-                Purchaser.instance.BuyProductID(m_curentSkin.ProductName);
+                Purchaser.instance.BuyProductID(GetProductID(m_curentSkin));
             }
         }
     }

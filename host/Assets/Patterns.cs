@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using static Host.Assets.LevelAssets;
 
@@ -35,6 +36,9 @@ namespace Host.Assets
             (new[] { 0, 0, 1, 1, 2 }, 1, 1, 10, 2, 5, 1),
             (new[] { 0, 1, 1, 2, 2, 2 }, 2, 2, 10, 3, 6, 2),
             (new[] { 1, 1, 2, 2, 2, 2 }, 3, 2, 10, 4, 8, 2),
+            // The encounter waves (Encounters): its pattern then the ship; its pattern then the boss.
+            (new[] { Encounters.EncounterDifficulty, Encounters.EncounterDifficulty }, 3, 0, 10, 3, 3, 2),
+            (new[] { Encounters.EncounterDifficulty }, 3, 0, 10, 3, 3, 2),
         };
 
         /// <summary>The daily challenge's run: a difficulty range per slot; 1 or 2 slots get collectibles.</summary>
@@ -122,7 +126,7 @@ namespace Host.Assets
 
         /// <summary>The patterns played while a power-up runs (one each, difficulty 0): lots of coins.</summary>
         static readonly PowerUpType[] PowerPatterns =
-            { PowerUpType.Magnetor, PowerUpType.Destructor, PowerUpType.Propulsor, PowerUpType.Meteor, PowerUpType.esquivator };
+            { PowerUpType.Magnetor, PowerUpType.Destructor, PowerUpType.Propulsor, PowerUpType.esquivator }; // Meteor, Eclator, Invador: Encounters
 
         // ---------------------------------------------------------------------------------------
 
@@ -135,6 +139,8 @@ namespace Host.Assets
             manager.PlanetList.Add(NewPlanet("Planet", 5, PlanetType.Normal));
             manager.PlanetList.Add(NewPlanet("PlanetSmall", 3, PlanetType.Normal));
             manager.PlanetList.Add(NewPlanet("PlanetBursting", 4, PlanetType.Bursting));
+            manager.PlanetList.Add(Bumpers.Create(true));
+            manager.PlanetList.Add(Bumpers.Create(false));
             manager.Ship = NewShip();
             manager.EnemyList.Add(Mine());
 
@@ -167,16 +173,9 @@ namespace Host.Assets
                 Name = "ShipPattern", Length = 40,
                 Planets = new[] { (PlanetNormal, 0f, 10f), (ShipId, 0f, 35f) },
             });
-            manager.MeteorPattern = Pattern(new Layout
-            {
-                Name = "MeteorPattern", Length = 60,
-                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetNormal, 0f, 45f) },
-            });
-            manager.CreditPattern = Pattern(new Layout
-            {
-                Name = "CreditPattern", Length = 60,
-                Planets = new[] { (PlanetNormal, 0f, 20f) },
-            });
+            manager.MeteorPattern = Encounters.MeteorPattern();
+            manager.CreditPattern = Encounters.CreditPattern();
+            Encounters.AddTo(manager);
             return manager;
         }
 
@@ -196,7 +195,7 @@ namespace Host.Assets
                 TutoTrigger(p, 0, new Vector3(0, 16, 0));
                 TutoTrigger(p, 1, new Vector3(0, 46, 0));
                 TutoTrigger(p, 2, new Vector3(-4, 60, 0));
-                TutoTrigger(p, 3, new Vector3(2, 90, 0));
+                TutoTrigger(p, 3, new Vector3(-6, 76, 0));
             });
             return pattern;
         }
@@ -423,9 +422,10 @@ namespace Host.Assets
         static GameObject PowerUpGiftPrefab() => Pickup<PowerUpGift>("PowerUpGift", gift =>
         {
             gift.CollectEffect = Build.Child<Animator>("CollectEffect", gift.transform);
+            Add<PowerUpAnimatorListener>(gift.CollectEffect.gameObject, l => l.Provider = gift); // its animation events
             gift.TutoCanvas = UIPrefabs.PowerUpCard();
             gift.PowerUps = new List<PowerupToGO>();
-            foreach (BasePowerUP power in PowerUps())
+            foreach (BasePowerUP power in PowerUps().Concat(Encounters.PowerUps()))
                 gift.PowerUps.Add(new PowerupToGO { Type = power.PowerType, powerUpObj = power });
         });
 

@@ -22,6 +22,7 @@ namespace Host.Assets
             Purchaser.s_skinAstrobot,
             Purchaser.s_skinDevilbot,
             "DailySkin004",
+            Purchaser.s_skinLicornobot,
         };
 
         /// <summary>The skin won by winning every daily challenge of a week (CalendarController.RewardSkin).</summary>

@@ -45,6 +45,7 @@ namespace Host.Assets
                 Build.Child<SpriteRenderer>("Background", world.GlobalBG.transform);
                 world.GlobalBG.SetActive(false);
                 world.PlanetTextures = Sprites(id <= 3 ? PlanetTextureCount : 0);
+                if (id == 1) PiggyBank.AddTo(world.transform);
             });
         }
 

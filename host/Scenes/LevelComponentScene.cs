@@ -19,6 +19,8 @@ namespace Host.Scenes
         public const string Name = "LevelComponent";
         /// <summary>The main camera's half height in world units when nothing zooms.</summary>
         public const float CameraSize = 15;
+        /// <summary>Where the launch's cancel button is on the screen (pixels).</summary>
+        public static readonly Rect CancelButtonArea = new Rect(60, 240, 240, 160);
         /// <summary>Dialogue lines per wave (DialogueRoot: keys W{wave}_DIAL_000..).</summary>
         public static readonly int[] DialogueCountPerWave = { 2, 2, 2, 2, 2, 2, 2, 2 };
         /// <summary>Languages offered in the options (ChangeLangBtn.Lang).</summary>
@@ -42,8 +44,9 @@ namespace Host.Scenes
             (2, Purchaser.s_goldMultiplier, 24, 24, 0),
             (3, Purchaser.s_turboLootbox, 24, 24, 0),
             (4, Purchaser.s_skinAstrobot, 24, 24, 0),
+            (5, Purchaser.s_skinLicornobot, 24, 24, 0),
         };
-        public static readonly int[] PromotionOrder = { 1, 2, 3, 4 };
+        public static readonly int[] PromotionOrder = { 1, 2, 3, 4, 5 };
 
         public static void Register()
         {
@@ -61,9 +64,11 @@ namespace Host.Scenes
             rig.ShopRoot = ShopCanvases.Shop();
             rig.SplashCanvas = StartMenu(rig);
             rig.Skins = ShopCanvases.SkinPanelCanvas(rig.SplashCanvas.gameObject);
+            ShopWiring.SkinButton(rig.SplashCanvas.transform.Find("StartPanel"), rig.Skins);
             rig.SplashCanvas.Skins = rig.Skins;
             rig.GameOverCanvas = GameOver(rig);
             Promotions(rig);
+            SocialWiring.FacebookShare(rig);
         }
 
         // ---------------------------------------------------------------------------------------
@@ -172,7 +177,7 @@ namespace Host.Scenes
             hud.FuelCollectRoot.BG.sizeDelta = new Vector2(40, 400);
             hud.WarningRoot.AddComponent<CanvasGroup>();
             hud.CancelRoot.AddComponent<CanvasGroup>();
-            Button("CancelButton", hud.CancelRoot.transform, hud.OnCancelJump);
+            Build.Hit(Button("CancelButton", hud.CancelRoot.transform, hud.OnCancelJump), CancelButtonArea);
             go.GetComponent<CanvasGroup>().alpha = 0;
             return OnUILayer(hud);
         }
@@ -222,7 +227,6 @@ namespace Host.Scenes
             ButtonOn(splash.InvisibleButton, splash.InvisibleButtonClick);
             Button("SwitchModeButton", start, splash.SwitchModeDaily);
             Button("OptionButton", start, rig.OptionUI.Open);
-            Button("SkinButton", start, () => rig.Skins.Open());
             Build.Obj("FBButton", start);
             return OnUILayer(splash);
         }
@@ -304,6 +308,7 @@ namespace Host.Scenes
             Build.Obj("Achievement", options.Panel.transform);
             options.LevelDebugField.gameObject.name = "InputField";
             Button("OptionCloseButton", options.Panel.transform, options.Close);
+            OptionPanel.Fill(options);
             return OnUILayer(options);
         }
 
@@ -389,6 +394,7 @@ namespace Host.Scenes
                 m.PromoButton = button;
                 m.ClicLocker = locker;
                 m.StarterPackID = 0;
+                m.GiftProduct = Purchaser.s_skinDevilbot;
                 m.Promotions = new List<Promotion>();
                 foreach (var (id, product, hours, delay, gold) in PromotionList)
                     m.Promotions.Add(new Promotion

@@ -82,6 +82,7 @@ namespace Host.Scenes
             }
             Tab(shop.TabRoot.transform, "Button (" + Pages.Length + ")", "SHOP_OFFERS", offers);
 
+            ShopWiring.Shop(shop);
             return OnUILayer(shop);
         }
 
@@ -134,6 +135,7 @@ namespace Host.Scenes
             Tab(skins.TabRoot.transform, "SkinTab", "SKIN_TAB", skins.SkinPanelView);
             Tab(skins.TabRoot.transform, "EyeTab", "EYES_TAB", skins.EyePanelView);
             Button("SkinCloseButton", skins.Panel.transform, skins.Close);
+            ShopWiring.SkinPanel(skins);
             return OnUILayer(skins);
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for Unity Ads (namespace UnityEngine.Advertisements), the calls the game's ad manager makes:
-// once initialised, every placement is ready; an ad (interstitial or rewarded video) shows at once and
-// reports that it was watched to the end (ShowResult.Finished); a banner shows and hides. Every ad shown
-// is printed and kept in UnityStandIn.SdkHost.Ads.
+// once initialised, every placement is ready (unless a test switches UnityStandIn.SdkHost.AdsFilled off);
+// an ad (interstitial or rewarded video) shows at once and reports that it was watched to the end
+// (ShowResult.Finished); a banner shows and hides. Every ad shown is printed and kept in
+// UnityStandIn.SdkHost.Ads.
 using System;
 using UnityStandIn;
 
@@ -30,14 +31,14 @@ namespace UnityEngine.Advertisements
             Debug.Log($"[Ads] Initialize {gameId}{(testMode ? " (test mode)" : "")}");
         }
 
-        /// <summary>Once initialised, the local ad network has an ad for every placement.</summary>
-        public static bool IsReady(string placementId) => isInitialized;
+        /// <summary>Once initialised, the local ad network has an ad for every placement (unless SdkHost.AdsFilled is off).</summary>
+        public static bool IsReady(string placementId) => isInitialized && SdkHost.AdsFilled;
 
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            ShowResult result = isInitialized ? ShowResult.Finished : ShowResult.Failed;
+            ShowResult result = IsReady(placementId) ? ShowResult.Finished : ShowResult.Failed;
             SdkHost.Ads.Add(new AdShown("video", placementId, result.ToString()));
-            Debug.Log($"[Ads] Show {placementId}: " + (isInitialized ? "watched to the end" : "failed, not initialised"));
+            Debug.Log($"[Ads] Show {placementId}: " + (result == ShowResult.Finished ? "watched to the end" : "failed, no ad ready"));
             showOptions?.resultCallback?.Invoke(result);
         }
 

@@ -54,6 +54,12 @@ namespace UnityStandIn
         /// </summary>
         public static bool StorePays;
 
+        /// <summary>
+        /// On (the default): the local ad network has an ad for every placement. Off: it has none to show
+        /// (Advertisement.IsReady is false), as when the network has no fill. Only tests set it; Reset turns it on.
+        /// </summary>
+        public static bool AdsFilled = true;
+
         // FMOD
         public static readonly List<SoundCall> Sounds = new List<SoundCall>();
         /// <summary>Paths of the FMOD event instances started and not stopped since.</summary>
@@ -86,6 +92,7 @@ namespace UnityStandIn
         public static void Reset()
         {
             StorePays = false;
+            AdsFilled = true;
             Sounds.Clear();
             FMOD.Studio.EventInstance.ResetAll();
             FMODUnity.RuntimeManager.s_Muted = false;
