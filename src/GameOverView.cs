@@ -535,7 +535,7 @@ public class GameOverView : MonoBehaviour
 
         if (botCount == 1)
         {
-            DeathReason.text = "TUTO_UPGRADE";
+            DeathReason_Daily.text = "TUTO_UPGRADE";
         }
 
         float scaleDecay = 1;
@@ -570,7 +570,7 @@ public class GameOverView : MonoBehaviour
             }
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
             coinRunText_Daily.text = PlanetTools.GetReadableInt(goldRun);
-            CoinTotalText.text = PlanetTools.GetReadableInt((goldRun));
+            CoinTotalText_Daily.text = PlanetTools.GetReadableInt((totalgold));
 
             if (!m_skiped)
             {

@@ -573,7 +573,7 @@ public class Player : MonoBehaviour
                 Esquivator esquivator = m_powerup as Esquivator;
                 esquivator.Switch(this);
             }
-            m_cameraRoot.SetTarget(transform,CameraTriggerType.Player,new Vector3((m_powerup as Esquivator).OnLeft? 1 : -6, 12, 0));
+            m_cameraRoot.SetTarget(transform,CameraTriggerType.Player,new Vector3((m_powerup as Esquivator).OnLeft? 6 : -6, 12, 0));
             m_cameraRoot.SetPosition(transform.position + new Vector3(((m_powerup as Esquivator).OnLeft ? 1 : -1) * 6,12,0));
 
         }
@@ -1719,7 +1719,7 @@ public class Player : MonoBehaviour
             {
                 Vector3 coinOffset = new Vector3(Random.value - 0.5f, Random.value - 0.5f, 0);
                 Vector3 coinDirection = (coinOffset).normalized;
-                GivePieces(coinDirection,false);
+                GivePieces(transform.position + coinDirection,false);
             }
             yield return new WaitForSecondsRealtime(0.25f);
             m_level.OnStartPowerUp(this,new Vector3(0,35, 0));

@@ -76,8 +76,8 @@ public class Popup : MonoBehaviour
         // currently hidden.
         if (!AdManager.Instance.IsAdAvailable())
         {
-            ValidateAddButton.GetComponentInChildren<Button>().interactable = false;
-            ValidateAddButton.GetComponentInChildren<CanvasGroup>().alpha = 0.25f;
+            ValidateAddButton.GetComponentInChildren<Button>(true).interactable = false;
+            ValidateAddButton.GetComponentInChildren<CanvasGroup>(true).alpha = 0.25f;
         }
     }
 

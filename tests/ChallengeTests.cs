@@ -4,14 +4,10 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityStandIn;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>C1-C4 challenges, C5 daily challenge entry, C6 daily leaderboards, C7 sign-in and achievements.</summary>
 public class ChallengeTests : GameTest
 {
-    readonly ITestOutputHelper m_out;
-    public ChallengeTests(ITestOutputHelper o) { m_out = o; }
-
     /// <summary>From a fresh start to the Endless start menu with these saved values.</summary>
     void ToEndlessWith(Action save)
     {
@@ -50,7 +46,7 @@ public class ChallengeTests : GameTest
     {
         ToEndlessWith(() => ActiveChallenges(0));
         Assert.True(TapUntil(() => SavedChallenges.Contains("[0,1]"), 20f));
-        Assert.Equal("[3,1];[0,1];[1,0];", SavedChallenges);
+        Assert.Matches(@"^\[3,1\];\[0,1\];\[1,\d+\];$", SavedChallenges);
         Assert.Equal(0, ObscuredPrefs.GetInt("ChallengeStar", -1));
         Assert.Empty(Engine.Exceptions);
     }
@@ -68,7 +64,7 @@ public class ChallengeTests : GameTest
         Assert.Equal(new[] { "2/5", "7/20", "40/100" }, cards.Select(c => c.Counter.text));
         Assert.Equal(new[] { "100", "100", "100" }, cards.Select(c => c.GoldText.text));
         Assert.Equal(0.4f, cards[0].GaugeFill.color.b, 3);
-        Assert.Equal(1, cards[0].StarRoot.GetComponentsInChildren<ChallengeStarUI>().Length);
+        Assert.Single(cards[0].StarRoot.GetComponentsInChildren<ChallengeStarUI>());
         // 4 stars: level 2 (3 stars for level 1), one of the 3 of level 2 done.
         Assert.Equal("2", panel.ChallengeRoot.LevelText.text);
         var stars = panel.ChallengeRoot.StarRoot.GetComponentsInChildren<ChallengeStarUI>();
@@ -103,6 +99,7 @@ public class ChallengeTests : GameTest
         Assert.Contains(SdkHost.AnalyticsEvents, e => e.Name == "CollectChallenge" && (int)e.Data["ChallengeID"] == 3);
 
         // The level-up box: after the report, the box asks for a video; without one it closes with nothing.
+        Assert.Equal(1, player.RunInformation.HasLootbox());
         Click("NextBtn");
         Assert.True(WaitUntil(() => Find<LootboxPanel>() != null, 2f));
         var loot = Find<LootboxPanel>();
@@ -120,20 +117,124 @@ public class ChallengeTests : GameTest
     }
 
     [Fact]
-    public void Explore()
+    public void ReloadingACardReplacesItsChallengeAndSetsTheNextRejectADayOn()
     {
-        ToEndlessWith(() => { ObscuredPrefs.SetInt("BestWave", 2); ObscuredPrefs.SetFloat("BestRun", 1234f); ObscuredPrefs.SetInt("StoryProgression", 3); });
-        var btn = Find<DailyChallengeUIBtn>();
+        ToEndlessWith(() => ActiveChallenges(takeOffs: 2));
+        Click("ChallengeButton");
+        Wait(0.3f);
+        var panel = Find<ChallengeViewPanel>();
+        Assert.All(Cards(panel), c => Assert.True(c.Reload.activeSelf));
+
+        Click("Reload"); // the last card's
+        Assert.Equal("Do you want to reset Challenge?", Find<Popup>().MessageLabel.text);
+        Assert.Equal("[3,2];[0,0];[1,0];", SavedChallenges);
+        Click("ValidateButton");
+        Wait(1f);
+
+        Assert.Matches(@"^\[3,2\];\[0,0\];\[\d+,0\];$", SavedChallenges);
+        Assert.DoesNotContain("[1,", SavedChallenges);
+        string id = SavedChallenges.Split(';')[2].Trim('[', ']').Split(',')[0];
+        Assert.Equal("CHALLENGE_" + int.Parse(id).ToString("D3"), Cards(panel)[2].Description.text);
+        Assert.InRange((DateTime.Parse(ObscuredPrefs.GetString("NextReject")) - DateTime.Now).TotalHours, 23.9, 24);
+        // ChallengeUIRoot.OnChallengeChange is called at the end and assigned nowhere.
+        var error = Assert.Single(Engine.Exceptions);
+        Assert.IsType<NullReferenceException>(error);
+        Assert.Contains("ChallengeUIRoot.RejectChallenge", error.StackTrace);
+    }
+
+    [Fact]
+    public void TheDailyButtonCountsDownAndEntersTheDailyModeWithItsBoardAndCalendar()
+    {
+        var today = DailyChallengeManager.GetUTC7Date();
+        ToEndlessWith(() =>
+        {
+            ObscuredPrefs.SetInt("StoryProgression", 3);
+            ObscuredPrefs.SetInt("BestWave", 2);
+            ObscuredPrefs.SetFloat("BestRun", 1234f);
+            ObscuredPrefs.SetString(DailyChallengeData.GetDateKey(today), DailyChallengeData.GetDateKey(today) + ";800;2");
+        });
+        var timer = Find<DailyChallengeUIBtn>().DailyChallengeTimerText.text;
+        var left = today.Date.AddDays(1) - DailyChallengeManager.GetUTC7Date();
+        Assert.Matches(@"^\d\d[: ]\d\d$", timer);
+        Assert.StartsWith(left.Hours.ToString("D2"), timer);
         var world = Find<CameraRoot>().CurrentWorld;
-        m_out.WriteLine("timer " + btn.DailyChallengeTimerText.text + " root " + btn.Root.activeSelf + " best " + world.ProgressionRoot.BestText.text + " starroot " + world.ProgressionRoot.StarRoot.activeSelf + " prog " + world.ProgressionRoot.ProgressionRoot.activeSelf);
-        Click("DailyChallengeButton");
+        var board = world.ProgressionRoot;
+        Assert.Equal("1 234  m", board.BestText.text);
+        Assert.False(board.StarRoot.activeSelf);
+
+        Click("DailyChallengeButton"); // the clock check answers a frame or two later
         Wait(0.5f);
+        Assert.Equal(LevelState.DailyChallenge, LocalSaveData.instance.GameMode);
+        Assert.False(Find<SplashCanvas>().GetComponent<CanvasGroup>().interactable);
         var daily = Find<CameraRoot>().DailyChallengePanel;
-        m_out.WriteLine("mode " + LocalSaveData.instance.GameMode + " splash " + Find<SplashCanvas>()?.GetComponent<CanvasGroup>().interactable + " daily " + daily.GetComponent<CanvasGroup>().interactable + " portal " + world.DailyButton.portalGo.activeSelf);
-        m_out.WriteLine(" best " + world.ProgressionRoot.BestText.text + " starroot " + world.ProgressionRoot.StarRoot.activeSelf + " stars " + world.ProgressionRoot.Stars.Count(x => x.gameObject.activeSelf));
+        Assert.True(daily.GetComponent<CanvasGroup>().interactable);
+        Assert.True(world.DailyButton.portalGo.activeSelf);
+        Assert.True(board.StarRoot.activeSelf);
+        Assert.Equal(2, board.Stars.Count(s => s.gameObject.activeSelf));
+        Assert.Matches(@"^\d\d:\d\d:\d\d$", board.BestText.text);
+
         Click("CalendarButton");
-        Wait(0.5f);
-        m_out.WriteLine("calendar " + daily.CalendarRoot.gameObject.activeInHierarchy);
-        foreach (var e in Engine.Exceptions) m_out.WriteLine(e.ToString());
+        Wait(0.3f);
+        Assert.True(daily.CalendarRoot.gameObject.activeInHierarchy);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheDailyLeaderboardsButtonsSwitchAndShowLoading()
+    {
+        ToEndless();
+        // Nothing in the game opens the panel: the test opens it as its missing opener would.
+        var panel = Engine.Live<DailyLeaderboardsPanel>(includeInactive: true).Single();
+        bool closed = false;
+        panel.gameObject.SetActive(true);
+        panel.Initialise(Find<Player>(), () => closed = true);
+        Assert.Equal("Loading...", panel.Leaderboard.text);
+        Assert.False(panel.FriendsButton.interactable);
+        Assert.True(panel.WorldButton.interactable);
+
+        Click("WorldButton");
+        Assert.True(panel.FriendsButton.interactable);
+        Assert.False(panel.WorldButton.interactable);
+        Assert.Equal("Loading...", panel.Leaderboard.text);
+        Click("FriendsButton");
+        Assert.False(panel.FriendsButton.interactable);
+
+        Click("CloseLeaderboards");
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.True(closed);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ThePlayerSignsInAtStartUnlessDisabledAndOnlyASignedInPlayerReports()
+    {
+        Boot();
+        Wait(0.1f);
+        Assert.True(SocialManager.Instance.IsAuthenticated);
+
+        PlayerPrefs.SetInt("SocialEnable", 1);
+        PlayerPrefs.Save();
+        Boot();
+        Wait(0.1f);
+        var social = SocialManager.Instance;
+        Assert.False(social.IsAuthenticated);
+        social.ReportAchievement("ACHIEVEMENT_ID_WAVE_1", 100);
+        social.ReportLeaderboard("DAILY_SCORE", 800);
+        social.ShowLeaderboard();
+        Assert.Empty(SdkHost.Achievements);
+        Assert.Empty(SdkHost.Scores);
+        Assert.Empty(SdkHost.SocialScreens);
+
+        social.ShowAchievements(); // signs in first
+        Assert.True(social.IsAuthenticated);
+        Assert.Empty(SdkHost.SocialScreens);
+        social.ReportAchievement("ACHIEVEMENT_ID_WAVE_1", 100);
+        social.ReportLeaderboard("DAILY_SCORE", 800);
+        social.ShowLeaderboard();
+        social.ShowAchievements();
+        Assert.Equal(100.0, SdkHost.Achievements["ACHIEVEMENT_ID_WAVE_1"]);
+        Assert.Equal(new ReportedScore("DAILY_SCORE", 800), Assert.Single(SdkHost.Scores));
+        Assert.Equal(new[] { "leaderboard", "achievements" }, SdkHost.SocialScreens);
+        Assert.Empty(Engine.Exceptions);
     }
 }

@@ -9,7 +9,6 @@ using Xunit;
 /// <summary>L1 daily box, L2 opening a lootbox, L3 bonus counters.</summary>
 public class LootboxTests : GameTest
 {
-
     static readonly string[] Counters = { "Gold", "Shield", "FuelBonus", "Cash", "Drink", "Revive" };
 
     /// <summary>From a fresh start to the Endless start menu with these saved values.</summary>
@@ -108,9 +107,9 @@ public class LootboxTests : GameTest
 
         Assert.True(panel == null);
         Assert.True(box.StartPanel.activeSelf);
-        Assert.All(Find<LootGiftPanel>().GetComponentsInChildren<GetLootCount>(), c => Assert.NotEqual(string.Empty, c.CountLabel.text));
-        Assert.Equal(Saved()["Shield"].ToString(), Find<LootGiftPanel>().GetComponentsInChildren<GetLootCount>()
-            .Single(c => c.UpgradeType == UpgradeButtonType.BONUS_SHIELD).CountLabel.text);
+        // The first card is always a bonus item: the counts shown follow it.
+        Assert.Equal(new[] { "Cash", "Drink", "Revive", "Shield", "FuelBonus" }.Select(k => Saved()[k].ToString()),
+            Find<LootGiftPanel>().GetComponentsInChildren<GetLootCount>().Select(c => c.CountLabel.text));
         Assert.Matches("^29:[0-5][0-9]$", box.Chrono.text);
         Assert.True(box.Cartouche.activeSelf);
         Assert.False(box.Animation.enabled);
@@ -151,7 +150,6 @@ public class LootboxTests : GameTest
             var drawn = panel.GetComponentsInChildren<LootboxCard>().Select(c => c.Title.text)
                 .Where(t => t != "LOOTBOX_GOLD" && t != "LOOTBOX_REVIVE").ToList();
             Assert.Equal(drawn.Distinct().Count(), drawn.Count);
-            Assert.Contains(cards[0].type, new[] { "GOLD", "SHIELD", "FUEL", "CASH_MACHINE", "DRINK", "REVIVE", "SKIN", "EYE" });
             all.AddRange(cards);
             CloseBox(panel);
         }

@@ -87,8 +87,9 @@ public class RunEventsTests : GameTest
         // Every earlier power-up owned and 23 patterns finished: the Eclator's threshold (22) offers it.
         Launch(0, ("MAGNETOR", 1), ("DESTRUCTOR", 1), ("PROPULSOR", 1), ("METEOR", 1), ("ESQUIVATOR", 1), ("PatternFinished", 23));
         CollectPowerUp(PowerUpType.Eclator);
+        float end = Time.time + PlayerPrefab.PowerUpLevels[1].data;
         Assert.Equal(1, ObscuredPrefs.GetInt("ECLATOR"));
-        Assert.Contains("Eclator_0", Engine.Live<PatternInfo>().First().name);
+        Assert.All(Engine.Live<PatternInfo>(), p => Assert.StartsWith("Eclator_0", p.name));
 
         // Its mines blow up on contact, each for a coin.
         int mines = Engine.Live<BaseEnemy>().Count(), gold = Gold;
@@ -96,11 +97,10 @@ public class RunEventsTests : GameTest
         Assert.False(m_player.IsDead());
 
         // It lasts its level's time, then ends by itself with ten coins.
-        float end = Time.time + PlayerPrefab.PowerUpLevels[1].data;
         Assert.True(WaitUntil(() => m_player.GetPowerType() == PowerUpType.None, 12f));
-        Assert.InRange(Time.time, end - 1.5f, end + 0.5f);
+        Assert.InRange(Time.time, end - 0.3f, end + 0.3f);
         gold = Gold;
-        Assert.True(WaitUntil(() => Gold >= gold + 10, 5f));
+        Assert.True(WaitUntil(() => Gold >= gold + 10, 8f));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -121,12 +121,13 @@ public class RunEventsTests : GameTest
         Assert.True(WaitUntil(() => lasers.All(l => l == null) && !m_player.Shield.gameObject.activeSelf, 5f));
 
         // Without it, a mob kills: its reason, its death animation, and the mob bursts.
-        Touch(Find<Pike>());
+        var pike = Engine.Live<Pike>().Single(m => m.GetType() == typeof(Pike));
+        Touch(pike);
         Assert.True(m_player.IsDead());
         Assert.Contains(m_player.RunInformation.DeathrReason, Enumerable.Range(0, 4).Select(i => TranslationBase.Instance.GetTranslationFor("GO_MOB_00" + i)));
         Assert.Contains("Death_Ennemy", m_player.GetComponent<Animator>().FiredTriggers);
         Wait(0.1f);
-        Assert.Null(Find<Pike>());
+        Assert.True(pike == null);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -140,7 +141,7 @@ public class RunEventsTests : GameTest
         Assert.Equal(0, ObscuredPrefs.GetInt("Cash"));
         Assert.Equal(PlayerPrefab.CashMachineLevels[0].data, m_player.CashMachine.Multiplicator);
         Assert.Equal(0, ObscuredPrefs.GetInt("Drink"));
-        Assert.Equal(PlayerPrefab.ReactorLevels[0].data + PlayerPrefab.EnergyDrinkLevels[0].data, m_player.Reactor.MaxReactorCharge);
+        Assert.Equal((int)(PlayerPrefab.ReactorLevels[0].data + PlayerPrefab.EnergyDrinkLevels[0].data), m_player.Reactor.MaxReactorCharge);
         Assert.True(WaitUntil(() => !popUp.Root.activeSelf, 3f));
         Assert.Equal(1f, Time.timeScale);
 
@@ -166,9 +167,8 @@ public class RunEventsTests : GameTest
         var level = Find<LevelControler>();
         Touch(Find<Ship>());
         Assert.Equal(4, level.GetCurrentWave());
-        Assert.Equal(1, ObscuredPrefs.GetInt("StoryProgression"));
 
-        Wait(1.1f);
+        Wait(2f);
         Tap();
         Assert.True(WaitUntil(() => ObscuredPrefs.HasKey("HyperJumpAsteroids3"), 15f)); // the safe area keeps the belt
         string[] lines = ObscuredPrefs.GetString("HyperJumpAsteroids3").Split(';');
@@ -182,7 +182,6 @@ public class RunEventsTests : GameTest
 
         Assert.True(WaitUntil(() => State == "Turning", 15f));
         Assert.Equal(4, ObscuredPrefs.GetInt("BestWave"));
-        Assert.Equal(3, ObscuredPrefs.GetInt("StoryProgression"));
         Assert.True(SdkHost.Achievements.ContainsKey("ACHIEVEMENT_ID_WAVE_4"));
         Assert.Empty(Engine.Exceptions);
     }

@@ -131,14 +131,14 @@ public class SaveOptionsTests : GameTest
         ToEndless();
         Click("OptionButton");
         var button = Find<OptionDeleteSaveButton>();
-        Click("DeleteSaveButton");
+        Click("OptionDeleteSaveButton");
         Assert.True(button.Vitre.activeSelf && button.BrokenVitre.activeSelf);
-        Click("DeleteSaveButton");
+        Click("OptionDeleteSaveButton");
         Assert.False(button.Vitre.activeSelf || button.BrokenVitre.activeSelf);
         Assert.Equal(new[] { "Once", "Twice" }, SdkHost.Sounds.Select(s => s.Path).Where(p => p != null && p.Contains("Glass_Break")).Select(p => p.Split('_')[^2]));
         Assert.Null(Find<Popup>());
 
-        Click("DeleteSaveButton");
+        Click("OptionDeleteSaveButton");
         var popup = Find<Popup>();
         Assert.Equal("Delete your save? Every upgrade, coin and skin will be lost.", popup.MessageLabel.text);
         Click("CancelButton");
@@ -148,7 +148,7 @@ public class SaveOptionsTests : GameTest
 
         string printed = Printed(() =>
         {
-            Click("DeleteSaveButton");
+            Click("OptionDeleteSaveButton");
             Click("ValidateButton");
         });
         Assert.False(ObscuredPrefs.HasKey("Gold") || ObscuredPrefs.HasKey("BotCount"));

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -81,7 +80,8 @@ public class ServicesTests : GameTest
         SceneManager.LoadScene("RateUs", LoadSceneMode.Additive);
         Wait(1f);
         Click("RateAcceptButton");
-        Assert.Equal("market://details?id=" + Purchaser.s_starterPack.Substring(0, Purchaser.s_starterPack.LastIndexOf('.')), Assert.Single(Engine.OpenedUrls));
+        string package = Purchaser.s_starterPack.Substring(0, Purchaser.s_starterPack.LastIndexOf('.')); // the store products' prefix
+        Assert.Equal("market://details?id=" + package, Assert.Single(Engine.OpenedUrls));
         Assert.Equal(1, PlayerPrefs.GetInt("Rated", 0));
         Wait(0.5f);
         Assert.False(Loaded("RateUs"));
@@ -90,27 +90,28 @@ public class ServicesTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    const string Plugin = "com.pelnerix.android.plugin.LocalNotification";
+    static JavaCall[] Sent() => SdkHost.JavaCalls.Where(c => c.ClassName.EndsWith(".LocalNotification") && c.Method == "SetNotification").ToArray();
 
     [Fact]
     public void PausingSchedulesTheRemindersAndResumingCancelsThem()
     {
         DateTime box = DateTime.Now.AddMinutes(20);
-        ToLevel(1, () => ObscuredPrefs.SetString("lootDaily", box.ToString()));
+        ToLevel(1, () =>
+        {
+            ObscuredPrefs.SetString("lootDaily", box.ToString());
+            PlayerPrefs.SetInt("vibration.enabled", 0);
+        });
         SdkHost.JavaCalls.Clear();
 
         Engine.Pause(true);
-        var calls = SdkHost.JavaCalls.Where(c => c.ClassName == Plugin).ToList();
-        Assert.Equal(new[] { "CancelNotification 0" }, calls.Take(1).Select(c => c.Method + " " + c.Args[0]));
-        var sent = calls.Where(c => c.Method == "SetNotification").ToList();
-        Assert.Equal(2, sent.Count);
+        Assert.Equal(new[] { "CancelNotification(0)", "CancelNotification(0)", "SetNotification", "CancelNotification(1)", "SetNotification" },
+            SdkHost.JavaCalls.Select(c => c.Method == "SetNotification" ? c.Method : c.Method + "(" + c.Args[0] + ")"));
+        JavaCall[] sent = Sent();
         Assert.Equal(0, sent[0].Args[0]);
         Assert.InRange((long)sent[0].Args[1], 19 * 60 * 1000L, 20 * 60 * 1000L);
-        Assert.Equal("Your box is ready", sent[0].Args[2]);
-        Assert.Equal(1, sent[1].Args[0]);
-        Assert.Equal(2 * 24 * 3600 * 1000L, sent[1].Args[1]);
-        Assert.Equal("Your bot misses you", sent[1].Args[2]);
-        Assert.Equal("Space is waiting for your next jump.", sent[1].Args[3]);
+        Assert.Equal(new object[] { "Your box is ready", "Come back and open your free box!" }, sent[0].Args.Skip(2).Take(2));
+        Assert.Equal(new object[] { 1, 2 * 24 * 3600 * 1000L, "Your bot misses you", "Space is waiting for your next jump." }, sent[1].Args.Take(4));
+        Assert.Equal(new object[] { 1, 0, 1 }, sent[1].Args.Skip(5).Take(3));
         Wait(0.1f);
         Assert.Equal(2, PlayerPrefs.GetInt("notification.last.id"));
 
@@ -119,9 +120,57 @@ public class ServicesTests : GameTest
         Assert.Equal("CancelAll", Assert.Single(SdkHost.JavaCalls).Method);
         Assert.Equal(0, PlayerPrefs.GetInt("notification.last.id"));
 
+        // Not allowed: the old ones are still cancelled, and nothing is scheduled.
+        PlayerPrefs.SetInt("notification.enabled", 0);
+        Engine.Pause(true);
+        Assert.Empty(Sent());
+        Assert.Contains(SdkHost.JavaCalls, c => c.Method == "CancelNotification");
+        Engine.Pause(false);
+        PlayerPrefs.SetInt("notification.enabled", 1);
+        Wait(0.1f);
+
+        // With asteroids left in the belt, the two-day reminder may be one of the other two, with the count and the best wave.
+        LocalSaveData.instance.AsteroidRemainingCount = 7;
+        ObscuredPrefs.SetFloat("BestRun", 1500);
         SdkHost.JavaCalls.Clear();
         Engine.Quit();
-        Assert.Equal(2, SdkHost.JavaCalls.Count(c => c.Method == "SetNotification"));
+        Assert.Equal(2, Sent().Length);
+        Assert.Contains(((string)Sent()[1].Args[2], (string)Sent()[1].Args[3]), new[]
+        {
+            ("Your bot misses you", "Space is waiting for your next jump."),
+            ("Asteroids ahead", "7 asteroids are left in wave 3."),
+            ("The belt is waiting", "Break the last 7 asteroids of wave 3!"),
+        });
+
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheNotificationTestSceneAsksForTheMicrophoneAndPushesAndCancels()
+    {
+        Boot();
+        PlayerPrefs.SetInt("sound.enabled", 0);
+        // Opened on its own, as a build of that one scene would start.
+        SceneManager.LoadScene(Host.Scenes.NotificationTestScene.Name);
+        Wait(0.1f);
+        Assert.Equal(1, PlayerPrefs.GetInt("sound.enabled"));
+        var status = Find<PermissionGranterAndNotificationTest>().StatusText;
+
+        Click("GrantAudioPermission");
+        JavaCall ask = Assert.Single(SdkHost.JavaCalls);
+        Assert.EndsWith(".PermissionGranter", ask.ClassName);
+        Assert.Equal("grantPermission", ask.Method);
+        Assert.Equal(PermissionGranter.RecordAudio, ask.Args[4]);
+        // The plugin answers through a message to the named object, as UnitySendMessage does.
+        Messages.Send(GameObject.Find((string)ask.Args[2]), (string)ask.Args[3], "granted");
+        Assert.Equal("Permission granted !\ngranted", status.text);
+
+        Click("PushNotif");
+        Assert.Equal("Notif Pushed", status.text);
+        Assert.Equal(new object[] { 1, 1, 1 }, Assert.Single(Sent()).Args.Skip(5).Take(3));
+        Click("CancelNotif");
+        Assert.Equal("Cancel notif ", status.text);
+        Assert.Equal("CancelAll", SdkHost.JavaCalls.Last().Method);
         Assert.Empty(Engine.Exceptions);
     }
 }

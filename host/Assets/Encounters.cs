@@ -9,15 +9,15 @@ namespace Host.Assets
     /// <summary>
     /// What the bot meets on the way beyond planets and coins: the enemies of the PatternManager
     /// (Pike, moving mob, propulsor mob, laser pair) with a kill zone and a lootbox in the encounter
-    /// pattern of the last two waves; the Eclator and Invador power-ups with their mine patterns;
-    /// the meteor power-up's pattern with its timing meteor; the final boss in the MeteorPattern and
-    /// the credits in the CreditPattern.
+    /// pattern of the last two waves (the first ends with the ship, the second with the boss); the
+    /// Eclator and Invador power-ups with their mine patterns; the meteor power-up's pattern with its
+    /// timing meteor; the final boss in the MeteorPattern and the credits in the CreditPattern.
     /// </summary>
     public static class Encounters
     {
         /// <summary>EnemyList indices after the mine (0): MobModuleInfo.ID.</summary>
         public const int EnemyPike = 1, EnemyMover = 2, EnemyPropulsor = 3, EnemyLaser = 4;
-        /// <summary>The encounter pattern's difficulty: only the waves listed below use it.</summary>
+        /// <summary>The encounter pattern's difficulty: only the last two waves (Patterns.Waves) use it.</summary>
         public const int EncounterDifficulty = 3;
 
         /// <summary>The boss: life (MegaMeteor key default), life taken by a strike, fuel burnt a second.</summary>

@@ -181,7 +181,9 @@ namespace Host.Assets
 
         /// <summary>
         /// The tutorial's pattern (LevelControler.DebugInfo in the Tuto scene): the four tips on the way
-        /// (TutoCollider 0 jump, 1 fuel, 2 reactor, 3 death) between planets, and fuel to pick up.
+        /// (TutoCollider 0 jump, 1 fuel, 2 reactor, 3 death) between planets, and fuel to pick up. The bot's
+        /// input is locked between tips, so 0, 1 and 3 sit on the orbits of planets 1, 2 and 3, and 2 in the
+        /// jump from planet 2.
         /// </summary>
         public static PatternInfo Tutorial()
         {

@@ -21,6 +21,8 @@ namespace Host.Scenes
         public const float CameraSize = 15;
         /// <summary>Where the launch's cancel button is on the screen (pixels).</summary>
         public static readonly Rect CancelButtonArea = new Rect(60, 240, 240, 160);
+        /// <summary>Where the pause button sits on the screen (pixels, from the bottom left).</summary>
+        public static readonly Rect PauseButtonArea = new Rect(900, 1700, 160, 160);
         /// <summary>Dialogue lines per wave (DialogueRoot: keys W{wave}_DIAL_000..).</summary>
         public static readonly int[] DialogueCountPerWave = { 2, 2, 2, 2, 2, 2, 2, 2 };
         /// <summary>Languages offered in the options (ChangeLangBtn.Lang).</summary>
@@ -60,6 +62,7 @@ namespace Host.Scenes
             rig.PauseUI = PauseUI();
             rig.OptionUI = OptionUI();
             rig.DailyChallengePanel = DailyPanel();
+            DailyLeaderboards.Panel();
             rig.Dialogue = Dialogues();
             rig.ShopRoot = ShopCanvases.Shop();
             rig.SplashCanvas = StartMenu(rig);
@@ -286,7 +289,7 @@ namespace Host.Scenes
                 p.PopupPrefab = UIPrefabs.PopupPrefab();
             });
             Build.Child<Text>("PauseTitle (3)", pause.Panel.transform);
-            Button("PauseButton", go.transform, pause.Open);
+            Build.Hit(Button("PauseButton", go.transform, pause.Open), PauseButtonArea);
             Button("ResumeButton", pause.Panel.transform, pause.Close);
             Button("RestartButton", pause.Panel.transform, pause.Restart);
             return OnUILayer(pause);
@@ -431,6 +434,7 @@ namespace Host.Scenes
                     g.Stars.Add(Build.Child<Image>("Star" + i, go.transform).gameObject);
                 g.Card = Build.Child<LootboxCard>("Card", go.transform, true);
                 g.Calendar = rig.DailyChallengePanel.CalendarRoot.GetComponent<CalendarController>();
+                GameOverTexts.Preset(g);
             });
             view.Card.transform.SetParent(view.CardRoot.transform, false);
             ButtonOn(view.RestartBtn, view.Restart);

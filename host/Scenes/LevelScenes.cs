@@ -165,7 +165,7 @@ namespace Host.Scenes
             go.AddComponent<Canvas>();
             var canvas = Add<TutoCanvas>(go, t =>
             {
-                t.Group = Build.Child<CanvasGroup>("Group", go.transform);
+                t.Group = go.AddComponent<CanvasGroup>(); // Appears fades the canvas in, its click fades Group out: one group
                 t.Hand = Build.Obj("Hand", t.Group.transform);
                 t.Hand.AddComponent<Animator>();
                 t.HandVisual = Build.Obj("HandVisual", t.Hand.transform);

@@ -16,7 +16,7 @@ namespace Host.Scenes
         {
             options.FlagRoot.name = "Flags";
 
-            var deleteSave = Child<OptionDeleteSaveButton>("DeleteSaveButton", options.Panel.transform, d =>
+            var deleteSave = Child<OptionDeleteSaveButton>("OptionDeleteSaveButton", options.Panel.transform, d =>
             {
                 d.popupPrefab = UIPrefabs.PopupPrefab();
                 d.GlassBreak = Fx("GlassBreak");
