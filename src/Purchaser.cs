@@ -35,7 +35,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
     public static string s_turboLootboxpromo = "com.pelnerix.cosmobot.turbolootboxpromo";
     public static string s_skinAstrobotpromo = "com.pelnerix.cosmobot.astrobotpromo";
     public static string s_skinDevilbotpromo = "com.pelnerix.cosmobot.devilbotpromo";
-    public static string s_skinLicornobotpromo = "com.pelnerix.cosmobot.licornobot2promo";
+    public static string s_skinLicornobotpromo = s_skinLicornobot + "promo";
     public static string s_skinMegabotpromo = "com.pelnerix.cosmobot.megabotpromo";
     public static string s_skinMetalbotpromo = "com.pelnerix.cosmobot.metalbotpromo";
     public static string s_skinLapinobotpromo = "com.pelnerix.cosmobot.lapinobotpromo";
