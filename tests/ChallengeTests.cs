@@ -9,13 +9,7 @@ using Xunit;
 public class ChallengeTests : GameTest
 {
     /// <summary>From a fresh start to the Endless start menu with these saved values.</summary>
-    void ToEndlessWith(Action save)
-    {
-        Boot();
-        save();
-        PlayerPrefs.Save();
-        ToEndless();
-    }
+    void ToEndlessWith(Action save) => ToEndless(save);
 
     /// <summary>Challenges 3 (take off 5 times), 0 (land 20 times), 1 (collect 100 coins), with these counts.</summary>
     static void ActiveChallenges(int takeOffs, int landings = 0, int coins = 0)

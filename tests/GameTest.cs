@@ -64,12 +64,16 @@ public abstract class GameTest : IDisposable
         Engine.Run(0.1f);
     }
 
-    /// <summary>From a fresh start to the Endless level, as a returning player gets there.</summary>
-    protected void ToEndless(bool openShop = false)
+    /// <summary>
+    /// From a fresh start to the Endless level, as a returning player gets there after that many runs,
+    /// with the saved values that <paramref name="save"/> writes before the level reads them.
+    /// </summary>
+    protected void ToEndless(Action save = null, int bots = 1, bool openShop = false)
     {
         Boot();
         LevelControler.s_openShopOnLoad = openShop;
-        ObscuredPrefs.SetInt("BotCount", 1);
+        ObscuredPrefs.SetInt("BotCount", bots);
+        save?.Invoke();
         Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
         Wait(2.5f);
         Tap();

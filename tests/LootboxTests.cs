@@ -12,14 +12,11 @@ public class LootboxTests : GameTest
     static readonly string[] Counters = { "Gold", "Shield", "FuelBonus", "Cash", "Drink", "Revive" };
 
     /// <summary>From a fresh start to the Endless start menu with these saved values.</summary>
-    void ToEndlessWith(params (string key, int value)[] save)
+    void ToEndlessWith(params (string key, int value)[] save) => ToEndless(() =>
     {
-        Boot();
         foreach (var (key, value) in save)
             ObscuredPrefs.SetInt(key, value);
-        PlayerPrefs.Save();
-        ToEndless();
-    }
+    });
 
     static Dictionary<string, int> Saved() => Counters.ToDictionary(k => k, k => ObscuredPrefs.GetInt(k, 0));
 

@@ -10,17 +10,11 @@ using Xunit;
 /// <summary>G3 promotions, G4 ads, G6 analytics.</summary>
 public class PromoAdsTests : GameTest
 {
-    /// <summary>From a start on this save to the Endless start menu, after that many runs.</summary>
+    /// <summary>To the Endless start menu after that many runs, with these saves.</summary>
     void ToLevel(int botCount, Action save = null)
     {
-        Boot();
-        ObscuredPrefs.SetInt("BotCount", botCount);
-        save?.Invoke();
-        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
-        Wait(2.5f);
-        Tap();
-        Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
-        Wait(2f);
+        ToEndless(save, botCount);
+        Wait(1f);
     }
 
     static DateTime Saved(string key) => DateTime.Parse(PlayerPrefs.GetString(key, ""));

@@ -10,17 +10,11 @@ using Xunit;
 /// <summary>G1 Facebook share, G2 rate-us, G5 local notifications.</summary>
 public class ServicesTests : GameTest
 {
-    /// <summary>From a fresh start to the Endless start menu, after that many runs.</summary>
+    /// <summary>To the Endless start menu after that many runs, with these saves.</summary>
     void ToLevel(int botCount, Action save = null)
     {
-        Boot();
-        ObscuredPrefs.SetInt("BotCount", botCount);
-        save?.Invoke();
-        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
-        Wait(2.5f);
-        Tap();
-        Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
-        Wait(2f);
+        ToEndless(save, botCount);
+        Wait(1f);
     }
 
     [Fact]

@@ -12,17 +12,7 @@ using Xunit;
 public class ShopTests : GameTest
 {
     /// <summary>To the Endless start menu with these saves (set before the level reads them).</summary>
-    void ToMenu(Action saves = null, int bots = 1)
-    {
-        Boot();
-        saves?.Invoke();
-        ObscuredPrefs.SetInt("BotCount", bots);
-        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
-        Wait(2.5f);
-        Tap();
-        Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
-        Wait(1f);
-    }
+    void ToMenu(Action saves = null, int bots = 1) => ToEndless(saves, bots);
 
     static ShopRoot Shop => Find<CameraRoot>().ShopRoot;
     static SkinRecapView Recap => Find<CameraRoot>().Skins.RecapView;
