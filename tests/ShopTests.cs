@@ -218,7 +218,7 @@ public class ShopTests : GameTest
     // H4 -------------------------------------------------------------------------------------
 
     [Fact]
-    public void RestoreIsNotAskedOffApplePlatforms()
+    public void RestoreIsAskedOfTheStoreOnApplePlatformsOnly()
     {
         ToMenu();
         Assert.Empty(Engine.Live<RestorePurchase>(includeInactive: true));
@@ -229,12 +229,18 @@ public class ShopTests : GameTest
         {
             Purchaser.instance.CallRestorePurchases();
             Wait(0.2f);
+            Assert.Equal(string.Empty, LocalSaveData.instance.PurchaseString);
+            Engine.SetPlatform(RuntimePlatform.IPhonePlayer);
+            Purchaser.instance.CallRestorePurchases();
+            Assert.Equal("RESTORE_PURCHASE", LocalSaveData.instance.PurchaseString);
+            Wait(0.2f);
         }
         finally
         {
             Console.SetOut(console);
         }
         Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", log.ToString());
+        Assert.Contains("RestorePurchases continuing: True", log.ToString());
         Assert.False(Loaded("Purchassing"));
         Assert.Equal(string.Empty, LocalSaveData.instance.PurchaseString);
         Assert.Empty(SdkHost.Purchases);

@@ -17,19 +17,21 @@ namespace UnityEngine
     {
         static string s_DataPath;
         internal static SystemLanguage s_Language = SystemLanguage.English;
+        internal static RuntimePlatform s_Platform = RuntimePlatform.Android;
         internal static readonly List<string> s_OpenedUrls = new List<string>();
 
         internal static void Reset(string path)
         {
             s_DataPath = path;
             s_Language = SystemLanguage.English;
+            s_Platform = RuntimePlatform.Android;
             s_OpenedUrls.Clear();
         }
 
         public static string persistentDataPath => s_DataPath ??= Environment.GetEnvironmentVariable("GAME_DATA_DIR") is string env && env != ""
             ? env : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "game-data");
         public static string dataPath => Path.Combine(persistentDataPath, "Data");
-        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static RuntimePlatform platform => s_Platform;
         public static SystemLanguage systemLanguage => s_Language;
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;

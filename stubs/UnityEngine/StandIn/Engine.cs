@@ -98,6 +98,7 @@ namespace UnityStandIn
         public static IEnumerable<T> Live<T>(bool includeInactive = false) => Lifecycle.LiveObjects<T>(includeInactive);
 
         public static void SetSystemLanguage(SystemLanguage language) => Application.s_Language = language;
+        public static void SetPlatform(RuntimePlatform platform) => Application.s_Platform = platform;
         public static IReadOnlyList<string> OpenedUrls => Application.s_OpenedUrls;
     }
 }
