@@ -16,6 +16,7 @@ namespace Host
         public static int Main(string[] args)
         {
             SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("[scene] " + scene.name + " loaded (" + mode + ")");
+            Engine.ResourceLoaded += path => Console.WriteLine("[resource] " + path + " loaded");
             Game.Boot(null);
             string line;
             while ((line = Console.In.ReadLine()) != null)

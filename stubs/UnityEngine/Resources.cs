@@ -29,6 +29,7 @@ namespace UnityEngine
             var asset = Lifecycle.InAssetMode(build);
             if (asset != null && asset.m_Name == "") asset.m_Name = path.Substring(path.LastIndexOf('/') + 1);
             s_Cache[path] = asset;
+            UnityStandIn.Engine.RaiseResourceLoaded(path);
             return asset;
         }
 

@@ -11,6 +11,10 @@ namespace UnityStandIn
     {
         public const float FrameTime = 1f / 60f;
 
+        /// <summary>Raised when a Resources path is first loaded (its asset built) since the last Reset.</summary>
+        public static event Action<string> ResourceLoaded;
+        internal static void RaiseResourceLoaded(string path) => ResourceLoaded?.Invoke(path);
+
         /// <summary>Exceptions that game code threw since the last Reset (Unity logs them and plays on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
