@@ -8,7 +8,7 @@ namespace Host.Scenes
     /// <summary>
     /// The "RateUs" pop-up scene, loaded additively over the game: a screen canvas with the fader,
     /// the panel and its accept and refuse buttons, the pointing hand and the shurikens that
-    /// CosmoRateUsPopup animates. Nothing in the scripts loads it (GameOverView.RatePopup is empty);
+    /// the rate-us pop-up animates. Nothing in the scripts loads it (GameOverView.RatePopup is empty);
     /// the pop-up unloads it itself.
     /// </summary>
     public static class RateUsScene
