@@ -21,12 +21,6 @@ public class GameOverTests : GameTest
         return player;
     }
 
-    /// <summary>The contact the engine delivers when the bot touches a pickup.</summary>
-    static void Touch(Player player, Component pickup)
-    {
-        Messages.Send(player.gameObject, "OnTriggerEnter2D", pickup.GetComponent<Collider2D>());
-    }
-
     /// <summary>From a fresh start to the daily challenge level (start menu mode switch).</summary>
     void ToDaily()
     {

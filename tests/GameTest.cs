@@ -81,5 +81,28 @@ public abstract class GameTest : IDisposable
         Wait(1f);
     }
 
+    /// <summary>The contact the engine delivers when the bot touches a pickup.</summary>
+    protected static void Touch(Player player, Component pickup) =>
+        Messages.Send(player.gameObject, "OnTriggerEnter2D", pickup.GetComponent<Collider2D>());
+
+    /// <summary>The launch gauge as the pad's shader shows it.</summary>
+    protected static float PadGauge()
+    {
+        var block = new MaterialPropertyBlock();
+        Find<PadElements>().GaugesRenderers[0].GetPropertyBlock(block);
+        return block.GetFloat(Shader.PropertyToID("_Value"));
+    }
+
+    /// <summary>What the game prints while <paramref name="act"/> runs.</summary>
+    protected static string Printed(Action act)
+    {
+        var writer = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(writer);
+        try { act(); }
+        finally { Console.SetOut(console); }
+        return writer.ToString();
+    }
+
     protected static T Find<T>() where T : Component => Engine.Live<T>().FirstOrDefault();
 }

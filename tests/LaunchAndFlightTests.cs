@@ -16,33 +16,33 @@ using Xunit;
 public class LaunchAndFlightTests : GameTest
 {
     [Fact]
-    public void TheBotLaunchesFromThePadWithTheGauge()
+    public void TheBotLaunchesFromThePadWithThePadGauge()
     {
         ToPad(() => ObscuredPrefs.SetInt("StartJump", 1));
         var hud = Find<CameraRoot>().PlayerUI.GetComponent<CanvasGroup>();
 
         Tap(new Vector2(540, 1900)); // the screen's top edge
         Wait(1f);
-        Assert.Equal(0f, Gauge());
+        Assert.Equal(0f, PadGauge());
         Assert.Equal(0f, hud.alpha);
 
         Tap(); // opens the gauge and shows the run's HUD
         Wait(1f);
         Assert.Equal(1f, hud.alpha);
-        float a = Gauge(); Wait(0.1f);
-        Assert.NotEqual(a, Gauge());
+        float a = PadGauge(); Wait(0.1f);
+        Assert.NotEqual(a, PadGauge());
 
         var cancel = Host.Scenes.LevelComponentScene.CancelButtonArea;
         Tap(cancel.position + cancel.size / 2); // a tap on the cancel button launches nothing
         Assert.DoesNotContain(SdkHost.Sounds, s => s.Path == "event:/SD/Bot/SFX_Bot_LaunchBase_01");
         Click("CancelButton");
-        Assert.Equal(0f, Gauge());
+        Assert.Equal(0f, PadGauge());
         Wait(1f);
         Assert.Equal(0f, hud.alpha);
         Assert.True(OnPad);
 
         Tap();
-        Assert.True(WaitUntil(() => Gauge() > 0.97f, 3f));
+        Assert.True(WaitUntil(() => PadGauge() > 0.97f, 3f));
         Tap();
         Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/SD/Bot/SFX_Bot_LaunchBase_01");
         Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/SD/Bot/SFX_Bot_Perfect_01");
@@ -78,7 +78,7 @@ public class LaunchAndFlightTests : GameTest
             ObscuredPrefs.SetInt("Cash", 1);
         });
         Tap();
-        Assert.True(WaitUntil(() => Gauge() > 0.97f, 3f));
+        Assert.True(WaitUntil(() => PadGauge() > 0.97f, 3f));
         Tap();
         Assert.True(WaitUntil(() => Find<CameraRoot>().CurrentWorld.name.StartsWith("World02"), 5f));
         Wait(1f);
@@ -292,14 +292,8 @@ public class LaunchAndFlightTests : GameTest
 
     void ToPad(Action prefs = null)
     {
-        Boot();
-        ObscuredPrefs.SetInt("BotCount", 1);
-        prefs?.Invoke();
-        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
-        Wait(2.5f);
-        Tap();
-        Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
-        Wait(2f); // the bot comes out of the pad's door
+        ToEndless(prefs);
+        Wait(1f); // the bot comes out of the pad's door
     }
 
     Player P => Find<Player>();
@@ -324,8 +318,7 @@ public class LaunchAndFlightTests : GameTest
         .Where(p => !(p is JumperBumper) && p.transform.position.y > here.transform.position.y + 5)
         .OrderBy(p => p.transform.position.y).First();
 
-    /// <summary>The contact the engine delivers when the bot touches a pickup.</summary>
-    void Touch(Component pickup) => Messages.Send(P.gameObject, "OnTriggerEnter2D", pickup.GetComponent<Collider2D>());
+    void Touch(Component pickup) => Touch(P, pickup);
 
     /// <summary>Through the game-over report to its restart button.</summary>
     void RestartAfterDeath()
@@ -375,12 +368,4 @@ public class LaunchAndFlightTests : GameTest
     }
 
     static float Angle(Vector3 a, Vector3 b) => (float)(Math.Acos(Math.Clamp(Vector3.Dot(a.normalized, b.normalized), -1f, 1f)) * 180 / Math.PI);
-
-    /// <summary>The launch gauge as the pad's shader shows it.</summary>
-    float Gauge()
-    {
-        var block = new MaterialPropertyBlock();
-        Find<PadElements>().GaugesRenderers[0].GetPropertyBlock(block);
-        return block.GetFloat(Shader.PropertyToID("_Value"));
-    }
 }

@@ -209,21 +209,14 @@ public class MenuTests : GameTest
     public void TheToolsSortTheChallengesCaptureFramesLogTheDaySeedAndTheDebugItemsRemoveThemselves()
     {
         Boot();
-        var log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
-        try
+        string log = Printed(() =>
         {
             SceneManager.LoadScene(PrototypeScenes.Tools);
             Wait(0.2f);
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
+        });
         var seeded = new System.Random(DateTime.Today.DayOfYear);
         string numbers = string.Join(Environment.NewLine, Enumerable.Range(0, 10).Select(_ => seeded.Next(10000, 99999)));
-        Assert.Contains(numbers, log.ToString());
+        Assert.Contains(numbers, log);
         Assert.Null(GameObject.Find("GiveGoldButton"));
         Assert.Null(GameObject.Find("DeleteSaveButton"));
         Assert.Null(GameObject.Find("FpsCounter"));

@@ -20,15 +20,12 @@ public class RunEventsTests : GameTest
     /// <summary>A fresh start with these saved values, then one tap on the pad launches the bot.</summary>
     Player Launch(int wave, params (string key, int value)[] save)
     {
-        Boot();
-        ObscuredPrefs.SetInt("BotCount", 1);
-        foreach (var (key, value) in save)
-            ObscuredPrefs.SetInt(key, value);
-        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
-        Wait(2.5f);
-        Tap();
-        Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
-        Wait(3f);
+        ToEndless(() =>
+        {
+            foreach (var (key, value) in save)
+                ObscuredPrefs.SetInt(key, value);
+        });
+        Wait(2f);
         Find<LevelControler>().GoToSpecificWorld = wave;
         Tap();
         return m_player = Find<Player>();
@@ -38,7 +35,7 @@ public class RunEventsTests : GameTest
 
     bool Landed() => WaitUntil(() => State == "Turning", 10f);
 
-    void Touch(Component thing) => Messages.Send(m_player.gameObject, "OnTriggerEnter2D", thing.GetComponent<Collider2D>());
+    void Touch(Component thing) => Touch(m_player, thing);
 
     PlayerUIRoot Hud => Find<CameraRoot>().PlayerUI;
 

@@ -12,17 +12,6 @@ public class SaveOptionsTests : GameTest
 {
     const string SplashMusic = "event:/MUSIC/MUS_SplashScreen_01", RunMusic = "event:/MUSIC/MUS_Cosmobot_01";
 
-    /// <summary>What the game prints while <paramref name="act"/> runs.</summary>
-    static string Printed(Action act)
-    {
-        var writer = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(writer);
-        try { act(); }
-        finally { Console.SetOut(console); }
-        return writer.ToString();
-    }
-
     void SaveInts(params (string key, int value)[] values)
     {
         foreach (var (key, value) in values)

@@ -222,10 +222,7 @@ public class ShopTests : GameTest
     {
         ToMenu();
         Assert.Empty(Engine.Live<RestorePurchase>(includeInactive: true));
-        var log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
+        string log = Printed(() =>
         {
             Purchaser.instance.CallRestorePurchases();
             Wait(0.2f);
@@ -234,13 +231,9 @@ public class ShopTests : GameTest
             Purchaser.instance.CallRestorePurchases();
             Assert.Equal("RESTORE_PURCHASE", LocalSaveData.instance.PurchaseString);
             Wait(0.2f);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", log.ToString());
-        Assert.Contains("RestorePurchases continuing: True", log.ToString());
+        });
+        Assert.Contains("RestorePurchases FAIL. Not supported on this platform. Current = Android", log);
+        Assert.Contains("RestorePurchases continuing: True", log);
         Assert.False(Loaded("Purchassing"));
         Assert.Equal(string.Empty, LocalSaveData.instance.PurchaseString);
         Assert.Empty(SdkHost.Purchases);

@@ -162,23 +162,10 @@ public class StoryTests : GameTest
     /// <summary>A start with the start-jump upgrade, launched at the top of the gauge: the bot lands in wave 1.</summary>
     void LaunchIntoWaveOne()
     {
-        Boot();
-        ObscuredPrefs.SetInt("BotCount", 1);
-        ObscuredPrefs.SetInt("StartJump", 2);
-        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
-        Wait(2.5f);
+        ToEndless(() => ObscuredPrefs.SetInt("StartJump", 2));
+        Wait(1f);
         Tap();
-        Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
-        Wait(2f);
+        Assert.True(WaitUntil(() => PadGauge() > 0.97f, 3f));
         Tap();
-        Assert.True(WaitUntil(() => Gauge() > 0.97f, 3f));
-        Tap();
-    }
-
-    float Gauge()
-    {
-        var block = new MaterialPropertyBlock();
-        Find<PadElements>().GaugesRenderers[0].GetPropertyBlock(block);
-        return block.GetFloat(Shader.PropertyToID("_Value"));
     }
 }
