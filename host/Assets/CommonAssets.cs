@@ -33,15 +33,8 @@ namespace Host.Assets
             loading.Datas = new List<LoadingData>();
             foreach (string tip in LoadingTips)
                 loading.Datas.Add(new LoadingData { Illu = Build.Blank, Description = tip });
-            SetLayer(loading.transform, layer);
+            LevelAssets.SetLayer(loading.gameObject, layer);
             Build.Hit(loading.Illu, new Rect(0, 0, Screen.width, Screen.height));
-        }
-
-        static void SetLayer(Transform transform, int layer)
-        {
-            transform.gameObject.layer = layer;
-            for (int i = 0; i < transform.childCount; i++)
-                SetLayer(transform.GetChild(i), layer);
         }
     }
 }
