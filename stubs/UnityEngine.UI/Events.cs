@@ -1,6 +1,7 @@
 // Stands in for UnityEngine.Events: UnityEventBase, UnityEvent, UnityEvent<T0>, UnityAction, UnityAction<T0>.
-// Events hold runtime listeners and call them in order on Invoke; Instantiate copies the listeners
-// through StandInCopyFrom, rebinding those whose target is a copied UnityEngine.Object.
+// Events hold runtime listeners and call them in order on Invoke, logging what one throws and going on;
+// Instantiate copies the listeners through StandInCopyFrom, rebinding those whose target is a copied
+// UnityEngine.Object.
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +19,8 @@ namespace UnityEngine.Events
         protected void RemoveCall(Delegate call) => m_Listeners.RemoveAll(d => d.Equals(call));
         // A snapshot, so listeners may add or remove listeners while the event runs.
         protected Delegate[] Calls() => m_Listeners.ToArray();
+        // As Unity: a listener's exception is logged and the next listeners still run.
+        protected static void Call(Action call) { try { call(); } catch (Exception e) { Debug.LogException(e); } }
 
         public void RemoveAllListeners() => m_Listeners.Clear();
 
@@ -39,7 +42,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => AddCall(call);
         public void RemoveListener(UnityAction call) => RemoveCall(call);
-        public void Invoke() { foreach (Delegate call in Calls()) ((UnityAction)call)(); }
+        public void Invoke() { foreach (Delegate call in Calls()) Call(() => ((UnityAction)call)()); }
     }
 
     [Serializable]
@@ -47,6 +50,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
         public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
-        public void Invoke(T0 arg0) { foreach (Delegate call in Calls()) ((UnityAction<T0>)call)(arg0); }
+        public void Invoke(T0 arg0) { foreach (Delegate call in Calls()) Call(() => ((UnityAction<T0>)call)(arg0)); }
     }
 }
