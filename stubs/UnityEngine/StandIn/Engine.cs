@@ -84,9 +84,7 @@ namespace UnityStandIn
         public static void Pause(bool paused)
         {
             foreach (var mb in Lifecycle.s_Behaviours.ToArray())
-                if (!mb.m_Destroyed && mb.m_Awoken)
-                    foreach (var m in Messages.Find(mb.GetType(), "OnApplicationPause"))
-                        if (m.GetParameters().Length == 1) Messages.Invoke(mb, m, new object[] { paused });
+                if (!mb.m_Destroyed && mb.m_Awoken) Lifecycle.SendPause(mb, paused);
         }
 
         // As the player quits: OnApplicationQuit to every behaviour that has woken, then every scene object is destroyed.

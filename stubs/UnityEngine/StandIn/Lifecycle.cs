@@ -99,7 +99,8 @@ namespace UnityStandIn
 
         static void AwakeAndEnable(MonoBehaviour mb)
         {
-            if (!mb.m_Awoken)
+            bool waking = !mb.m_Awoken;
+            if (waking)
             {
                 mb.m_Awoken = true;
                 Messages.Call(mb, "Awake");
@@ -109,6 +110,14 @@ namespace UnityStandIn
                 mb.m_EnableSent = true;
                 Messages.Call(mb, "OnEnable");
             }
+            // As Unity: each behaviour, once awake, hears OnApplicationPause(false), the app running.
+            if (waking && Object.IsLive(mb)) SendPause(mb, false);
+        }
+
+        internal static void SendPause(MonoBehaviour mb, bool paused)
+        {
+            foreach (var m in Messages.Find(mb.GetType(), "OnApplicationPause"))
+                if (m.GetParameters().Length == 1) Messages.Invoke(mb, m, new object[] { paused });
         }
 
         static void ActivateObject(GameObject go)
