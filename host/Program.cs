@@ -8,7 +8,8 @@ namespace Host
 {
     /// <summary>
     /// The start: boots the game as the engine would, then reads one touch-screen action a line from
-    /// standard input: `wait SECONDS`, `tap` or `tap X Y` (screen pixels), `click NAME`, `quit`.
+    /// standard input: `wait SECONDS`, `tap` or `tap X Y` (screen pixels), `click NAME` or `click NAME N`
+    /// (the N-th object of that name), `pause` and `resume` (the app to the background and back), `quit`.
     /// End of input quits.
     /// </summary>
     public static class Program
@@ -48,9 +49,17 @@ namespace Host
                     return true;
                 case "click":
                     string name = line.Substring(words[0].Length).Trim();
-                    if (!UIHost.Click(name))
-                        Console.WriteLine("[host] no button to press: " + name);
+                    int n = 0;
+                    if (words.Length > 2 && int.TryParse(words[words.Length - 1], out n) && n > 0)
+                        name = name.Substring(0, name.Length - words[words.Length - 1].Length).Trim();
+                    if (!(n > 0 ? UIHost.Click(name, n) : UIHost.Click(name)))
+                        Console.WriteLine("[host] no button to press: " + name + (n > 0 ? " " + n : ""));
                     Engine.Run(0.1f);
+                    return true;
+                case "pause":
+                case "resume":
+                    Engine.Pause(words[0].ToLowerInvariant() == "pause");
+                    Engine.Step(); // as Unity, one more frame after the message
                     return true;
                 case "quit":
                     return false;

@@ -1,6 +1,6 @@
 // The stand-in's own UI hooks for the host and tests (no Unity counterpart): which UI objects count
 // as under the pointer (hit areas, read by EventSystem.RaycastAll), pressing a Button by object
-// name, and clearing all UI state between runs.
+// name (and, among several of one name, by rank), and clearing all UI state between runs.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -34,6 +34,16 @@ namespace UnityStandIn
                 if (live[i] is Button button && button != null && button.gameObject.name == objectName
                     && button.StandInGroupsAllow(false) && button.StandInPress())
                     return true;
+            return false;
+        }
+
+        // Presses the Button on the n-th (from 1, in the order they were made) active object of that name,
+        // as Click does; for the copies of one template, which all bear one name.
+        public static bool Click(string objectName, int n)
+        {
+            foreach (Button button in Lifecycle.LiveObjects<Button>(false))
+                if (button.gameObject.name == objectName && --n == 0)
+                    return button.StandInGroupsAllow(false) && button.StandInPress();
             return false;
         }
 
