@@ -369,7 +369,7 @@ public class ChallengeUIRoot : MonoBehaviour
         TweenScale.AddTween(challengeCard.gameObject, Vector3.zero, Vector3.one, 0.2f);
 
         yield return new WaitForSecondsRealtime(0.3f);
-        OnChallengeChange(m_player);
+        OnChallengeChange?.Invoke(m_player);
     }
 
     void Update()

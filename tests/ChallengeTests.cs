@@ -130,10 +130,7 @@ public class ChallengeTests : GameTest
         string id = SavedChallenges.Split(';')[2].Trim('[', ']').Split(',')[0];
         Assert.Equal("CHALLENGE_" + int.Parse(id).ToString("D3"), Cards(panel)[2].Description.text);
         Assert.InRange((DateTime.Parse(ObscuredPrefs.GetString("NextReject")) - DateTime.Now).TotalHours, 23.9, 24);
-        // ChallengeUIRoot.OnChallengeChange is called at the end and assigned nowhere.
-        var error = Assert.Single(Engine.Exceptions);
-        Assert.IsType<NullReferenceException>(error);
-        Assert.Contains("ChallengeUIRoot.RejectChallenge", error.StackTrace);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
