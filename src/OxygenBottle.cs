@@ -11,6 +11,7 @@ public class OxygenBottle : MonoBehaviour
 
     private float m_currentFill = 3.0f;
     private FMOD.Studio.EventInstance m_warningSound;
+    private bool m_lowOxygen;
 
     public void Initialise()
     {
@@ -23,11 +24,12 @@ public class OxygenBottle : MonoBehaviour
             return true;
 
         bool fill = m_currentFill < 1.5f;
-        if (fill && !Visual.activeSelf)
+        if (fill && !m_lowOxygen)
         {
             m_warningSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_Death_Warning_01");
             m_warningSound.start();
         }
+        m_lowOxygen = fill;
         Visual.SetActive(fill && hasReactor);
 
         m_currentFill -= Time.deltaTime;
