@@ -1,7 +1,7 @@
 /*
  * A collectible coin that pays gold to a colliding player once Initialise has given it its own and
- * its pattern's ids. It passes power-up contact on only while idle, and it reports its attraction
- * to the run's statistics.
+ * its pattern's ids, as the base collects it (not while it still flies out). It passes power-up
+ * contact on only while idle, and it reports its attraction to the run's statistics.
  */
 using UnityEngine;
 
@@ -33,7 +33,8 @@ public class Coin : CollectibleFollower
     {
         base.OnCollid(player);
 
-        player.OnCollectGold(m_gainMultiplicator, IsPerfect);
+        if (m_state != FollowerState.Repulsed)
+            player.OnCollectGold(m_gainMultiplicator, IsPerfect);
     }
 
     public override void OnPowerUpCollid(BasePowerUP powerup)

@@ -209,16 +209,16 @@ public class LaunchAndFlightTests : GameTest
         Touch(Engine.Live<Coin>().OrderBy(c => c.transform.position.y).Last());
         Assert.Equal("2", Money); // coin value 1 in wave 0, times 2 with the cash machine
 
-        int coins = 0;
+        int coins = 0, money = 0;
         while (!SdkHost.Sounds.Any(s => s.Path == "event:/SD/Bot/SFX_Bot_Perfect_01"))
         {
             coins = Engine.Live<Coin>().Count();
+            money = int.Parse(Money);
             JumpTo(NextAbove(Here));
         }
         // The magnet drew the line in, in order: the last coin gave the perfect feedback and its five coins.
         Assert.True(WaitUntil(() => Engine.Live<Coin>().Count() <= coins - 6, 3f));
-        Assert.True(int.Parse(Money) >= 2 + 2 * (6 + 5));
-        Assert.Equal(0, int.Parse(Money) % 2);
+        Assert.Equal(money + 2 * (6 + 5), int.Parse(Money)); // each pays once, also the five that burst out of the bot
         Assert.Empty(Engine.Exceptions);
     }
 
