@@ -37,7 +37,8 @@ public class PromoAdsTests : GameTest
         Assert.NotNull(popup);
         Assert.Equal("Starter pack", popup.Title.text);
         Assert.Equal("No more ads, two bots and coins.", popup.Desc.text);
-        Assert.Equal("$1.99", popup.NewPrice.text);
+        Assert.Equal("1,99 €", popup.NewPrice.text);
+        Assert.Equal("5.9700003 €", popup.OldPrice.text); // the three parts' float sum, as .NET prints it
         var button = Find<CosmoPromoViewButton>();
         Assert.Matches(new Regex(@"^47:5\d <size=40>\d\d</size>$"), button.promoChrono.text);
         Assert.False(PromoManager.instance.ClicLocker.activeSelf);
@@ -80,8 +81,8 @@ public class PromoAdsTests : GameTest
         Near(DateTime.Now.AddHours(24), Saved("NextPromotionDate"));
         var popup = Find<CosmoPromoPopup>();
         Assert.Equal("No more ads", popup.Title.text);
-        Assert.Equal("$1.99", popup.OldPrice.text);
-        Assert.Equal("$1.99", popup.NewPrice.text);
+        Assert.Equal("1,99 €", popup.OldPrice.text);
+        Assert.Equal("1,99 €", popup.NewPrice.text);
         Assert.Matches(new Regex(@"^23:5\d <size=40>\d\d</size>$"), Find<CosmoPromoViewButton>().promoChrono.text);
 
         SdkHost.StorePays = true;

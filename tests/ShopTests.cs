@@ -151,7 +151,7 @@ public class ShopTests : GameTest
         shop.ClicOnProduct(Purchaser.s_adCleaner);
         Wait(0.1f);
         Assert.Equal("RM_AD_CLEANER_title", shop.PurchaseRoot.TitleItem.text);
-        Assert.Equal("$1.99", shop.BuyButton.Label.text);
+        Assert.Equal("1,99 €", shop.BuyButton.Label.text);
 
         Assert.True(UIHost.Click("BuyButton"));
         Engine.Step();
@@ -161,7 +161,7 @@ public class ShopTests : GameTest
         Assert.False(Loaded("Purchassing"));
         Assert.Equal(new PurchaseAttempt(Purchaser.s_adCleaner, false), SdkHost.Purchases.Single());
         Assert.False(PurchaseSaver.HasAdCleaner());
-        Assert.Equal("$1.99", shop.BuyButton.Label.text);
+        Assert.Equal("1,99 €", shop.BuyButton.Label.text);
 
         SdkHost.StorePays = true;
         Click("BuyButton");
@@ -204,7 +204,7 @@ public class ShopTests : GameTest
         Assert.Equal(2, ObscuredPrefs.GetInt("SkinID"));
 
         Press(SkinCell(5));
-        Assert.Equal("$1.99", Recap.PriceLabel.text);
+        Assert.Equal("1,99 €", Recap.PriceLabel.text);
         Click("SkinBuyButton");
         Wait(0.2f);
         Assert.Equal(new[] { Purchaser.s_skinAstrobot, Purchaser.s_skinLicornobot + "promo" }, SdkHost.Purchases.Select(p => p.ProductId));
@@ -263,7 +263,7 @@ public class ShopTests : GameTest
         Assert.Equal("Found in boxes", Recap.PriceLabel.text);
         Assert.False(UIHost.Click("SkinBuyButton"));
         Press(SkinCell(3));
-        Assert.Equal("$1.99", Recap.PriceLabel.text);
+        Assert.Equal("1,99 €", Recap.PriceLabel.text);
 
         Press(SkinCell(0));
         Assert.Equal("皮肤000", Recap.BotName.text);

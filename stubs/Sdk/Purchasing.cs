@@ -156,7 +156,8 @@ namespace UnityEngine.Purchasing
 
     public abstract class UnityPurchasing
     {
-        /// <summary>Every product of the local store has this price (no store catalogue exists here).</summary>
+        /// <summary>Every product of the local store has this price (no store catalogue exists here); its
+        /// string is written as a euro store writes it, with a decimal comma ("1,99 €"), the form the game reads.</summary>
         internal const decimal LocalPrice = 1.99m;
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
@@ -164,7 +165,7 @@ namespace UnityEngine.Purchasing
             var products = new List<Product>();
             foreach (var d in builder.m_Products)
             {
-                var metadata = new ProductMetadata(LocalPrice, "$" + LocalPrice.ToString("0.00", CultureInfo.InvariantCulture));
+                var metadata = new ProductMetadata(LocalPrice, LocalPrice.ToString("0.00", CultureInfo.InvariantCulture).Replace('.', ',') + " €");
                 products.Add(new Product(d, metadata, true));
             }
             Debug.Log($"[IAP] Initialize: {products.Count} products");
