@@ -166,11 +166,14 @@ public class LaunchAndFlightTests : GameTest
         Assert.True(WaitUntil(() => Orbiting, 2f));
 
         Settle();
+        int Warnings() => SdkHost.Sounds.Count(s => s.Path == "event:/SD/Bot/SFX_Bot_Death_Warning_01" && s.Action == "Start");
+        int warnings = Warnings();
         JumpAt(Here.transform.position + Outward(Here) * 100);
         Wait(0.3f);
         Tap(); // no charge left
         Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/SD/Shop/SFX_Shop_Item_NoMoney_01");
         Assert.True(WaitUntil(() => Find<GameOverView>() != null, 8f));
+        Assert.Equal(warnings + 1, Warnings()); // one oxygen warning, not one a frame
         Assert.Contains(Find<GameOverView>().DeathReason.text, new[] { "Out of air, far from any planet.", "Lost in space.", "The oxygen ran out.", "Too far to breathe." });
         Assert.Empty(Engine.Exceptions);
     }
@@ -206,16 +209,16 @@ public class LaunchAndFlightTests : GameTest
         Touch(Engine.Live<Coin>().OrderBy(c => c.transform.position.y).Last());
         Assert.Equal("2", Money); // coin value 1 in wave 0, times 2 with the cash machine
 
-        int coins = 0;
+        int coins = 0, money = 0;
         while (!SdkHost.Sounds.Any(s => s.Path == "event:/SD/Bot/SFX_Bot_Perfect_01"))
         {
             coins = Engine.Live<Coin>().Count();
+            money = int.Parse(Money);
             JumpTo(NextAbove(Here));
         }
         // The magnet drew the line in, in order: the last coin gave the perfect feedback and its five coins.
         Assert.True(WaitUntil(() => Engine.Live<Coin>().Count() <= coins - 6, 3f));
-        Assert.True(int.Parse(Money) >= 2 + 2 * (6 + 5));
-        Assert.Equal(0, int.Parse(Money) % 2);
+        Assert.Equal(money + 2 * (6 + 5), int.Parse(Money)); // each pays once, also the five that burst out of the bot
         Assert.Empty(Engine.Exceptions);
     }
 
