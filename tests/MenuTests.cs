@@ -24,9 +24,9 @@ public class MenuTests : GameTest
         Wait(1f); // the bot out of the pad's door
         Assert.True(menu.JumpText == null);
         Assert.True(menu.ShopButton.transform.parent.gameObject.activeSelf);
-        Assert.False(menu.ChallengeButton.Root.activeSelf);
-        Assert.False(menu.DailyBtn.Root.activeSelf);
-        Assert.False(menu.DailyBox.Root.activeSelf);
+        Assert.False(UIHost.Click("ChallengeButton"));
+        Assert.False(UIHost.Click("DailyChallengeButton"));
+        Assert.False(UIHost.Click("Visual")); // the daily box
         Assert.False(menu.GiftPanel.gameObject.activeSelf);
         Assert.Null(GameObject.Find("FBButton"));
         Assert.False(SdkHost.BannerShowing);

@@ -205,7 +205,8 @@ namespace Host.Scenes
 
         /// <summary>
         /// The start menu shown on the pad: gold, shop, daily box, gifts, challenges, skins, daily
-        /// challenge, options; it fades out when the jump starts.
+        /// challenge, options; it fades out when the jump starts. The gated buttons are their own
+        /// Root, so the gates hide what the player presses.
         /// </summary>
         static SplashCanvas StartMenu(CameraRoot rig)
         {
@@ -219,9 +220,13 @@ namespace Host.Scenes
                 s.GoldView = Build.Child<GoldUIView>("GoldView", start, true);
                 s.ShopButton = shopButton;
                 s.DailyBox = DailyBox(start, shopButton);
-                s.ChallengeButton = Build.Child<ChallengeOpenButton>("ChallengeButton", start, true);
+                s.ChallengeButton = Child<ChallengeOpenButton>("ChallengeButton", start, c => c.Root = c.gameObject, true);
                 s.GiftPanel = GiftPanel(start);
-                s.DailyBtn = Child<DailyChallengeUIBtn>("DailyChallengeButton", start, d => d.popupPrefab = UIPrefabs.PopupPrefab(), true);
+                s.DailyBtn = Child<DailyChallengeUIBtn>("DailyChallengeButton", start, d =>
+                {
+                    d.Root = d.gameObject;
+                    d.popupPrefab = UIPrefabs.PopupPrefab();
+                }, true);
                 s.ChallengePanelPrefab = UIPrefabs.ChallengePanel();
             });
             splash.ChallengeButton.Parent = splash;
@@ -257,6 +262,7 @@ namespace Host.Scenes
         {
             var box = Child<LootboxDailyRoot>("DailyBox", parent, d =>
             {
+                d.Root = d.gameObject;
                 d.LootPanelPrefab = UIPrefabs.LootboxPanelPrefab();
                 d.popupPrefab = UIPrefabs.PopupPrefab();
                 d.ShopButton = shopButton;
