@@ -61,13 +61,15 @@ public class MenuTests : GameTest
     {
         Boot();
         ObscuredPrefs.SetInt("ReactorLevel", 3);
+        ObscuredPrefs.SetInt("StoryProgression", 3);
+        ObscuredPrefs.SetInt("BestWave", 2);
         ToEndless();
         var rig = Find<CameraRoot>();
         var level = Find<LevelControler>();
         var portal = rig.CurrentWorld.DailyButton;
         Assert.Equal(4, Gauges());
 
-        portal.OnClic(); // the portal in the world, as its touch would
+        Click("DailyChallengeButton"); // the start menu's, which opens the portal in the world
         Wait(1f);
         Assert.Equal(LevelState.DailyChallenge, level.State);
         Assert.Equal(LevelState.DailyChallenge, LocalSaveData.instance.GameMode);
@@ -79,7 +81,7 @@ public class MenuTests : GameTest
         Assert.True(rig.PlayerUI.DailyCollectibleRoot.gameObject.activeSelf);
         Assert.False(rig.PlayerUI.FuelCollectRoot.gameObject.activeSelf);
 
-        portal.OnClic();
+        Click("Portal"); // its touch closes it
         Wait(1.5f);
         Assert.Equal(LevelState.Endless, level.State);
         Assert.Equal(LevelState.Endless, LocalSaveData.instance.GameMode);

@@ -49,11 +49,15 @@ namespace Host.Assets
             });
         }
 
-        /// <summary>The daily-challenge portal of the hub (DailyChallengeActiveButton).</summary>
+        /// <summary>
+        /// The daily-challenge portal of the hub (DailyChallengeActiveButton). Open in daily mode
+        /// only; a touch on it closes it, back to the endless mode.
+        /// </summary>
         static DailyChallengeActiveButton Portal(Transform world)
         {
             return Child<DailyChallengeActiveButton>("DailyButton", world, p =>
             {
+                p.portalGo = Button("Portal", p, p.OnClic).gameObject;
                 p.portalAnimationCurve = Linear01();
                 p.portalAnimationDuration = 0.5f;
                 p.portalScale = Vector3.one;
