@@ -1,9 +1,9 @@
 /*
  * Drives the start-screen canvas. Initialise wires the gold, shop, daily box, gift, skin and
- * challenge views to the player, and daily-challenge mode hides the shop and daily box and skips
- * the challenge panel. Later calls fade the whole canvas in or out through its CanvasGroup. They
- * switch interactable and blocksRaycasts together with the alpha tween, so a hidden screen cannot
- * take clicks.
+ * challenge views to the player, and daily-challenge mode hides the shop, daily box and challenge
+ * button and skips the challenge panel. Later calls fade the whole canvas in or out through its
+ * CanvasGroup. They switch interactable and blocksRaycasts together with the alpha tween, so a
+ * hidden screen cannot take clicks.
  */
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -48,6 +48,7 @@ public class SplashCanvas : MonoBehaviour
         {
             ShopButton.gameObject.SetActive(false);
             DailyBox.gameObject.SetActive(false);
+            ChallengeButton.gameObject.SetActive(false);
         }
         else 
         {
@@ -58,8 +59,7 @@ public class SplashCanvas : MonoBehaviour
             DailyBox.OnOpenLootbox = RefreshAfterLoot;
             GiftPanel.RefreshLootCount(player);
 
-            // The challenge panel exists only outside daily-challenge mode, so OpenChallenge
-            // depends on Initialise having run in another mode.
+            // The challenge panel exists only outside daily-challenge mode, where its button shows.
             m_challengePanel = Instantiate(ChallengePanelPrefab);
             m_challengePanel.Initialise(m_player);
 

@@ -95,6 +95,7 @@ public class MenuTests : GameTest
         Wait(1f);
         Assert.Equal(LevelState.DailyChallenge, LocalSaveData.instance.GameMode);
         Assert.Equal(2, Gauges());
+        Assert.False(UIHost.Click("ChallengeButton")); // no challenge panel in daily mode
         Click("SwitchModeButton");
         Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "Endless" && Find<Player>() != null, 5f));
         Wait(1f);
