@@ -99,6 +99,8 @@ public class SaveOptionsTests : GameTest
         Assert.Equal(0f, Time.timeScale);
         Wait(0.3f);
         Assert.Equal(Vector3.one, options.Panel.transform.localScale);
+        Tap(); // on the fader behind the panel: the run does not start
+        Assert.False(Find<CameraRoot>().IsGameStarted());
         Click("OptionCloseButton");
         Wait(0.2f);
         Assert.Equal(0f, Time.timeScale);

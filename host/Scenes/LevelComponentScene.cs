@@ -301,11 +301,15 @@ namespace Host.Scenes
             return OnUILayer(pause);
         }
 
-        /// <summary>The options: version, language flags, and the debug items hidden on Awake.</summary>
+        /// <summary>
+        /// The options: version, language flags, and the debug items hidden on Awake; the Fader
+        /// behind the panel covers the screen, so a tap while they are open stays on the UI.
+        /// </summary>
         static OptionUICanvas OptionUI()
         {
             GameObject go = NewCanvas("OptionUI");
             var options = Add<OptionUICanvas>(go, o => o.Panel = Build.Obj("Panel", go.transform));
+            Build.Hit(Build.Add<Image>(options.Fader.gameObject), new Rect(0, 0, Screen.width, Screen.height));
             foreach (string lang in Languages)
             {
                 var flag = Build.Child<ChangeLangBtn>("Flag" + lang, options.FlagRoot.transform, true);
