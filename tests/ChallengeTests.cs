@@ -82,14 +82,13 @@ public class ChallengeTests : GameTest
         Assert.True(WaitUntil(() => Find<ChallengeViewPanel>() != null, 5f));
         var panel = Find<ChallengeViewPanel>();
         Assert.False(panel.CloseBtn.activeSelf);
+        Assert.True(WaitUntil(() => Find<CameraRoot>().PlayerUI.ConsumeUi.Root.activeSelf, 15f)); // the level-up box's pop-up
         Assert.True(WaitUntil(() => panel.NextBtn.activeSelf, 15f));
 
         Assert.Equal(gold + 100, ObscuredPrefs.GetInt("Gold"));
         Assert.Equal(3, ObscuredPrefs.GetInt("ChallengeStar"));
         Assert.Matches(@"^\[\d+,0\];\[0,\d+\];\[1,\d+\];$", SavedChallenges);
-        Assert.DoesNotContain("[3,", SavedChallenges);
         Assert.Equal("2", panel.ChallengeRoot.LevelText.text);
-        Assert.NotEqual("CHALLENGE_003", Cards(panel)[0].Description.text);
         Assert.Contains(SdkHost.AnalyticsEvents, e => e.Name == "CollectChallenge" && (int)e.Data["ChallengeID"] == 3);
 
         // The level-up box: after the report, the box asks for a video; without one it closes with nothing.

@@ -175,7 +175,9 @@ namespace Host.Scenes
                 ui.DailyCollectibleRoot = Build.Child<DailyCollectibleRoot>("DailyCollectibleRoot", go.transform, true);
                 ui.MeterRoot = Child<MeterCounterUI>("MeterRoot", go.transform, m =>
                     m.ProgressionRoot = Build.Child<ProgressionUIRoot>("ProgressionRoot", m.transform, true), true);
-                ui.ConsumeUi = ConsumeUI(go.transform);
+                // On its own canvas: the level-up box of the game over report shows it too,
+                // when LevelControler has hidden the HUD.
+                ui.ConsumeUi = OnUILayer(ConsumeUI(NewCanvas("ConsumeCanvas").transform));
             });
             hud.FuelCollectRoot.BG.sizeDelta = new Vector2(40, 400);
             hud.WarningRoot.AddComponent<CanvasGroup>();
