@@ -144,7 +144,7 @@ public class ShopTests : GameTest
     [Fact]
     public void AStoreItemShowsItsPriceAndIsGrantedOnlyWhenPaid()
     {
-        ToMenu(() => ObscuredPrefs.SetInt("TankerLevel", 1));
+        ToMenu(() => ObscuredPrefs.SetInt("TankerLevel", 1), bots: 2); // in the starter pack's promotion
         OpenShop();
         ShopRoot shop = Shop;
         // The offers' tab ("Button (3)") is hidden at start: the shop's own way to an offer.
@@ -186,6 +186,13 @@ public class ShopTests : GameTest
         Click("BuyButton");
         Wait(0.2f);
         Assert.Equal(5, SdkHost.Purchases.Count);
+
+        // Owned, the starter pack leaves an empty cell in its place the next time the shop opens.
+        Click("CloseBtn");
+        Wait(1f);
+        OpenShop();
+        Assert.False(GameObject.Find("Offer_STARTER_PACK"));
+        Assert.True(GameObject.Find("EmptyButton"));
         Assert.Empty(Engine.Exceptions);
     }
 

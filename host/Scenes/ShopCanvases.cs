@@ -79,6 +79,8 @@ namespace Host.Scenes
                 var offer = Upgrade<ShopUpgradeButtonReal>("Offer_" + type, offers, UpgradeButtonType.REACTOR);
                 offer.RealType = type;
                 offer.ItemPackage = product;
+                if (type == UpgradeButtonRealCurrencyType.STARTER_PACK)
+                    StarterPack(offer, offers);
             }
             Tab(shop.TabRoot.transform, "Button (" + Pages.Length + ")", "SHOP_OFFERS", offers);
 
@@ -101,6 +103,20 @@ namespace Host.Scenes
             ButtonOn(upgrade.gameObject, upgrade.OnClic);
             Build.Add<Image>(upgrade.gameObject);
             return upgrade;
+        }
+
+        /// <summary>
+        /// The starter-pack offer shows while its promotion runs and it is not owned; otherwise an
+        /// empty cell stands in its place (ShopUpgradeStarterPack.Start, when the shop first shows).
+        /// </summary>
+        static void StarterPack(ShopUpgradeButtonReal offer, ShopPanel page)
+        {
+            Add<ShopUpgradeStarterPack>(offer.gameObject, s =>
+            {
+                s.StarterPackItem = offer;
+                s.Button = offer.gameObject;
+                s.EmptyButton = Build.Obj("EmptyButton", page.transform, true);
+            });
         }
 
         static ShopTabButton Tab(Transform tabRoot, string name, string title, ShopPanel panel)
