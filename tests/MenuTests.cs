@@ -24,9 +24,9 @@ public class MenuTests : GameTest
         Wait(1f); // the bot out of the pad's door
         Assert.True(menu.JumpText == null);
         Assert.True(menu.ShopButton.transform.parent.gameObject.activeSelf);
-        Assert.False(menu.ChallengeButton.Root.activeSelf);
-        Assert.False(menu.DailyBtn.Root.activeSelf);
-        Assert.False(menu.DailyBox.Root.activeSelf);
+        Assert.False(UIHost.Click("ChallengeButton"));
+        Assert.False(UIHost.Click("DailyChallengeButton"));
+        Assert.False(UIHost.Click("Visual")); // the daily box
         Assert.False(menu.GiftPanel.gameObject.activeSelf);
         Assert.Null(GameObject.Find("FBButton"));
         Assert.False(SdkHost.BannerShowing);
@@ -61,13 +61,15 @@ public class MenuTests : GameTest
     {
         Boot();
         ObscuredPrefs.SetInt("ReactorLevel", 3);
+        ObscuredPrefs.SetInt("StoryProgression", 3);
+        ObscuredPrefs.SetInt("BestWave", 2);
         ToEndless();
         var rig = Find<CameraRoot>();
         var level = Find<LevelControler>();
         var portal = rig.CurrentWorld.DailyButton;
         Assert.Equal(4, Gauges());
 
-        portal.OnClic(); // the portal in the world, as its touch would
+        Click("DailyChallengeButton"); // the start menu's, which opens the portal in the world
         Wait(1f);
         Assert.Equal(LevelState.DailyChallenge, level.State);
         Assert.Equal(LevelState.DailyChallenge, LocalSaveData.instance.GameMode);
@@ -79,7 +81,7 @@ public class MenuTests : GameTest
         Assert.True(rig.PlayerUI.DailyCollectibleRoot.gameObject.activeSelf);
         Assert.False(rig.PlayerUI.FuelCollectRoot.gameObject.activeSelf);
 
-        portal.OnClic();
+        Click("Portal"); // its touch closes it
         Wait(1.5f);
         Assert.Equal(LevelState.Endless, level.State);
         Assert.Equal(LevelState.Endless, LocalSaveData.instance.GameMode);
@@ -93,6 +95,7 @@ public class MenuTests : GameTest
         Wait(1f);
         Assert.Equal(LevelState.DailyChallenge, LocalSaveData.instance.GameMode);
         Assert.Equal(2, Gauges());
+        Assert.False(UIHost.Click("ChallengeButton")); // no challenge panel in daily mode
         Click("SwitchModeButton");
         Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "Endless" && Find<Player>() != null, 5f));
         Wait(1f);

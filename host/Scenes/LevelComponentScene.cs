@@ -175,7 +175,9 @@ namespace Host.Scenes
                 ui.DailyCollectibleRoot = Build.Child<DailyCollectibleRoot>("DailyCollectibleRoot", go.transform, true);
                 ui.MeterRoot = Child<MeterCounterUI>("MeterRoot", go.transform, m =>
                     m.ProgressionRoot = Build.Child<ProgressionUIRoot>("ProgressionRoot", m.transform, true), true);
-                ui.ConsumeUi = ConsumeUI(go.transform);
+                // On its own canvas: the level-up box of the game over report shows it too,
+                // when LevelControler has hidden the HUD.
+                ui.ConsumeUi = OnUILayer(ConsumeUI(NewCanvas("ConsumeCanvas").transform));
             });
             hud.FuelCollectRoot.BG.sizeDelta = new Vector2(40, 400);
             hud.WarningRoot.AddComponent<CanvasGroup>();
@@ -205,7 +207,8 @@ namespace Host.Scenes
 
         /// <summary>
         /// The start menu shown on the pad: gold, shop, daily box, gifts, challenges, skins, daily
-        /// challenge, options; it fades out when the jump starts.
+        /// challenge, options; it fades out when the jump starts. The gated buttons are their own
+        /// Root, so the gates hide what the player presses.
         /// </summary>
         static SplashCanvas StartMenu(CameraRoot rig)
         {
@@ -219,9 +222,13 @@ namespace Host.Scenes
                 s.GoldView = Build.Child<GoldUIView>("GoldView", start, true);
                 s.ShopButton = shopButton;
                 s.DailyBox = DailyBox(start, shopButton);
-                s.ChallengeButton = Build.Child<ChallengeOpenButton>("ChallengeButton", start, true);
+                s.ChallengeButton = Child<ChallengeOpenButton>("ChallengeButton", start, c => c.Root = c.gameObject, true);
                 s.GiftPanel = GiftPanel(start);
-                s.DailyBtn = Child<DailyChallengeUIBtn>("DailyChallengeButton", start, d => d.popupPrefab = UIPrefabs.PopupPrefab(), true);
+                s.DailyBtn = Child<DailyChallengeUIBtn>("DailyChallengeButton", start, d =>
+                {
+                    d.Root = d.gameObject;
+                    d.popupPrefab = UIPrefabs.PopupPrefab();
+                }, true);
                 s.ChallengePanelPrefab = UIPrefabs.ChallengePanel();
             });
             splash.ChallengeButton.Parent = splash;
@@ -257,6 +264,7 @@ namespace Host.Scenes
         {
             var box = Child<LootboxDailyRoot>("DailyBox", parent, d =>
             {
+                d.Root = d.gameObject;
                 d.LootPanelPrefab = UIPrefabs.LootboxPanelPrefab();
                 d.popupPrefab = UIPrefabs.PopupPrefab();
                 d.ShopButton = shopButton;
@@ -295,11 +303,15 @@ namespace Host.Scenes
             return OnUILayer(pause);
         }
 
-        /// <summary>The options: version, language flags, and the debug items hidden on Awake.</summary>
+        /// <summary>
+        /// The options: version, language flags, and the debug items hidden on Awake; the Fader
+        /// behind the panel covers the screen, so a tap while they are open stays on the UI.
+        /// </summary>
         static OptionUICanvas OptionUI()
         {
             GameObject go = NewCanvas("OptionUI");
             var options = Add<OptionUICanvas>(go, o => o.Panel = Build.Obj("Panel", go.transform));
+            Build.Hit(Build.Add<Image>(options.Fader.gameObject), new Rect(0, 0, Screen.width, Screen.height));
             foreach (string lang in Languages)
             {
                 var flag = Build.Child<ChangeLangBtn>("Flag" + lang, options.FlagRoot.transform, true);
