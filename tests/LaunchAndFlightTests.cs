@@ -9,9 +9,9 @@ using Xunit;
 
 /// <summary>
 /// The run, part 1 (R1-R8): from the pad up through the first patterns of the Endless level. The
-/// bot is flown as a player would, tapping when it faces where it should go; bricks of the level
-/// that the random patterns may not bring (bumpers, a recharger, a lone planet) are laid in its way,
-/// and pickups already on its way are touched as the physics would report it.
+/// bot is flown as a player would, tapping when it faces where it should go; a lone planet, which
+/// the patterns do not bring, is laid in its way, and pickups already on its way are touched as the
+/// physics would report it.
 /// </summary>
 public class LaunchAndFlightTests : GameTest
 {
@@ -96,7 +96,7 @@ public class LaunchAndFlightTests : GameTest
     }
 
     [Fact]
-    public void TheBotOrbitsJumpsIsBumpedAndThrownOffABurstingPlanet()
+    public void TheBotOrbitsJumpsRidesTheBumpersThroughARechargerAndIsThrownOffABurstingPlanet()
     {
         ToPad();
         Launch();
@@ -107,20 +107,26 @@ public class LaunchAndFlightTests : GameTest
         Assert.NotEqual(was, P.transform.position);
         Assert.InRange(Dist(a), 4.8f, 5.2f); // turning around it
 
-        Planet b = NextAbove(a);
-        JumperBumper manual = PlaceBumper(Host.Assets.Bumpers.Manual, a, b);
+        // Up to the pattern with a way by the bumpers, beside its bursting planet.
+        JumperBumper manual;
+        while ((manual = Engine.Live<JumperBumper>().FirstOrDefault(b => !b.AutoJump && Dist(b) < 30)) == null)
+            JumpTo(NextAbove(Here));
+        JumperBumper auto = Engine.Live<JumperBumper>().Where(b => b.AutoJump).OrderBy(Dist).First();
+        RectTransform charge = Find<CameraRoot>().PlayerUI.ReactorRoot.GetComponentInChildren<ReactorGauge>().GetComponent<RectTransform>();
+        float full = charge.sizeDelta.y;
         JumpAt(manual.transform.position);
+        Assert.True(WaitUntil(() => Dist(manual) < 5f, 1f));
+        Tap(); // close to it, a dash: the reactor's one charge
         Assert.True(WaitUntil(() => Dist(manual) < 0.1f, 3f));
         Wait(1f);
         Assert.True(Dist(manual) < 0.1f); // a manual bumper holds the bot until a tap
+        Assert.Equal(20f, Camera.main.orthographicSize); // the camera zone crossed on the way zooms out
+        Assert.True(charge.sizeDelta.y < full);
         Tap();
-        Assert.True(WaitUntil(() => Orbiting && Here == b, 5f));
-
-        Planet c = NextAbove(b);
-        JumperBumper auto = PlaceBumper(Host.Assets.Bumpers.Auto, b, c);
-        JumpAt(auto.transform.position);
-        Assert.True(WaitUntil(() => Orbiting && Here == c, 5f)); // pushed on at once
+        Assert.True(WaitUntil(() => Orbiting && !(Here is JumperBumper) && Here.transform.position.y > auto.transform.position.y, 5f)); // thrown on by the automatic one
         Assert.Equal(2, SdkHost.Sounds.Count(s => s.Path == "event:/SD/Bot/SFX_Bot_Canon_Shot_01"));
+        Wait(0.1f);
+        Assert.Equal(full, charge.sizeDelta.y); // the recharger on the way
 
         while (Here.PlanetStyle != PlanetType.Bursting)
             JumpTo(NextAbove(Here));
@@ -239,10 +245,6 @@ public class LaunchAndFlightTests : GameTest
         Tap(); // dash
         Assert.True(WaitUntil(() => Orbiting, 2f));
         Assert.True(charge.GetComponent<RectTransform>().sizeDelta.y < full);
-        var prefab = Find<LevelControler>().Patterns.CollectibleList[Host.Assets.Patterns.ReactorRefill];
-        UnityEngine.Object.Instantiate(prefab, P.transform.position, Quaternion.identity);
-        Wait(0.1f);
-        Assert.Equal(full, charge.GetComponent<RectTransform>().sizeDelta.y);
 
         ToEndless();
         Click("SwitchModeButton");
@@ -353,18 +355,6 @@ public class LaunchAndFlightTests : GameTest
     {
         JumpAt(planet.transform.position);
         Assert.True(WaitUntil(() => Orbiting && Here == planet, 6f));
-    }
-
-    /// <summary>A bumper brick of the level, off the way from one planet to the next and turned to the next.</summary>
-    JumperBumper PlaceBumper(int brick, Planet from, Planet to)
-    {
-        Vector3 way = (to.transform.position - from.transform.position).normalized;
-        Vector3 spot = new[] { 40f, -40f }
-            .Select(deg => from.transform.position + Quaternion.Euler(0, 0, deg) * way * 17)
-            .OrderBy(p => Engine.Live<Planet>().Min(q => (q.transform.position - p).magnitude)).Last();
-        Vector3 up = to.transform.position - spot;
-        var prefab = (JumperBumper)Find<LevelControler>().Patterns.PlanetList[brick];
-        return UnityEngine.Object.Instantiate(prefab, spot, Quaternion.Euler(0, 0, Mathf.Atan2(-up.x, up.y) * Mathf.Rad2Deg));
     }
 
     static float Angle(Vector3 a, Vector3 b) => (float)(Math.Acos(Math.Clamp(Vector3.Dot(a.normalized, b.normalized), -1f, 1f)) * 180 / Math.PI);

@@ -12,6 +12,8 @@ namespace Host.Assets
         public const int Auto = 3, Manual = 4;
         /// <summary>The push: as strong as the bot's own jump (Player.force_jump).</summary>
         public const float JumpForce = 50;
+        /// <summary>Its weight as a reactor target in a pattern (PlanetInfo.DistanceModifier; a planet's is 100): the reactor makes for a planet first, unless the bumper is half as far.</summary>
+        public const float DistanceModifier = 50;
 
         public static JumperBumper Create(bool autoJump)
         {

@@ -92,6 +92,7 @@ namespace Host.Assets
             public (float x, float y)[] Coins;
             public (int id, float x, float y)[] Items;
             public (int id, float x, float y)[] Mobs;
+            public Action<PatternInfo> Extra;
         }
 
         static readonly Layout[] Layouts =
@@ -102,10 +103,18 @@ namespace Host.Assets
             new Layout { Name = "Easy_1", Difficulty = 0, Length = 60,
                 Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetSmall, 6f, 30f), (PlanetNormal, -2f, 50f) },
                 Coins = new[] { (1f, 16f), (5f, 24f) } },
+            // Beside the bursting planet, a way up by the bumpers: the manual one holds the bot until a tap,
+            // the automatic one throws it on through a recharger; the camera looks further up meanwhile.
             new Layout { Name = "Medium_0", Difficulty = 1, Length = 65,
-                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetBursting, -6f, 32f), (PlanetNormal, 3f, 55f) },
+                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetBursting, -6f, 32f), (PlanetNormal, 3f, 55f), (Bumpers.Manual, 10f, 30f), (Bumpers.Auto, 10f, 42f) },
                 Coins = new[] { (-1f, 16f), (-5f, 26f) },
-                Mobs = new[] { (EnemyMine, 4f, 40f) } },
+                Items = new[] { (ReactorRefill, 7f, 47.5f) },
+                Mobs = new[] { (EnemyMine, 4f, 40f) },
+                Extra = p =>
+                {
+                    Aim(p, Bumpers.Auto, new Vector3(3, 55, 0));
+                    CameraZone(p, new Vector3(10, 36, 0), new Vector2(6, 26), new Vector3(0, 10, 0), 20);
+                } },
             new Layout { Name = "Hard_0", Difficulty = 2, Length = 70,
                 Planets = new[] { (PlanetSmall, 0f, 10f), (PlanetBursting, 6f, 35f), (PlanetSmall, -4f, 60f) },
                 Coins = new[] { (1f, 18f), (5f, 28f) },
@@ -187,19 +196,19 @@ namespace Host.Assets
         /// </summary>
         public static PatternInfo Tutorial()
         {
-            PatternInfo pattern = Pattern(new Layout
+            return Pattern(new Layout
             {
                 Name = "Tuto", Length = 120,
                 Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetNormal, 0f, 40f), (PlanetNormal, -6f, 70f), (PlanetNormal, 4f, 105f) },
                 Items = new[] { (FuelBarrel, 0f, 25f), (FuelBarrel, 0f, 28f), (FuelBarrel, 0f, 31f) },
-            }, p =>
-            {
-                TutoTrigger(p, 0, new Vector3(0, 16, 0));
-                TutoTrigger(p, 1, new Vector3(0, 46, 0));
-                TutoTrigger(p, 2, new Vector3(-4, 60, 0));
-                TutoTrigger(p, 3, new Vector3(-6, 76, 0));
+                Extra = p =>
+                {
+                    TutoTrigger(p, 0, new Vector3(0, 16, 0));
+                    TutoTrigger(p, 1, new Vector3(0, 46, 0));
+                    TutoTrigger(p, 2, new Vector3(-4, 60, 0));
+                    TutoTrigger(p, 3, new Vector3(-6, 76, 0));
+                },
             });
-            return pattern;
         }
 
         /// <summary>The tutorial's pattern while a power-up runs (LevelControler.DebugInfo_powerUp).</summary>
@@ -215,16 +224,46 @@ namespace Host.Assets
 
         static void TutoTrigger(PatternInfo pattern, int id, Vector3 position)
         {
-            GameObject go = Build.Obj("TutoCollider" + id, pattern);
+            Build.Add<TutoCollider>(Zone(pattern, "TutoCollider" + id, position, new Vector2(40, 2))).ID = id;
+        }
+
+        /// <summary>A camera zone (CameraTrigger): a bot that enters it is followed from <paramref name="offset"/> away, zoomed to <paramref name="zoom"/>.</summary>
+        static void CameraZone(PatternInfo pattern, Vector3 position, Vector2 size, Vector3 offset, float zoom)
+        {
+            Add<CameraTrigger>(Zone(pattern, "CameraTrigger", position, size), c =>
+            {
+                c.TriggerType = CameraTriggerType.Player;
+                c.Offset = offset;
+                c.UseZoom = true;
+                c.CameraZoom = zoom;
+            });
+        }
+
+        /// <summary>Turns the pattern's bricks of that id (bumpers) to push the bot towards a point.</summary>
+        static void Aim(PatternInfo pattern, int id, Vector3 towards)
+        {
+            foreach (PlanetInfo info in pattern.PlanetRoot.GetComponentsInChildren<PlanetInfo>())
+            {
+                if (info.ID != id)
+                    continue;
+                Vector3 way = towards - info.transform.localPosition;
+                info.transform.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(-way.x, way.y) * Mathf.Rad2Deg);
+            }
+        }
+
+        /// <summary>A trigger box on the pattern, crossed by the bot.</summary>
+        static GameObject Zone(PatternInfo pattern, string name, Vector3 position, Vector2 size)
+        {
+            GameObject go = Build.Obj(name, pattern);
             go.transform.localPosition = position;
             var box = go.AddComponent<BoxCollider2D>();
             box.isTrigger = true;
-            box.size = new Vector2(40, 2);
-            Build.Add<TutoCollider>(go).ID = id;
+            box.size = size;
+            return go;
         }
 
         /// <summary>One pattern prefab from its layout; the level reads the roots and replaces the markers.</summary>
-        static PatternInfo Pattern(Layout layout, Action<PatternInfo> extra = null)
+        static PatternInfo Pattern(Layout layout)
         {
             return Build.Prefab<PatternInfo>(layout.Name, pattern =>
             {
@@ -246,6 +285,11 @@ namespace Host.Assets
                     info.ID = id;
                     info.transform.localPosition = new Vector3(x, y, 0);
                     info.CameraZoom = 15;
+                    if (id == Bumpers.Auto || id == Bumpers.Manual)
+                    {
+                        info.SetCameraTargetable = false; // a bumper leaves the camera on the bot
+                        info.DistanceModifier = Bumpers.DistanceModifier;
+                    }
                 }
 
                 if (layout.Coins != null)
@@ -281,7 +325,7 @@ namespace Host.Assets
                     mob.transform.localPosition = new Vector3(x, y, 0);
                 }
 
-                extra?.Invoke(pattern);
+                layout.Extra?.Invoke(pattern);
             });
         }
 
