@@ -52,7 +52,7 @@ public class StoryTests : GameTest
     }
 
     [Fact]
-    public void EachTipShowsAtItsColliderAndATapOutsideUiClosesItUntilTheBotRunsOutOfOxygen()
+    public void EachTipShowsAtItsColliderATapOutsideUiClosesItAndTheTapsTakeTheBotToTheShipThenIntoTheBelt()
     {
         ToTutorial();
         var tips = Find<TutoCanvas>();
@@ -86,32 +86,19 @@ public class StoryTests : GameTest
             }
         }
 
-        // The last tip emptied the bottle: the bot dies, the first death's report says to upgrade.
-        Assert.True(WaitUntil(() => Find<GameOverView>() != null, 5f));
-        Assert.Equal(1, ObscuredPrefs.GetInt("BotCount"));
-        Wait(1f);
-        Assert.Equal(TranslationBase.Instance.GetTranslationFor("TUTO_UPGRADE"), Find<GameOverView>().DeathReason.text);
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void TheShipTakesTheStoryToOneAndTheDeathInTheBeltToTwo()
-    {
-        ToTutorial();
-        var tips = Find<TutoCanvas>();
+        // The last tip emptied the bottle in flight, and its tap dashed the bot to the ship.
         var player = Find<Player>();
-        Tap();
-        Assert.True(WaitUntil(() => player.transform.position.y > 200f, 5f));
-        Wait(1f);
-        // The bot reaches the ship: the contact as the engine delivers it.
-        Messages.Send(player.gameObject, "OnTriggerEnter2D", Find<Ship>().GetComponent<CircleCollider2D>());
+        Assert.True(WaitUntil(() => tips.Tips.text == "TUTO_ASTEROID", 5f));
         Assert.Equal(1, ObscuredPrefs.GetInt("StoryProgression"));
-        Assert.Equal("TUTO_ASTEROID", tips.Tips.text);
+        Assert.True(player.IsAlive());
         Wait(1.5f);
         Tap(); // closes the tip and hyper-jumps into the belt, with too little fuel to cross it
         Assert.True(WaitUntil(() => tips.Tips.text == "TUTO_FIN_ASTEROID", 15f));
         Assert.True(WaitUntil(() => ObscuredPrefs.GetInt("StoryProgression") == 2, 1f));
         Assert.True(player.IsDead());
+        Assert.Equal(1, ObscuredPrefs.GetInt("BotCount")); // the first death's report says to upgrade
+        Wait(1f);
+        Assert.Equal(TranslationBase.Instance.GetTranslationFor("TUTO_UPGRADE"), Find<GameOverView>().DeathReason.text);
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -93,6 +93,8 @@ namespace Host.Assets
             public (int id, float x, float y)[] Items;
             public (int id, float x, float y)[] Mobs;
             public Action<PatternInfo> Extra;
+            /// <summary>No EndPatterTrigger: crossing its end calls for no next pattern.</summary>
+            public bool Last;
         }
 
         static readonly Layout[] Layouts =
@@ -189,24 +191,26 @@ namespace Host.Assets
         }
 
         /// <summary>
-        /// The tutorial's pattern (LevelControler.DebugInfo in the Tuto scene): the four tips on the way
-        /// (TutoCollider 0 jump, 1 fuel, 2 reactor, 3 death) between planets, and fuel to pick up. The bot's
-        /// input is locked between tips, so 0, 1 and 3 sit on the orbits of planets 1, 2 and 3, and 2 in the
-        /// jump from planet 2.
+        /// The tutorial's pattern (LevelControler.DebugInfo in the Tuto scene), before the ship that the level
+        /// places after it. The bot's input is locked except while a tip shows, so the tap that closes a tip is
+        /// the bot's one move: 0 (jump) and 1 (fuel) sit on the orbits of planets 1 and 2, with fuel between;
+        /// 2 (reactor) stops the jump from planet 2, and its dash goes to planet 3, which bursts after half a
+        /// turn and throws the bot on through a recharger; 3 (death) empties the bottle in that flight, beside
+        /// the ship, and its dash lands the bot on the ship.
         /// </summary>
         public static PatternInfo Tutorial()
         {
             return Pattern(new Layout
             {
-                Name = "Tuto", Length = 120,
-                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetNormal, 0f, 40f), (PlanetNormal, -6f, 70f), (PlanetNormal, 4f, 105f) },
-                Items = new[] { (FuelBarrel, 0f, 25f), (FuelBarrel, 0f, 28f), (FuelBarrel, 0f, 31f) },
+                Name = "Tuto", Length = 80, Last = true, // LandOnShip keeps the last pattern only: the ship's
+                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetNormal, 0f, 40f), (PlanetBursting, -6f, 70f) },
+                Items = new[] { (FuelBarrel, 0f, 25f), (FuelBarrel, 0f, 28f), (FuelBarrel, 0f, 31f), (ReactorRefill, -13f, 83f) },
                 Extra = p =>
                 {
                     TutoTrigger(p, 0, new Vector3(0, 16, 0));
                     TutoTrigger(p, 1, new Vector3(0, 46, 0));
                     TutoTrigger(p, 2, new Vector3(-4, 60, 0));
-                    TutoTrigger(p, 3, new Vector3(-6, 76, 0));
+                    TutoTrigger(p, 3, new Vector3(-20, 108, 0));
                 },
             });
         }
@@ -273,10 +277,13 @@ namespace Host.Assets
                 pattern.Flippable = true;
 
                 pattern.EndTarget.localPosition = new Vector3(0, layout.Length, 0);
-                var end = pattern.EndTarget.gameObject.AddComponent<BoxCollider2D>();
-                end.isTrigger = true;
-                end.size = new Vector2(80, 2);
-                Build.Add<EndPatterTrigger>(pattern.EndTarget.gameObject);
+                if (!layout.Last)
+                {
+                    var end = pattern.EndTarget.gameObject.AddComponent<BoxCollider2D>();
+                    end.isTrigger = true;
+                    end.size = new Vector2(80, 2);
+                    Build.Add<EndPatterTrigger>(pattern.EndTarget.gameObject);
+                }
 
                 int n = 0;
                 foreach (var (id, x, y) in layout.Planets ?? new (int, float, float)[0])
