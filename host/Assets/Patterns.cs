@@ -92,6 +92,9 @@ namespace Host.Assets
             public (float x, float y)[] Coins;
             public (int id, float x, float y)[] Items;
             public (int id, float x, float y)[] Mobs;
+            public Action<PatternInfo> Extra;
+            /// <summary>No EndPatterTrigger: crossing its end calls for no next pattern.</summary>
+            public bool Last;
         }
 
         static readonly Layout[] Layouts =
@@ -102,10 +105,18 @@ namespace Host.Assets
             new Layout { Name = "Easy_1", Difficulty = 0, Length = 60,
                 Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetSmall, 6f, 30f), (PlanetNormal, -2f, 50f) },
                 Coins = new[] { (1f, 16f), (5f, 24f) } },
+            // Beside the bursting planet, a way up by the bumpers: the manual one holds the bot until a tap,
+            // the automatic one throws it on through a recharger; the camera looks further up meanwhile.
             new Layout { Name = "Medium_0", Difficulty = 1, Length = 65,
-                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetBursting, -6f, 32f), (PlanetNormal, 3f, 55f) },
+                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetBursting, -6f, 32f), (PlanetNormal, 3f, 55f), (Bumpers.Manual, 10f, 30f), (Bumpers.Auto, 10f, 42f) },
                 Coins = new[] { (-1f, 16f), (-5f, 26f) },
-                Mobs = new[] { (EnemyMine, 4f, 40f) } },
+                Items = new[] { (ReactorRefill, 7f, 47.5f) },
+                Mobs = new[] { (EnemyMine, 4f, 40f) },
+                Extra = p =>
+                {
+                    Aim(p, Bumpers.Auto, new Vector3(3, 55, 0));
+                    CameraZone(p, new Vector3(10, 36, 0), new Vector2(6, 26), new Vector3(0, 10, 0), 20);
+                } },
             new Layout { Name = "Hard_0", Difficulty = 2, Length = 70,
                 Planets = new[] { (PlanetSmall, 0f, 10f), (PlanetBursting, 6f, 35f), (PlanetSmall, -4f, 60f) },
                 Coins = new[] { (1f, 18f), (5f, 28f) },
@@ -180,26 +191,28 @@ namespace Host.Assets
         }
 
         /// <summary>
-        /// The tutorial's pattern (LevelControler.DebugInfo in the Tuto scene): the four tips on the way
-        /// (TutoCollider 0 jump, 1 fuel, 2 reactor, 3 death) between planets, and fuel to pick up. The bot's
-        /// input is locked between tips, so 0, 1 and 3 sit on the orbits of planets 1, 2 and 3, and 2 in the
-        /// jump from planet 2.
+        /// The tutorial's pattern (LevelControler.DebugInfo in the Tuto scene), before the ship that the level
+        /// places after it. The bot's input is locked except while a tip shows, so the tap that closes a tip is
+        /// the bot's one move: 0 (jump) and 1 (fuel) sit on the orbits of planets 1 and 2, with fuel between;
+        /// 2 (reactor) stops the jump from planet 2, and its dash goes to planet 3, which bursts after half a
+        /// turn and throws the bot on through a recharger; 3 (death) empties the bottle in that flight, beside
+        /// the ship, and its dash lands the bot on the ship.
         /// </summary>
         public static PatternInfo Tutorial()
         {
-            PatternInfo pattern = Pattern(new Layout
+            return Pattern(new Layout
             {
-                Name = "Tuto", Length = 120,
-                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetNormal, 0f, 40f), (PlanetNormal, -6f, 70f), (PlanetNormal, 4f, 105f) },
-                Items = new[] { (FuelBarrel, 0f, 25f), (FuelBarrel, 0f, 28f), (FuelBarrel, 0f, 31f) },
-            }, p =>
-            {
-                TutoTrigger(p, 0, new Vector3(0, 16, 0));
-                TutoTrigger(p, 1, new Vector3(0, 46, 0));
-                TutoTrigger(p, 2, new Vector3(-4, 60, 0));
-                TutoTrigger(p, 3, new Vector3(-6, 76, 0));
+                Name = "Tuto", Length = 80, Last = true, // LandOnShip keeps the last pattern only: the ship's
+                Planets = new[] { (PlanetNormal, 0f, 10f), (PlanetNormal, 0f, 40f), (PlanetBursting, -6f, 70f) },
+                Items = new[] { (FuelBarrel, 0f, 25f), (FuelBarrel, 0f, 28f), (FuelBarrel, 0f, 31f), (ReactorRefill, -13f, 83f) },
+                Extra = p =>
+                {
+                    TutoTrigger(p, 0, new Vector3(0, 16, 0));
+                    TutoTrigger(p, 1, new Vector3(0, 46, 0));
+                    TutoTrigger(p, 2, new Vector3(-4, 60, 0));
+                    TutoTrigger(p, 3, new Vector3(-20, 108, 0));
+                },
             });
-            return pattern;
         }
 
         /// <summary>The tutorial's pattern while a power-up runs (LevelControler.DebugInfo_powerUp).</summary>
@@ -215,16 +228,46 @@ namespace Host.Assets
 
         static void TutoTrigger(PatternInfo pattern, int id, Vector3 position)
         {
-            GameObject go = Build.Obj("TutoCollider" + id, pattern);
+            Build.Add<TutoCollider>(Zone(pattern, "TutoCollider" + id, position, new Vector2(40, 2))).ID = id;
+        }
+
+        /// <summary>A camera zone (CameraTrigger): a bot that enters it is followed from <paramref name="offset"/> away, zoomed to <paramref name="zoom"/>.</summary>
+        static void CameraZone(PatternInfo pattern, Vector3 position, Vector2 size, Vector3 offset, float zoom)
+        {
+            Add<CameraTrigger>(Zone(pattern, "CameraTrigger", position, size), c =>
+            {
+                c.TriggerType = CameraTriggerType.Player;
+                c.Offset = offset;
+                c.UseZoom = true;
+                c.CameraZoom = zoom;
+            });
+        }
+
+        /// <summary>Turns the pattern's bricks of that id (bumpers) to push the bot towards a point.</summary>
+        static void Aim(PatternInfo pattern, int id, Vector3 towards)
+        {
+            foreach (PlanetInfo info in pattern.PlanetRoot.GetComponentsInChildren<PlanetInfo>())
+            {
+                if (info.ID != id)
+                    continue;
+                Vector3 way = towards - info.transform.localPosition;
+                info.transform.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(-way.x, way.y) * Mathf.Rad2Deg);
+            }
+        }
+
+        /// <summary>A trigger box on the pattern, crossed by the bot.</summary>
+        static GameObject Zone(PatternInfo pattern, string name, Vector3 position, Vector2 size)
+        {
+            GameObject go = Build.Obj(name, pattern);
             go.transform.localPosition = position;
             var box = go.AddComponent<BoxCollider2D>();
             box.isTrigger = true;
-            box.size = new Vector2(40, 2);
-            Build.Add<TutoCollider>(go).ID = id;
+            box.size = size;
+            return go;
         }
 
         /// <summary>One pattern prefab from its layout; the level reads the roots and replaces the markers.</summary>
-        static PatternInfo Pattern(Layout layout, Action<PatternInfo> extra = null)
+        static PatternInfo Pattern(Layout layout)
         {
             return Build.Prefab<PatternInfo>(layout.Name, pattern =>
             {
@@ -234,10 +277,13 @@ namespace Host.Assets
                 pattern.Flippable = true;
 
                 pattern.EndTarget.localPosition = new Vector3(0, layout.Length, 0);
-                var end = pattern.EndTarget.gameObject.AddComponent<BoxCollider2D>();
-                end.isTrigger = true;
-                end.size = new Vector2(80, 2);
-                Build.Add<EndPatterTrigger>(pattern.EndTarget.gameObject);
+                if (!layout.Last)
+                {
+                    var end = pattern.EndTarget.gameObject.AddComponent<BoxCollider2D>();
+                    end.isTrigger = true;
+                    end.size = new Vector2(80, 2);
+                    Build.Add<EndPatterTrigger>(pattern.EndTarget.gameObject);
+                }
 
                 int n = 0;
                 foreach (var (id, x, y) in layout.Planets ?? new (int, float, float)[0])
@@ -246,6 +292,11 @@ namespace Host.Assets
                     info.ID = id;
                     info.transform.localPosition = new Vector3(x, y, 0);
                     info.CameraZoom = 15;
+                    if (id == Bumpers.Auto || id == Bumpers.Manual)
+                    {
+                        info.SetCameraTargetable = false; // a bumper leaves the camera on the bot
+                        info.DistanceModifier = Bumpers.DistanceModifier;
+                    }
                 }
 
                 if (layout.Coins != null)
@@ -281,7 +332,7 @@ namespace Host.Assets
                     mob.transform.localPosition = new Vector3(x, y, 0);
                 }
 
-                extra?.Invoke(pattern);
+                layout.Extra?.Invoke(pattern);
             });
         }
 
