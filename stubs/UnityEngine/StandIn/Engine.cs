@@ -26,6 +26,7 @@ namespace UnityStandIn
             Resources.Reset();
             Coroutines.Reset();
             Invokes.Reset();
+            Animator.ResetEvents();
             InputHost.Reset();
             Time.Reset();
             UnityEngine.Random.InitState(UnityEngine.Random.DefaultSeed);
@@ -51,6 +52,7 @@ namespace UnityStandIn
             Lifecycle.RunMessage("Update");
             Coroutines.Run(false);
             Invokes.Run();
+            Animator.RunEvents();
             Lifecycle.RunMessage("LateUpdate");
             foreach (var cam in Lifecycle.LiveObjects<Camera>(false))
                 if (cam.enabled)
