@@ -97,13 +97,12 @@ public class ChallengeTests : GameTest
         Click("NextBtn");
         Assert.True(WaitUntil(() => Find<LootboxPanel>() != null, 2f));
         var loot = Find<LootboxPanel>();
-        loot.SetClicable();
+        Wait(0.5f); // the box lands
         Click("bg");
         Assert.Equal(TranslationBase.Instance.GetTranslationFor("LOOTBOX_OPEN"), Find<Popup>().MessageLabel.text);
         int goldBefore = ObscuredPrefs.GetInt("Gold");
         Click("CancelButton");
-        loot.OnClose();
-        Wait(0.6f);
+        Wait(1f);
         Assert.True(loot == null);
         Assert.Equal(goldBefore, ObscuredPrefs.GetInt("Gold"));
         Assert.Contains(SdkHost.AnalyticsEvents, e => e.Name == "OnAd" && (string)e.Data["Source"] == "Level_Lootbox" && !(bool)e.Data["Accepted"]);

@@ -269,11 +269,7 @@ public class LaunchAndFlightTests : GameTest
         Tap();
         PowerUpGift gift = null;
         Assert.True(WaitUntil(() => (gift = Find<PowerUpGift>()) != null && gift.CollectEffect.FiredTriggers.Contains("Collect"), 5f));
-        var events = gift.CollectEffect.GetComponent<PowerUpAnimatorListener>(); // its animation's events
-        events.TakeOff();
-        Wait(1.6f);
-        events.OnShuttleDestroy();
-        Assert.True(WaitUntil(() => Find<TutoPowerUpRoot>() != null, 1f));
+        Assert.True(WaitUntil(() => Find<TutoPowerUpRoot>() != null, 4f)); // its take-off animation
         Click("ImageTuto");
 
         // Lanes 12 apart: the camera stays between them, 6 to the side of the bot on either lane.

@@ -23,34 +23,32 @@ public class LootboxTests : GameTest
     static string Tr(string key) => TranslationBase.Instance.GetTranslationFor(key);
 
     /// <summary>
-    /// The box has landed (the panel's animation event), then the player taps it. Random is seeded
-    /// first where a test needs a given draw, so that it does not depend on how the level was built.
+    /// The box lands (its opening animation), then the player taps it. Random is seeded first where
+    /// a test needs a given draw, so that it does not depend on how the level was built.
     /// </summary>
-    void TapBox(LootboxPanel panel, int seed = -1)
+    void TapBox(int seed = -1)
     {
+        Wait(0.5f);
         if (seed >= 0)
             UnityEngine.Random.InitState(seed);
-        panel.SetClicable();
         Click("bg");
     }
 
-    /// <summary>The reveal animation ends (its event) and the cards turn: the revealed ones, by type and shown value.</summary>
+    /// <summary>The reveal animation ends and the cards turn: the revealed ones, by type and shown value.</summary>
     List<(string type, string value, LootboxCard card)> RevealCards(LootboxPanel panel)
     {
-        panel.RevealEnd();
-        Wait(2f);
+        Wait(2.5f);
         return panel.GetComponentsInChildren<LootboxCard>()
             .Where(c => c.Front.alpha == 1f)
             .Select(c => (c.Title.text.Substring("LOOTBOX_".Length), c.Desc.text, c))
             .ToList();
     }
 
-    /// <summary>The tap that closes an opened box, and the close animation's event.</summary>
-    void CloseBox(LootboxPanel panel)
+    /// <summary>The tap that closes an opened box, and its close animation.</summary>
+    void CloseBox()
     {
         Click("bg");
-        panel.OnClose();
-        Wait(0.5f);
+        Wait(1f);
     }
 
     /// <summary>What the revealed cards add to the saved counters, skins and eyes.</summary>
@@ -87,12 +85,14 @@ public class LootboxTests : GameTest
         Click("Visual");
         var panel = Find<LootboxPanel>();
         Assert.NotNull(panel);
+        Click("bg"); // before the box has landed
+        Assert.Null(Find<Popup>());
         Wait(0.5f);
         Assert.False(box.StartPanel.activeSelf);
         Assert.False(ObscuredPrefs.HasKey("lootDaily"));
 
         // No video: the daily box still gives its one box, and the next one is due in half an hour.
-        TapBox(panel);
+        TapBox();
         Click("CancelButton");
         var next = DateTime.Parse(ObscuredPrefs.GetString("lootDaily"));
         Assert.InRange((next - DateTime.Now).TotalMinutes, 29, 30);
@@ -100,7 +100,7 @@ public class LootboxTests : GameTest
         var cards = RevealCards(panel);
         Assert.Equal(4, cards.Count);
         AssertCollected(before, cards);
-        CloseBox(panel);
+        CloseBox();
 
         Assert.True(panel == null);
         Assert.True(box.StartPanel.activeSelf);
@@ -125,7 +125,7 @@ public class LootboxTests : GameTest
         var before = Saved();
         Click("Visual");
         var panel = Find<LootboxPanel>();
-        TapBox(panel, seed: 39); // draws a skin, an eye, then an owned one replaced
+        TapBox(seed: 12); // draws a skin, an eye, then an owned one replaced
         var popup = Find<Popup>();
         Assert.Equal(Tr("LOOTBOX_OPENFREE"), popup.MessageLabel.text);
         Assert.NotEqual("LOOTBOX_OPENFREE", popup.MessageLabel.text);
@@ -138,7 +138,7 @@ public class LootboxTests : GameTest
         for (int i = 0; i < 3; i++)
         {
             if (i > 0)
-                TapBox(panel); // the next box opens at once
+                TapBox(); // the next box opens at once
             var cards = RevealCards(panel);
             Assert.Equal(4, cards.Count);
             var locked = panel.GetComponentsInChildren<LootboxCard>().Except(cards.Select(c => c.card)).ToList();
@@ -148,7 +148,7 @@ public class LootboxTests : GameTest
                 .Where(t => t != "LOOTBOX_GOLD" && t != "LOOTBOX_REVIVE").ToList();
             Assert.Equal(drawn.Distinct().Count(), drawn.Count);
             all.AddRange(cards);
-            CloseBox(panel);
+            CloseBox();
         }
         Assert.True(panel == null);
         Assert.Contains(all, c => c.type == "SKIN" && c.value == Tr("SKIN001"));
@@ -168,7 +168,7 @@ public class LootboxTests : GameTest
         var before = Saved();
         Click("Visual");
         var panel = Find<LootboxPanel>();
-        TapBox(panel, seed: 12); // draws owned eyes or skin twice
+        TapBox(seed: 8); // draws owned eyes or skin twice
         var popup = Find<Popup>();
         Assert.Equal(Tr("LOOTBOX_OPENFREE_NOPUB"), popup.MessageLabel.text);
         Assert.False(popup.ValidateAddButton.activeSelf);

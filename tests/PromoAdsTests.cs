@@ -148,26 +148,21 @@ public class PromoAdsTests : GameTest
         return Find<GameOverView>();
     }
 
-    /// <summary>The daily box's first tap, once it has landed (its animation event), asks through the Popup.</summary>
+    /// <summary>The daily box's first tap, once it has landed (its opening animation), asks through the Popup.</summary>
     Popup OpenDailyBox()
     {
         Click("Visual");
-        var panel = Find<LootboxPanel>();
         Wait(0.5f);
-        panel.SetClicable();
         Click("bg");
         return Find<Popup>();
     }
 
-    /// <summary>The reveal animation's event, then the taps and the close animation's event.</summary>
+    /// <summary>The reveal animation and the cards, then the tap that closes the box and its close animation.</summary>
     void CloseDailyBox()
     {
-        var panel = Find<LootboxPanel>();
-        panel.RevealEnd();
-        Wait(2f);
+        Wait(2.5f);
         Click("bg");
-        panel.OnClose();
-        Wait(0.5f);
+        Wait(1f);
     }
 
     static string[] Videos() => SdkHost.Ads.Where(a => a.Kind == "video").Select(a => a.PlacementId).ToArray();

@@ -41,18 +41,14 @@ public class RunEventsTests : GameTest
 
     int Gold => m_player.RunInformation.GetRunGold();
 
-    /// <summary>Flies into the hard-spawned gift, plays its animation events and closes the power-up card.</summary>
+    /// <summary>Flies into the hard-spawned gift, waits out its take-off animation and closes the power-up card.</summary>
     void CollectPowerUp(PowerUpType expected)
     {
         PowerUpGift gift = null;
         Assert.True(WaitUntil(() => (gift = Find<PowerUpGift>()) != null && gift.CollectEffect.FiredTriggers.Contains("Collect"), 5f));
         Assert.Equal(0f, Time.timeScale);
-        var events = gift.CollectEffect.GetComponent<PowerUpAnimatorListener>();
-        events.TakeOff();
-        Wait(1.6f);
-        events.OnShuttleDestroy();
+        Assert.True(WaitUntil(() => Find<TutoPowerUpRoot>() != null, 4f));
         Assert.Equal(expected, m_player.GetPowerType());
-        Assert.True(WaitUntil(() => Find<TutoPowerUpRoot>() != null, 1f));
         Assert.Equal(0f, Time.timeScale);
         Click("ImageTuto");
         Assert.Equal(1f, Time.timeScale);

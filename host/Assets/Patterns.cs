@@ -425,6 +425,8 @@ namespace Host.Assets
         {
             gift.CollectEffect = Build.Child<Animator>("CollectEffect", gift.transform);
             Add<PowerUpAnimatorListener>(gift.CollectEffect.gameObject, l => l.Provider = gift); // its animation events
+            gift.CollectEffect.AddEvent("Collect", 1f, nameof(PowerUpAnimatorListener.TakeOff));            // the shuttle lifts off
+            gift.CollectEffect.AddEvent("Destroy", 0.5f, nameof(PowerUpAnimatorListener.OnShuttleDestroy)); // it blows up out of sight
             gift.TutoCanvas = UIPrefabs.PowerUpCard();
             gift.PowerUps = new List<PowerupToGO>();
             foreach (BasePowerUP power in PowerUps().Concat(Encounters.PowerUps()))

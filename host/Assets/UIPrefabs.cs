@@ -102,13 +102,20 @@ namespace Host.Assets
             }, true).GetComponent<ChallengeViewPanel>();
         }
 
-        /// <summary>The lootbox panel (daily box, game over): a box to open and the cards it reveals.</summary>
+        /// <summary>
+        /// The lootbox panel (daily box, game over): a box to open and the cards it reveals. Its
+        /// animator's clips (on unscaled time) raise the events that let the panel go on.
+        /// </summary>
         public static LootboxPanel LootboxPanelPrefab()
         {
             return Build.Prefab("LootboxPanel", go =>
             {
                 CanvasRoot(go);
-                go.AddComponent<Animator>();
+                var animator = go.AddComponent<Animator>();
+                animator.updateMode = AnimatorUpdateMode.UnscaledTime;
+                animator.AddEvent("Open", 0.5f, nameof(LootboxPanel.SetClicable));  // the box has landed
+                animator.AddEvent("Reveal", 0.5f, nameof(LootboxPanel.RevealEnd)); // the box has burst open
+                animator.AddEvent("Close", 0.3f, nameof(LootboxPanel.OnClose));    // the cards are away
                 var panel = Add<LootboxPanel>(go, p =>
                 {
                     p.Lootbox = Build.Child<LootboxUI>("Lootbox", go.transform, true);
