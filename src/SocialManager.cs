@@ -7,7 +7,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using SA.IOSNative.GameKit;
 using System;
+using System.Text;
 
 public class SocialManager : MonoBehaviour
 {
@@ -16,6 +18,9 @@ public class SocialManager : MonoBehaviour
     /// 0 lets sign-in run.
     /// </summary>
     public const string AUTO_SOCIAL_LOGIN_DISABLED = "SocialEnable";
+
+    /// <summary>The platform's saved-game slot that holds the cloud-save string.</summary>
+    public const string CLOUD_SAVE_NAME = "CloudSave";
 
     public static SocialManager Instance;
 
@@ -206,13 +211,36 @@ public class SocialManager : MonoBehaviour
     #endregion
 
     #region Cloud Save
+    /// <summary>
+    /// Writes the string over the platform's saved game while the user is signed in; otherwise it is
+    /// dropped.
+    /// </summary>
     public void SaveDataToCloud(string savedata)
     {
+        if (Social.localUser.authenticated)
+        {
+            GK_SavedGames.Save(CLOUD_SAVE_NAME, Encoding.UTF8.GetBytes(savedata));
+        }
     }
 
+    /// <summary>
+    /// Asks the platform for the saved game and hands its string to RestoreSaveFromData when it
+    /// arrives; a failed load only logs.
+    /// </summary>
     public void RestoreDataFromCloud()
     {
         Debug.Log("RestoreDataFromCloud()");
+        GK_SavedGames.Load(CLOUD_SAVE_NAME, (result) =>
+        {
+            if (result.IsSucceeded)
+            {
+                RestoreSaveFromData(Encoding.UTF8.GetString(result.Data));
+            }
+            else
+            {
+                Debug.Log(result.Error.Message);
+            }
+        });
     }
 
     /// <summary>

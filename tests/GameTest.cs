@@ -29,14 +29,15 @@ public abstract class GameTest : IDisposable
     public virtual void Dispose()
     {
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        try { Directory.Delete(DataPath + "-cloud", true); } catch (IOException) { } // the platform cloud's default folder
     }
 
-    /// <summary>A new start of the app: the game's static state as a new process would have it.</summary>
-    protected void Boot()
+    /// <summary>A new start of the app (on another save folder if given): the game's static state as a new process would have it.</summary>
+    protected void Boot(string dataPath = null)
     {
         foreach (var (field, value) in s_initialStatics)
             field.SetValue(null, value);
-        Host.Game.Boot(DataPath);
+        Host.Game.Boot(dataPath ?? DataPath);
     }
 
     static readonly List<(FieldInfo, object)> s_initialStatics = typeof(Player).Assembly.GetTypes()

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>P1 statistics, P2 cloud save string, P3 options, P4 delete save, P5 language, P6 music, E2 encyclopedia.</summary>
+/// <summary>P1 statistics, P2 cloud save string and its way through the platform's cloud, P3 options, P4 delete save, P5 language, P6 music, E2 encyclopedia.</summary>
 public class SaveOptionsTests : GameTest
 {
     const string SplashMusic = "event:/MUSIC/MUS_SplashScreen_01", RunMusic = "event:/MUSIC/MUS_Cosmobot_01";
@@ -81,6 +81,34 @@ public class SaveOptionsTests : GameTest
         Assert.Equal(daily.ToString(), ObscuredPrefs.GetString("lootDaily"));
         SaveManager.MergeSave("DATE[lootDaily:" + daily.AddDays(1) + "]");
         Assert.Equal(daily.AddDays(1).ToString(), ObscuredPrefs.GetString("lootDaily"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ASaveFromAnotherDeviceMergesAfterSignIn()
+    {
+        string otherDevice = Path.Combine(DataPath, "other-device");
+        Directory.CreateDirectory(otherDevice);
+        Environment.SetEnvironmentVariable("GAME_CLOUD_DIR", Path.Combine(DataPath, "cloud"));
+        try
+        {
+            ToEndless();
+            SaveManager.SetInt("Gold", 500);
+            SaveManager.SetInt("BestWave", 4);
+            SaveManager.SetBool("Eyes_001", true);
+
+            Boot(otherDevice);
+            ObscuredPrefs.SetInt("Gold", 900);
+            Wait(0.1f);
+            Assert.True(Social.localUser.authenticated);
+            Assert.True(WaitUntil(() => ObscuredPrefs.GetInt("BestWave") == 4, 1f));
+            Assert.True(ObscuredPrefs.GetBool("Eyes_001"));
+            Assert.Equal(900, ObscuredPrefs.GetInt("Gold"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_CLOUD_DIR", null);
+        }
         Assert.Empty(Engine.Exceptions);
     }
 
