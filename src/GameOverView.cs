@@ -489,6 +489,8 @@ public class GameOverView : MonoBehaviour
 
         yield return DeathTipsRoutine();
         yield return ShowButtonRoutine();
+
+        RatePopup();
     }
 
     public void PlayGameOverAnimation_Daily(LevelControler world, int goldRun, int totalgold, string deathreason, Player player, int collectibleCount, bool win)
@@ -703,6 +705,10 @@ public class GameOverView : MonoBehaviour
 
     void RatePopup()
     {
+        if (!SaveManager.HasRated() && !CosmoRateUsPopup.IsOpen)
+        {
+            SceneManager.LoadScene("RateUs", LoadSceneMode.Additive);
+        }
     }
 
     public void Update()

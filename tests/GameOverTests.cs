@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>R16 death and game-over report, R17 continue after a rewarded ad, R19 daily-challenge result.</summary>
+/// <summary>R16 death and game-over report, R17 continue after a rewarded ad, R19 daily-challenge result, G2 rate-us.</summary>
 public class GameOverTests : GameTest
 {
     /// <summary>Waits for the pad, takes off and lands on the first planet; returns once input is free again.</summary>
@@ -71,6 +71,61 @@ public class GameOverTests : GameTest
         Click("RestartBtn");
         Assert.True(WaitUntil(() => Find<Player>() != null && Find<Player>() != player, 5f));
         Assert.Equal("Endless", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Dies on the way from the first planet and waits for the report's buttons.</summary>
+    GameOverView ToGameOver()
+    {
+        var player = ToFirstPlanet();
+        Tap();
+        Assert.True(WaitUntil(() => player.IsDead(), 30f));
+        Assert.True(WaitUntil(() => Find<GameOverView>() != null && Find<GameOverView>().AdButton.activeInHierarchy, 5f));
+        return Find<GameOverView>();
+    }
+
+    void Restart()
+    {
+        var player = Find<Player>();
+        Click("RestartBtn");
+        Assert.True(WaitUntil(() => Find<Player>() != null && Find<Player>() != player, 5f));
+        Wait(1f);
+    }
+
+    [Fact]
+    public void AGameOverAsksForARatingUntilOneOfItsButtonsIsPressed()
+    {
+        ToEndless();
+        ToGameOver();
+        Assert.True(WaitUntil(() => CosmoRateUsPopup.IsOpen, 1f));
+        Wait(0.6f);
+        Assert.True(Find<CosmoRateUsPopup>().Hand.activeSelf);
+        Click("RateCancelButton");
+        Assert.Equal(1, PlayerPrefs.GetInt("Rated", 0));
+        Assert.Empty(Engine.OpenedUrls);
+        Assert.False(CosmoRateUsPopup.IsOpen);
+        Wait(0.5f);
+        Assert.Null(Find<CosmoRateUsPopup>());
+
+        // Rated: the next game over does not ask.
+        Restart();
+        ToGameOver();
+        Wait(1f);
+        Assert.Null(Find<CosmoRateUsPopup>());
+
+        // Not rated (as after a save without it): asked again; accepting opens the store page.
+        PlayerPrefs.SetInt("Rated", 0);
+        Restart();
+        ToGameOver();
+        Assert.True(WaitUntil(() => CosmoRateUsPopup.IsOpen, 1f));
+        Click("RateAcceptButton");
+        string package = Purchaser.s_starterPack.Substring(0, Purchaser.s_starterPack.LastIndexOf('.')); // the store products' prefix
+        Assert.Equal("market://details?id=" + package, Assert.Single(Engine.OpenedUrls));
+        Assert.Equal(1, PlayerPrefs.GetInt("Rated", 0));
+        Wait(0.5f);
+        Assert.Null(Find<CosmoRateUsPopup>());
+        Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/UI/UI_Gen_Clic");
+        Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/UI/UI_Gen_NO_Clic");
         Assert.Empty(Engine.Exceptions);
     }
 

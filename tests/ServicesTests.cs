@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>G1 Facebook share, G2 rate-us, G5 local notifications.</summary>
+/// <summary>G1 Facebook share, G5 local notifications (G2 rate-us is in GameOverTests).</summary>
 public class ServicesTests : GameTest
 {
     /// <summary>To the Endless start menu after that many runs, with these saves.</summary>
@@ -46,43 +46,7 @@ public class ServicesTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    static bool Loaded(string scene) => Enumerable.Range(0, SceneManager.sceneCount).Any(i => SceneManager.GetSceneAt(i).name == scene);
-
     static int ReadBigEndian(byte[] bytes, int at) => bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3];
-
-    [Fact]
-    public void RateUsAcceptOpensTheStorePageAndBothButtonsCloseThePopup()
-    {
-        Boot();
-        Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "SplashScreen", 2f));
-        // Nothing in the scripts loads the pop-up (GameOverView.RatePopup is empty): loaded as the engine would.
-        SceneManager.LoadScene("RateUs", LoadSceneMode.Additive);
-        Wait(1f);
-        Assert.True(CosmoRateUsPopup.IsOpen);
-        Assert.True(Find<CosmoRateUsPopup>().Hand.activeSelf);
-
-        Click("RateCancelButton");
-        Assert.Equal(1, PlayerPrefs.GetInt("Rated", 0));
-        Assert.Empty(Engine.OpenedUrls);
-        Assert.False(CosmoRateUsPopup.IsOpen);
-        Assert.True(Loaded("RateUs"));
-        Wait(0.5f);
-        Assert.False(Loaded("RateUs"));
-        Assert.Null(Find<CosmoRateUsPopup>());
-
-        PlayerPrefs.SetInt("Rated", 0);
-        SceneManager.LoadScene("RateUs", LoadSceneMode.Additive);
-        Wait(1f);
-        Click("RateAcceptButton");
-        string package = Purchaser.s_starterPack.Substring(0, Purchaser.s_starterPack.LastIndexOf('.')); // the store products' prefix
-        Assert.Equal("market://details?id=" + package, Assert.Single(Engine.OpenedUrls));
-        Assert.Equal(1, PlayerPrefs.GetInt("Rated", 0));
-        Wait(0.5f);
-        Assert.False(Loaded("RateUs"));
-        Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/UI/UI_Gen_Clic");
-        Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/UI/UI_Gen_NO_Clic");
-        Assert.Empty(Engine.Exceptions);
-    }
 
     static JavaCall[] Sent() => SdkHost.JavaCalls.Where(c => c.ClassName.EndsWith(".LocalNotification") && c.Method == "SetNotification").ToArray();
 

@@ -8,8 +8,8 @@ namespace Host.Scenes
     /// <summary>
     /// The "RateUs" pop-up scene, loaded additively over the game: a screen canvas with the fader,
     /// the panel and its accept and refuse buttons, the pointing hand and the shurikens that
-    /// the rate-us pop-up animates. Nothing in the scripts loads it (GameOverView.RatePopup is empty);
-    /// the pop-up unloads it itself.
+    /// the rate-us pop-up animates. GameOverView.RatePopup loads it at a game over; the pop-up unloads
+    /// it itself.
     /// </summary>
     public static class RateUsScene
     {
