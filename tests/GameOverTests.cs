@@ -74,14 +74,14 @@ public class GameOverTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>Dies on the way from the first planet and waits for the report's buttons.</summary>
-    GameOverView ToGameOver()
+    /// <summary>Dies on the way from the first planet and waits for the report's buttons; returns the dead bot.</summary>
+    Player ToGameOver()
     {
         var player = ToFirstPlanet();
         Tap();
         Assert.True(WaitUntil(() => player.IsDead(), 30f));
         Assert.True(WaitUntil(() => Find<GameOverView>() != null && Find<GameOverView>().AdButton.activeInHierarchy, 5f));
-        return Find<GameOverView>();
+        return player;
     }
 
     void Restart()
@@ -140,10 +140,7 @@ public class GameOverTests : GameTest
         Tap();
         Assert.True(WaitUntil(() => Find<Player>() != null, 5f));
         Wait(1f);
-        var player = ToFirstPlanet();
-        Tap();
-        Assert.True(WaitUntil(() => player.IsDead(), 30f));
-        Assert.True(WaitUntil(() => Find<GameOverView>() != null && Find<GameOverView>().AdButton.activeInHierarchy, 5f));
+        var player = ToGameOver();
 
         Assert.False(Find<GameOverView>().RestartBtn.GetComponent<Button>().interactable);
         Assert.False(UIHost.Click("RestartBtn"));
@@ -158,10 +155,7 @@ public class GameOverTests : GameTest
     public void WatchingTheAdContinuesTheRun()
     {
         ToEndless();
-        var player = ToFirstPlanet();
-        Tap();
-        Assert.True(WaitUntil(() => player.IsDead(), 30f));
-        Assert.True(WaitUntil(() => Find<GameOverView>() != null && Find<GameOverView>().AdButton.activeInHierarchy, 5f));
+        var player = ToGameOver();
         var view = Find<GameOverView>();
         Assert.True(view.AdButton.GetComponent<Button>().interactable);
         float deathHeight = player.transform.position.y;
