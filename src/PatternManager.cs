@@ -138,7 +138,7 @@ public class PatternManager : MonoBehaviour
             difficulty--;
         }
 
-        if (!m_conditionnalPatternDictionnary[bonus].ContainsKey(0))
+        if (!m_conditionnalPatternDictionnary[bonus].ContainsKey(difficulty))
         {
             Debug.Log("NO Pattern for: " + _dif + " : " + bonus);
             return null;
@@ -172,7 +172,7 @@ public class PatternManager : MonoBehaviour
             difficulty--;
         }
 
-        if (!m_allPatternDictionnary[power].ContainsKey(0))
+        if (!m_allPatternDictionnary[power].ContainsKey(difficulty))
         {
             Debug.Log("NO Pattern for: " + _dif + " : " + power);
             return null;
@@ -213,7 +213,7 @@ public class PatternManager : MonoBehaviour
             difficulty--;
         }
 
-        if (!m_conditionnalPatternDictionnary[bonus].ContainsKey(0))
+        if (!m_conditionnalPatternDictionnary[bonus].ContainsKey(difficulty))
         {
             Debug.Log("NO Pattern for: " + _dif + " : " + bonus);
             return null;
