@@ -21,7 +21,7 @@ public class EyeRoot : MonoBehaviour
                 }
             }
 
-            eyeId = eyesIndex[(int)(Random.value * eyesIndex.Count)];
+            eyeId = eyesIndex[Random.Range(0, eyesIndex.Count)];
         }
 
         EyesSpriteRenderer.sprite = Eyes[eyeId];

@@ -183,7 +183,7 @@ public class PatternManager : MonoBehaviour
 
         List<PatternInfo> list = m_EligiblePatternDictionnary[power][difficulty];
 
-        int index = (int)((float)list.Count * Random.value);
+        int index = Random.Range(0, list.Count);
 
         PatternInfo pfToPick = list[index];
 
@@ -224,7 +224,7 @@ public class PatternManager : MonoBehaviour
 
         List<PatternInfo> list = m_eligibleConditionnalPatternDictionnary[bonus][difficulty];
 
-        int index = (int)((float)list.Count * Random.value);
+        int index = Random.Range(0, list.Count);
 
         PatternInfo pfToPick = list[index];
 
