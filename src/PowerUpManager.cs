@@ -104,7 +104,7 @@ public class PowerUpManager : MonoBehaviour
 
     public void OnPatternFinished()
     {
-        m_patternFinished++;
+        m_patternFinished = ObscuredPrefs.GetInt("PatternFinished", 0) + 1;
         ObscuredPrefs.SetInt("PatternFinished", m_patternFinished);
     }
 }

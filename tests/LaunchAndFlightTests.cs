@@ -249,7 +249,7 @@ public class LaunchAndFlightTests : GameTest
         Assert.True(WaitUntil(() => Orbiting, 2f));
         Assert.True(charge.GetComponent<RectTransform>().sizeDelta.y < full);
 
-        ToEndless();
+        ToEndless(() => ObscuredPrefs.SetInt("PatternFinished", 5));
         Click("SwitchModeButton");
         Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "DailyChallenge" && Find<Player>() != null, 10f));
         Wait(2f);
@@ -258,6 +258,9 @@ public class LaunchAndFlightTests : GameTest
         Assert.Equal("0/" + P.DailyCollectibleTotalCount, count.text);
         Touch(Engine.Live<Daily_Collectible>().First());
         Assert.Equal("1/" + P.DailyCollectibleTotalCount, count.text);
+        while (ObscuredPrefs.GetInt("PatternFinished") == 5)
+            JumpTo(NextAbove(Here));
+        Assert.Equal(6, ObscuredPrefs.GetInt("PatternFinished")); // the session's first pattern adds to the saved count
         Assert.Empty(Engine.Exceptions);
     }
 
