@@ -39,7 +39,7 @@ public class ParalaxRoot : MonoBehaviour
         m_renderers = GetComponentsInChildren<SpriteRenderer>().ToList();
         Comparison<SpriteRenderer> TriLeftToRight = delegate (SpriteRenderer t1, SpriteRenderer t2)
         {
-            if (t1.transform.position.x < t2.transform.position.x) return -1; return 1;
+            return t1.transform.position.x.CompareTo(t2.transform.position.x);
         };
 
         m_rendererPosition = new List<Vector3>();
