@@ -84,6 +84,7 @@ public class Planet : MonoBehaviour, IJumperCollider
 			}
 
 			// play sound on collid
+			StopSound();
 			m_ImpactSound = RuntimeManager.CreateInstance("event:/SD/Enemy/SFX_Enemy_PlanetBomb_Charge_01");
 			m_ImpactSound.start();
 		}
@@ -123,6 +124,7 @@ public class Planet : MonoBehaviour, IJumperCollider
 		if(m_ImpactSound.isValid())
 		{
 			m_ImpactSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+			m_ImpactSound.release();
 		}
 	}
 }
