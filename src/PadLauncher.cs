@@ -44,7 +44,10 @@ public class PadLauncher : MonoBehaviour
             {
                 FXsUtilities.Play(m_player.TakeOffFX);
                 if (m_gaugeSound.isValid())
+                {
                     m_gaugeSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+                    m_gaugeSound.release();
+                }
                 m_player.OnPadTakeOff(m_value);
 
                 Destroy(gameObject, 1.3f);
@@ -87,7 +90,10 @@ public class PadLauncher : MonoBehaviour
     private void PlayGaugeSound()
     {
         if(m_gaugeSound.isValid())
+        {
             m_gaugeSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            m_gaugeSound.release();
+        }
 
         m_gaugeSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_LaunchingJauge_01");
         m_gaugeSound.start();
