@@ -28,6 +28,7 @@ public class OxygenBottle : MonoBehaviour
         {
             m_warningSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_Death_Warning_01");
             m_warningSound.start();
+            m_warningSound.release();
         }
         m_lowOxygen = fill;
         Visual.SetActive(fill && hasReactor);

@@ -172,7 +172,7 @@ public class LaunchAndFlightTests : GameTest
         Assert.True(WaitUntil(() => Orbiting, 2f));
 
         Settle();
-        int Warnings() => SdkHost.Sounds.Count(s => s.Path == "event:/SD/Bot/SFX_Bot_Death_Warning_01" && s.Action == "Start");
+        int Warnings(string action = "Start") => SdkHost.Sounds.Count(s => s.Path == "event:/SD/Bot/SFX_Bot_Death_Warning_01" && s.Action == action);
         int warnings = Warnings();
         JumpAt(Here.transform.position + Outward(Here) * 100);
         Wait(0.3f);
@@ -180,6 +180,7 @@ public class LaunchAndFlightTests : GameTest
         Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/SD/Shop/SFX_Shop_Item_NoMoney_01");
         Assert.True(WaitUntil(() => Find<GameOverView>() != null, 8f));
         Assert.Equal(warnings + 1, Warnings()); // one oxygen warning, not one a frame
+        Assert.Equal(Warnings(), Warnings("Release")); // each released, to go when it ends
         Assert.Contains(Find<GameOverView>().DeathReason.text, new[] { "Out of air, far from any planet.", "Lost in space.", "The oxygen ran out.", "Too far to breathe." });
         Assert.Empty(Engine.Exceptions);
     }
