@@ -172,7 +172,7 @@ public class LaunchAndFlightTests : GameTest
         Assert.True(WaitUntil(() => Orbiting, 2f));
 
         Settle();
-        int Warnings() => SdkHost.Sounds.Count(s => s.Path == "event:/SD/Bot/SFX_Bot_Death_Warning_01" && s.Action == "Start");
+        int Warnings(string action = "Start") => SdkHost.Sounds.Count(s => s.Path == "event:/SD/Bot/SFX_Bot_Death_Warning_01" && s.Action == action);
         int warnings = Warnings();
         JumpAt(Here.transform.position + Outward(Here) * 100);
         Wait(0.3f);
@@ -180,6 +180,7 @@ public class LaunchAndFlightTests : GameTest
         Assert.Contains(SdkHost.Sounds, s => s.Path == "event:/SD/Shop/SFX_Shop_Item_NoMoney_01");
         Assert.True(WaitUntil(() => Find<GameOverView>() != null, 8f));
         Assert.Equal(warnings + 1, Warnings()); // one oxygen warning, not one a frame
+        Assert.Equal(Warnings(), Warnings("Release")); // each released, to go when it ends
         Assert.Contains(Find<GameOverView>().DeathReason.text, new[] { "Out of air, far from any planet.", "Lost in space.", "The oxygen ran out.", "Too far to breathe." });
         Assert.Empty(Engine.Exceptions);
     }
@@ -249,7 +250,7 @@ public class LaunchAndFlightTests : GameTest
         Assert.True(WaitUntil(() => Orbiting, 2f));
         Assert.True(charge.GetComponent<RectTransform>().sizeDelta.y < full);
 
-        ToEndless();
+        ToEndless(() => ObscuredPrefs.SetInt("PatternFinished", 5));
         Click("SwitchModeButton");
         Assert.True(WaitUntil(() => SceneManager.GetActiveScene().name == "DailyChallenge" && Find<Player>() != null, 10f));
         Wait(2f);
@@ -258,6 +259,9 @@ public class LaunchAndFlightTests : GameTest
         Assert.Equal("0/" + P.DailyCollectibleTotalCount, count.text);
         Touch(Engine.Live<Daily_Collectible>().First());
         Assert.Equal("1/" + P.DailyCollectibleTotalCount, count.text);
+        while (ObscuredPrefs.GetInt("PatternFinished") == 5)
+            JumpTo(NextAbove(Here));
+        Assert.Equal(6, ObscuredPrefs.GetInt("PatternFinished")); // the session's first pattern adds to the saved count
         Assert.Empty(Engine.Exceptions);
     }
 
