@@ -29,10 +29,10 @@ public class LootboxUI : MonoBehaviour
 
     public void Reveal(Player player)
     {
-        player.ChallengeManager.OnOpenLootBox();
         if (!m_opened)
         {
             m_opened = true;
+            player.ChallengeManager.OnOpenLootBox();
             StartCoroutine(RevealCoroutine(player));
         }
     }

@@ -185,6 +185,24 @@ public class LootboxTests : GameTest
     }
 
     [Fact]
+    public void ARepeatedTapOnThePopupOpensTheBoxOnceAndCountsOneOpening()
+    {
+        ToEndless(() =>
+        {
+            ObscuredPrefs.SetInt("StoryProgression", 3);
+            ObscuredPrefs.SetString("CurentChallenge", "[10,0];[0,0];[1,0];"); // 10: open 3 lootboxes
+        });
+        Click("Visual");
+        var panel = Find<LootboxPanel>();
+        TapBox();
+        Click("CancelButton");
+        Click("CancelButton"); // the same tap again while the popup closes
+        Assert.Equal(4, RevealCards(panel).Count);
+        Assert.Equal("[10,1];[0,0];[1,0];", ObscuredPrefs.GetString("CurentChallenge"));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheStartMenuShowsTheBonusCounts()
     {
         ToEndlessWith(("StoryProgression", 1), ("Cash", 2), ("Drink", 3), ("Revive", 4), ("Shield", 5), ("FuelBonus", 6));
