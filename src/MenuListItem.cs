@@ -12,6 +12,7 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
 
     private bool _draggingToScene;
     private GameObject _patch;
+    private Transform _imgParent;
 
     private void Start()
     {
@@ -86,6 +87,7 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         lootPage.DragItem = ImgItem;
 
         // Set dragItem as a child of the dialog. It will be rendered in front of everything that is part of the canvas, but behind all the 3D objects in the world
+        _imgParent = ImgItem.transform.parent;
         ImgItem.transform.SetParent(lootPage.transform, true);
 
         // Instantiate the patch
@@ -109,6 +111,7 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         _draggingToScene = false;
         MenuDialog lootPage = GetComponentInParent<MenuDialog>();
         lootPage.DragItem = null;
+        ImgItem.transform.SetParent(_imgParent, true);
 
         Vector3 dragCursor = Camera.main.ScreenToWorldPoint(eventData.position);
         RaycastHit2D hit2D = Physics2D.Raycast(dragCursor, Vector2.zero, Mathf.Infinity);

@@ -205,6 +205,7 @@ public class MenuTests : GameTest
         Assert.Equal(-5f, patch.transform.position.y, 3);
         Assert.Equal(SpriteMaskInteraction.VisibleInsideMask, patch.GetComponent<SpriteRenderer>().maskInteraction);
         Assert.Null(Find<MenuDialog>().DragItem);
+        Assert.Same(items[1].transform, items[1].ImgItem.transform.parent); // the item keeps its icon
         Assert.Empty(Engine.Exceptions);
     }
 
