@@ -58,7 +58,7 @@ public class ShopPanel : MonoBehaviour, ICollectionPastille
 
     public int GetFirstByable()
     {
-        for (int i = 0; i < m_buttons.Count - 1; ++i)
+        for (int i = 0; i < m_buttons.Count; ++i)
         {
             if (m_buttons[i].Byable())
                 return i;
@@ -68,7 +68,7 @@ public class ShopPanel : MonoBehaviour, ICollectionPastille
 
     public int GetProduct(string product)
     {
-        for (int i = 0; i < m_buttons.Count - 1; ++i)
+        for (int i = 0; i < m_buttons.Count; ++i)
         {
             ShopUpgradeButtonReal upgrade = m_buttons[i] as ShopUpgradeButtonReal;
             if (upgrade != null)

@@ -147,7 +147,10 @@ public class ShopTests : GameTest
         ToMenu(() => ObscuredPrefs.SetInt("TankerLevel", 1), bots: 2); // in the starter pack's promotion
         OpenShop();
         ShopRoot shop = Shop;
-        // The offers' tab ("Button (3)") is hidden at start: the shop's own way to an offer.
+        // The offers' tab ("Button (3)") is hidden at start: the shop's own way to an offer, the last one too.
+        shop.ClicOnProduct(Purchaser.s_starterPack);
+        Wait(0.1f);
+        Assert.Equal("STARTER_PACK_title", shop.PurchaseRoot.TitleItem.text);
         shop.ClicOnProduct(Purchaser.s_adCleaner);
         Wait(0.1f);
         Assert.Equal("RM_AD_CLEANER_title", shop.PurchaseRoot.TitleItem.text);
