@@ -17,6 +17,7 @@ public class DialogueRoot : MonoBehaviour
     private int m_curentDialogueID;
     private CanvasGroup m_group;
     private bool m_closing = false;
+    private bool m_passing = false;
 
     public void Awake()
     {
@@ -61,6 +62,8 @@ public class DialogueRoot : MonoBehaviour
 
     public void OnPassDialogue()
     {
+        if (m_passing)
+            return;
         StartCoroutine(PassDialogue());
         TweenScale.AddTween(ButtonObj, Vector3.one * 0.75f, Vector3.one, 0.2f).UnscaledTime = true;
     }
@@ -70,8 +73,10 @@ public class DialogueRoot : MonoBehaviour
         //Fade text
         if (m_curentDialogueID >= 0)
         {
+            m_passing = true;
             TweenAlpha.AddTween(Dialogue.gameObject, 1.0f, 0.0f, 0.3f).UnscaledTime = true;
             yield return new WaitForSecondsRealtime(0.3f);
+            m_passing = false;
         }
 
         m_curentDialogueID++;

@@ -112,8 +112,11 @@ public class StoryTests : GameTest
         Assert.Equal(1, ObscuredPrefs.GetInt("BestWave"));
         Assert.Equal("W0_DIAL_000", dialogue.Dialogue.text);
         Click("NextDialogue");
+        Click("NextDialogue"); // a quick second tap passes no line
         Wait(0.3f);
         Assert.Equal("W0_DIAL_001", dialogue.Dialogue.text);
+        Wait(1f);
+        Assert.True(dialogue.Root.activeSelf); // the last line waits for its tap
         Click("NextDialogue");
         Wait(0.8f);
         Assert.False(dialogue.Root.activeSelf);
