@@ -1,7 +1,8 @@
 // Stand-in for the FMOD Studio 1.x Unity integration (namespaces FMOD, FMOD.Studio, FMODUnity): no sound;
-// every event played, started, stopped or given a parameter value is printed and kept in
-// UnityStandIn.SdkHost.Sounds, and started instances are tracked until stopped; MuteAllEvents keeps
-// whether everything is muted (UnityStandIn.SdkHost.SoundMuted).
+// every event played, started, stopped, released or given a parameter value is printed and kept in
+// UnityStandIn.SdkHost.Sounds, and started instances are tracked until stopped; a released instance goes
+// once it is stopped, as FMOD destroys it when it stops; MuteAllEvents keeps whether everything is muted
+// (UnityStandIn.SdkHost.SoundMuted).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityStandIn;
@@ -30,6 +31,7 @@ namespace FMOD.Studio
         {
             public string Path;
             public bool Playing;
+            public bool Released;
             public readonly Dictionary<string, float> Parameters = new Dictionary<string, float>();
         }
 
@@ -63,6 +65,17 @@ namespace FMOD.Studio
             if (!s_Instances.TryGetValue(m_Handle, out var s)) return RESULT.ERR_INVALID_HANDLE;
             s.Playing = false;
             Record(new SoundCall(m_Handle, "Stop", s.Path, StopMode: mode.ToString()));
+            if (s.Released) s_Instances.Remove(m_Handle);
+            return RESULT.OK;
+        }
+
+        /// <summary>Marks the instance for release: it is destroyed (its handle invalid) once it is not playing.</summary>
+        public RESULT release()
+        {
+            if (!s_Instances.TryGetValue(m_Handle, out var s)) return RESULT.ERR_INVALID_HANDLE;
+            s.Released = true;
+            Record(new SoundCall(m_Handle, "Release", s.Path));
+            if (!s.Playing) s_Instances.Remove(m_Handle);
             return RESULT.OK;
         }
 

@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace UnityStandIn
 {
-    /// <summary>One FMOD call: PlayOneShot, Create, Start, Stop, SetParameter, MuteAllEvents (Value 1 or 0).</summary>
+    /// <summary>One FMOD call: PlayOneShot, Create, Start, Stop, Release, SetParameter, MuteAllEvents (Value 1 or 0).</summary>
     public sealed record SoundCall(int Instance, string Action, string Path, string Parameter = null, float Value = 0f,
         string StopMode = null, Vector3 Position = default)
     {
