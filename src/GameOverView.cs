@@ -305,7 +305,7 @@ public class GameOverView : MonoBehaviour
             bool firstupgrade = player.Charac.HasFirstUpgrade();
             int coutfirstupgrade = player.Charac.GetUpgradesInfo(UpgradeButtonType.FUEL_TANKER)[1].Cost;
 
-            if (!firstupgrade && totalgold > coutfirstupgrade)
+            if (!firstupgrade && totalgold >= coutfirstupgrade)
             {
                 RestartBtn.GetComponent<Button>().interactable = false;
             }
@@ -409,6 +409,7 @@ public class GameOverView : MonoBehaviour
             }
 
             xpSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            xpSound.release();
             MeterProgression.text = PlanetTools.GetReadableInt(run) + " m";
         }
         else
@@ -451,6 +452,7 @@ public class GameOverView : MonoBehaviour
                 yield return new WaitForSeconds(1.0f / 60.0f);
             }
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            coinSound.release();
             coinRunText.text = PlanetTools.GetReadableInt(goldRun);
 
             int playerGold = player.Charac.CurrentGold - ((PurchaseSaver.HasGoldBoot()) ? goldRun : 0);
@@ -483,6 +485,7 @@ public class GameOverView : MonoBehaviour
             }
 
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            coinSound.release();
             coinRunText.text = PlanetTools.GetReadableInt(goldRun * 2);
             CoinTotalText.text = PlanetTools.GetReadableInt((totalgold));
         }
@@ -571,6 +574,7 @@ public class GameOverView : MonoBehaviour
                 yield return new WaitForSeconds(1.0f / 60.0f);
             }
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            coinSound.release();
             coinRunText_Daily.text = PlanetTools.GetReadableInt(goldRun);
             CoinTotalText_Daily.text = PlanetTools.GetReadableInt((totalgold));
 
@@ -590,7 +594,8 @@ public class GameOverView : MonoBehaviour
 
             TweenAlpha.AddTween(SuccesGroup.gameObject, 0, 1, 0.2f);
 
-            FMODUnity.RuntimeManager.CreateInstance("event:/SD/UI/SFX_UI_Count_Lp_01").start();
+            FMOD.Studio.EventInstance boltSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/UI/SFX_UI_Count_Lp_01");
+            boltSound.start();
 
             float collectibleRatio = (float)player.DailyCollectibleCount / collectibleCount;
 
@@ -612,6 +617,8 @@ public class GameOverView : MonoBehaviour
 
                 yield return new WaitForSeconds(1.0f / 60.0f);
             }
+            boltSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            boltSound.release();
 
             if (player.DailyCollectibleCount >= collectibleCount / 2)
             {

@@ -218,6 +218,7 @@ public class GameOverTests : GameTest
         Wait(1f);
         Click("CardLocker");
         Assert.True(WaitUntil(() => view.RestartBtn_daily.activeInHierarchy, 3f));
+        Assert.DoesNotContain("event:/SD/UI/SFX_UI_Count_Lp_01", SdkHost.PlayingSounds); // the bolts' count has ended
         Assert.True(view.CardRoot.GetComponentInChildren<LootboxCard>() == null);
         Assert.Equal(1, ObscuredPrefs.GetInt("BotCount"));
         Assert.Equal(0, ObscuredPrefs.GetInt("Gold"));
