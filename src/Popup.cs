@@ -26,6 +26,7 @@ public class Popup : MonoBehaviour
 
     private CanvasGroup m_group;
     private bool AdMode;
+    private Vector3 m_validatePosition;
 
     public void Awake()
     {
@@ -39,6 +40,7 @@ public class Popup : MonoBehaviour
         // Assumes a CameraRoot exists in the scene to supply the UI camera.
         this.GetComponent<Canvas>().worldCamera = FindObjectOfType<CameraRoot>().uiCamera;
 
+        m_validatePosition = ValidateButton.transform.localPosition;
         SetAdMode(PopupStyle.NORMAL);
     }
 
@@ -71,13 +73,20 @@ public class Popup : MonoBehaviour
 
         if (style == PopupStyle.SINGLE_BUTTON)
             ValidateButton.transform.localPosition = Vector3.zero;
+        else
+            ValidateButton.transform.localPosition = m_validatePosition;
 
         // Dims the ad button to 25% and blocks clicks when no ad is ready, even if that button is
-        // currently hidden.
+        // currently hidden; once one is ready, the button is whole again.
         if (!AdManager.Instance.IsAdAvailable())
         {
             ValidateAddButton.GetComponentInChildren<Button>(true).interactable = false;
             ValidateAddButton.GetComponentInChildren<CanvasGroup>(true).alpha = 0.25f;
+        }
+        else
+        {
+            ValidateAddButton.GetComponentInChildren<Button>(true).interactable = true;
+            ValidateAddButton.GetComponentInChildren<CanvasGroup>(true).alpha = 1f;
         }
     }
 
