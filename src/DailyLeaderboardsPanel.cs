@@ -62,6 +62,7 @@ public class DailyLeaderboardsPanel : MonoBehaviour
     void OnScoresListLoaded(GK_LeaderboardResult obj)
     {
         GameCenterManager.OnScoresListLoaded -= OnScoresListLoaded;
+        _loading = false;
         if (obj.IsSucceeded)
         {
             var leaderboard = obj.Leaderboard;
