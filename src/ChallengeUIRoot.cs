@@ -139,7 +139,7 @@ public class ChallengeUIRoot : MonoBehaviour
 
     private int GetBlasonIndex(int level)
     {
-        int blazonIndex = -1;
+        int blazonIndex = Blazons.Length - 1;
         for (int i = 1; i < Blazons.Length; i++)
         {
             if (level < Blazons[i].level)

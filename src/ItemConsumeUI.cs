@@ -67,7 +67,7 @@ public class ItemConsumeUI : MonoBehaviour
     private ItemConsumeType m_curentItem;
 
     /// <summary>
-    /// Only the shield creates this instance. It is stopped in OnAnimationFinished.
+    /// Only the shield creates this instance. It is stopped and released in OnAnimationFinished.
     /// </summary>
     private FMOD.Studio.EventInstance m_itemSound;
 
@@ -301,10 +301,11 @@ public class ItemConsumeUI : MonoBehaviour
 
         m_inAnimation = false;
 
-        // Stops the shield sound with a fade-out. No other item creates this instance.
+        // Stops the shield sound with a fade-out and releases it. No other item creates this instance.
         if (m_itemSound.isValid()) m_itemSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        if (m_itemSound.isValid()) m_itemSound.release();
 
-        if (m_curentItem == ItemConsumeType.BONUS_SHIELD)
+        if (!m_shopMode && m_curentItem == ItemConsumeType.BONUS_SHIELD)
         {
             RuntimeManager.PlayOneShot("event:/SD/Bot/SFX_Bot_Shield_Disparition_01");
         }

@@ -39,7 +39,7 @@ public class LoadingScene : MonoBehaviour
 
     public void LoadScene (string sceneName, string loadText = "UI_LOADING")
     {
-        var      randomIndex = (int)(UnityEngine.Random.value * Datas.Count);
+        var      randomIndex = UnityEngine.Random.Range(0, Datas.Count);
         Illu.sprite           = Datas[randomIndex].Illu;
         Desc.text             = Datas[randomIndex].Description;
 
@@ -70,5 +70,6 @@ public class LoadingScene : MonoBehaviour
         
         yield return new WaitForSecondsRealtime(0.3f);
         Group.blocksRaycasts = false;
+        CancelInvoke("TurnIndicator");
     }
 }

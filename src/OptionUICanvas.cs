@@ -84,7 +84,8 @@ public class OptionUICanvas : MonoBehaviour
 
     private void OnLevelDebugChange(string arg0)
     {
-        int level = int.Parse(arg0);
+        int level;
+        int.TryParse(arg0, out level);
 
         FindObjectOfType<LevelControler>().GoToSpecificWorld = level;
     }
