@@ -618,7 +618,7 @@ public class Player : MonoBehaviour
 
     void UseReactor()
     {
-        if(m_state == PlayerState.Flying || m_state == PlayerState.StartJump) {
+        if((m_state == PlayerState.Flying || m_state == PlayerState.StartJump) && m_nearestPlanets.Count > 0) {
             SetState(PlayerState.Grappin);
 			string eventName = "event:/SD/Bot/SFX_Bot_Reactor_Tap_01";
 		    FMODUnity.RuntimeManager.PlayOneShot(eventName);

@@ -185,6 +185,23 @@ public class LaunchAndFlightTests : GameTest
     }
 
     [Fact]
+    public void FarFromAnyPlanetAMineBreaksTheShieldAndTheBotFliesOn()
+    {
+        ToPad(() => ObscuredPrefs.SetInt("Shield", 1));
+        Launch();
+        JumpAt(Here.transform.position + Outward(Here) * 100);
+        Assert.True(WaitUntil(() => Dist(Here) > 101f, 4f)); // no planet within the shield's dash
+        Vector3 from = P.transform.position;
+        Wait(0.02f);
+        var mine = UnityEngine.Object.Instantiate(Find<LevelControler>().Patterns.EnemyList[Host.Assets.Patterns.EnemyMine],
+            P.transform.position + (P.transform.position - from).normalized * 2, Quaternion.identity); // a mine on the way
+        Assert.True(WaitUntil(() => mine == null, 1f));
+        Assert.Equal(0, ObscuredPrefs.GetInt("Shield")); // the shield broke on it
+        Assert.False(P.IsDead());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void PatternsComeAsTheBotClimbsTheMeterCountsAndGhostsOfThisSessionFloat()
     {
         ToPad();
