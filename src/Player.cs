@@ -852,6 +852,7 @@ public class Player : MonoBehaviour
         TimeManager.instance.SetTimeScale(1, float.MaxValue);
 
         Instantiate<GameObject>(HyperJumpFeedback, FeetPosition.position, FeetPosition.rotation);
+        m_hyperFlyEvt.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
         m_hyperFlyEvt = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_HyperFly_01");
         m_hyperFlyEvt.start();
 

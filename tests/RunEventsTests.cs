@@ -174,6 +174,7 @@ public class RunEventsTests : GameTest
         Assert.Equal(3 * (3 * normal + 15 * (3 - normal)), Gold);
 
         Assert.True(WaitUntil(() => State == "Turning", 15f));
+        Assert.DoesNotContain("event:/SD/Bot/SFX_Bot_HyperFly_01", SdkHost.PlayingSounds); // neither the tap's nor the jump's flight sound
         Assert.Equal(4, ObscuredPrefs.GetInt("BestWave"));
         Assert.True(SdkHost.Achievements.ContainsKey("ACHIEVEMENT_ID_WAVE_4"));
         Assert.Empty(Engine.Exceptions);
