@@ -62,8 +62,14 @@ public class HyperjumpRoot : MonoBehaviour
     private Coroutine m_applyShaderFactorCoroutine = null;
 
     /// <summary>
+    /// Handle for the running fade, so a new Start or Stop call can cancel it first and an old
+    /// fade-out never deactivates the object after a new fade-in began.
+    /// </summary>
+    private Coroutine m_fadeCoroutine = null;
+
+    /// <summary>
     /// Deactivating here keeps Update from running before a Start call has set a sprite size. The
-    /// depth is reset to 3 only here.
+    /// hyper and boss starts set the depth back to 3.
     /// </summary>
     public void Awake()
     {
@@ -78,39 +84,40 @@ public class HyperjumpRoot : MonoBehaviour
 
     public void StartHyperJump()
     {
+        BG_Front.transform.localPosition = new Vector3(0f, 0f, 3f);
         gameObject.SetActive(true);
-        StartCoroutine(FadeInCoroutine(m_hyperJumpMaterialAlpha, m_hyperJumpMaterialOpaque, m_hyperJumpSprite));
+        StartFade(FadeInCoroutine(m_hyperJumpMaterialAlpha, m_hyperJumpMaterialOpaque, m_hyperJumpSprite));
     }
 
     public void StartBonusJump()
     {
-        // Bonus jumps move the sprite to depth 1. The hyper and boss starts do not set depth, so
-        // it stays 1 after any bonus jump.
+        // Bonus jumps move the sprite to depth 1; the hyper and boss starts set it back to 3.
         BG_Front.transform.localPosition = new Vector3(0f, 0f, 1f);
         gameObject.SetActive(true);
-        StartCoroutine(FadeInCoroutine(m_bonusJumpMaterialAlpha, m_bonusJumpMaterialOpaque, m_bonusJumpSprite));
+        StartFade(FadeInCoroutine(m_bonusJumpMaterialAlpha, m_bonusJumpMaterialOpaque, m_bonusJumpSprite));
     }
 
     public void StartBossJump()
     {
+        BG_Front.transform.localPosition = new Vector3(0f, 0f, 3f);
         gameObject.SetActive(true);
-        StartCoroutine(FadeInCoroutine(m_bossJumpMaterialAlpha, m_bossJumpMaterialOpaque,m_bonusJumpSprite));
+        StartFade(FadeInCoroutine(m_bossJumpMaterialAlpha, m_bossJumpMaterialOpaque,m_bonusJumpSprite));
     }
 
     public void StopHyperJump()
     {
-        StartCoroutine(FadeOutCoroutine(m_hyperJumpMaterialAlpha, m_hyperJumpMaterialOpaque));
+        StartFade(FadeOutCoroutine(m_hyperJumpMaterialAlpha, m_hyperJumpMaterialOpaque));
     }
 
     public void StopBonusJump()
     {
-        StartCoroutine(FadeOutCoroutine(m_bonusJumpMaterialAlpha, m_bonusJumpMaterialOpaque));
+        StartFade(FadeOutCoroutine(m_bonusJumpMaterialAlpha, m_bonusJumpMaterialOpaque));
     }
 
     public void StopBossJump()
     {
         // Boss fade-out lasts 2 seconds instead of the default 0.25.
-        StartCoroutine(FadeOutCoroutine(m_bossJumpMaterialAlpha, m_bossJumpMaterialOpaque, 2));
+        StartFade(FadeOutCoroutine(m_bossJumpMaterialAlpha, m_bossJumpMaterialOpaque, 2));
     }
 
     /// <summary>
@@ -125,6 +132,16 @@ public class HyperjumpRoot : MonoBehaviour
         }
 
         m_applyShaderFactorCoroutine = StartCoroutine(ApplyShaderFactorCoroutine(target, duration));
+    }
+
+    private void StartFade(IEnumerator fade)
+    {
+        if(m_fadeCoroutine != null)
+        {
+            StopCoroutine(m_fadeCoroutine);
+        }
+
+        m_fadeCoroutine = StartCoroutine(fade);
     }
 
     private void Update()

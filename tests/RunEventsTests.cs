@@ -162,6 +162,7 @@ public class RunEventsTests : GameTest
         Assert.Equal(4, level.GetCurrentWave());
 
         Wait(2f);
+        Assert.True(Find<CameraRoot>().HyperJumpRoot.gameObject.activeSelf); // the landing's fade-out, cut short, leaves the ship's background
         Tap();
         Assert.True(WaitUntil(() => ObscuredPrefs.HasKey("HyperJumpAsteroids3"), 15f)); // the safe area keeps the belt
         string[] lines = ObscuredPrefs.GetString("HyperJumpAsteroids3").Split(';');
