@@ -55,6 +55,9 @@ public class Invador : BasePowerUP
         if (m_pressed)
         {
             m_pressed = false;
+            // A held bullet that already hit an enemy destroyed itself and compares as null.
+            if (m_curentBullet == null)
+                return;
             m_curentBullet.ThrowBullet();
             m_bullets.Add(m_curentBullet);
 
