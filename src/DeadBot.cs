@@ -23,6 +23,7 @@ public class Deadbot : MonoBehaviour
         center.transform.rotation = Quaternion.Euler(angle);
 
         var movement = (m_direction * 10 + UnityEngine.Random.insideUnitSphere) / 11;
+        movement.z = 0;
 
         if (useTranslation)
         {

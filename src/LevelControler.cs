@@ -781,6 +781,9 @@ public class LevelControler : MonoBehaviour
 
     public void Update()
     {
+        // Start sets the patterns last, after the player, once the camera root has loaded.
+        if (m_patterns == null)
+            return;
         float targetFloorY = 0;
         for (int i = 0; i < m_patterns.Count; i++)
         {

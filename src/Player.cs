@@ -278,7 +278,7 @@ public class Player : MonoBehaviour
     {
         if(m_curentSkin!=null)
         {
-            Destroy(m_curentSkin);
+            Destroy(m_curentSkin.gameObject);
         }
         int skinID = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("SkinID", 0);
         if (skinID == 100)

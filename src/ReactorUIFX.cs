@@ -16,6 +16,7 @@ public class ReactorUIFX : MonoBehaviour
         transform.localPosition = origin - new Vector3(0, maxSize.y/2, 0);
         RectTrans.sizeDelta = new Vector2(maxSize.x, maxSize.y);
         Animator.SetTrigger("Out");
+        StopAllCoroutines();
         StartCoroutine(DisableFxRoot());
     }
 
@@ -31,6 +32,7 @@ public class ReactorUIFX : MonoBehaviour
         transform.localPosition = origin - new Vector3(0, maxSize.y / 2, 0);
         RectTrans.sizeDelta = new Vector2(maxSize.x, maxSize.y);
         Animator.SetTrigger("In");
+        StopAllCoroutines();
         StartCoroutine(DisableFxRoot());
     }
 }

@@ -45,6 +45,10 @@ public class ReactorUIPastille : MonoBehaviour
             if (LookDirection.x > 0)
                 Rotation += Mathf.PI;
         }
+        else if (LookDirection.y < 0)
+        {
+            Rotation = Mathf.PI;
+        }
         return Quaternion.Euler(0, 0, Rotation * Mathf.Rad2Deg);
     }
 }
