@@ -278,7 +278,7 @@ public class Player : MonoBehaviour
     {
         if(m_curentSkin!=null)
         {
-            Destroy(m_curentSkin);
+            Destroy(m_curentSkin.gameObject);
         }
         int skinID = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("SkinID", 0);
         if (skinID == 100)
@@ -618,7 +618,7 @@ public class Player : MonoBehaviour
 
     void UseReactor()
     {
-        if(m_state == PlayerState.Flying || m_state == PlayerState.StartJump) {
+        if((m_state == PlayerState.Flying || m_state == PlayerState.StartJump) && m_nearestPlanets.Count > 0) {
             SetState(PlayerState.Grappin);
 			string eventName = "event:/SD/Bot/SFX_Bot_Reactor_Tap_01";
 		    FMODUnity.RuntimeManager.PlayOneShot(eventName);
@@ -852,6 +852,7 @@ public class Player : MonoBehaviour
         TimeManager.instance.SetTimeScale(1, float.MaxValue);
 
         Instantiate<GameObject>(HyperJumpFeedback, FeetPosition.position, FeetPosition.rotation);
+        m_hyperFlyEvt.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
         m_hyperFlyEvt = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_HyperFly_01");
         m_hyperFlyEvt.start();
 
