@@ -43,6 +43,10 @@ public class ChallengeManager : ScriptableObject
 				int.TryParse(challengeData[2], out challengeData2);
 
 				Challenge challengeTemp = GetChallenge(challengeId);
+				if (challengeTemp == null)
+				{
+					continue;
+				}
 				challengeTemp.curentDataCount = challengeData2;
 				challengeTemp.OnStartRun();
 

@@ -46,6 +46,18 @@ public class ChallengeTests : GameTest
     }
 
     [Fact]
+    public void ASavedChallengeThatNoLongerExistsIsReplacedAtStart()
+    {
+        ToEndlessWith(() =>
+        {
+            ObscuredPrefs.SetInt("StoryProgression", 3);
+            ObscuredPrefs.SetString("CurentChallenge", "[3,2];[99,1];[1,5];");
+        });
+        Assert.Matches(@"^\[3,2\];\[1,5\];\[\d+,0\];$", SavedChallenges);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void TheChallengeButtonOpensThePanelWithThreeCardsAndTheLevel()
     {
         ToEndlessWith(() => { ActiveChallenges(takeOffs: 2, landings: 7, coins: 40); ObscuredPrefs.SetInt("ChallengeStar", 4); });
