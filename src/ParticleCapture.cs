@@ -72,6 +72,7 @@ public class ParticleCapture : MonoBehaviour
     IEnumerator Capture()
     {
         m_stopCapture = false;
+        m_number = 0;
         float particleDuration = 0;
         var waitForEndOfFrame = new WaitForEndOfFrame();
         if (m_particleSystem != null)
@@ -145,11 +146,11 @@ public class ParticleCapture : MonoBehaviour
 
                 if (m_createAtlas)
                 {
-                    texArray[m_number].ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+                    texArray[m_number].ReadPixels(new Rect(0, 0, m_resolutionX, m_resolutionY), 0, 0);
                 }
                 else
                 {
-                    tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+                    tex.ReadPixels(new Rect(0, 0, m_resolutionX, m_resolutionY), 0, 0);
                     byte[] bytes = tex.EncodeToPNG();
                     System.IO.File.WriteAllBytes(m_path + m_number.ToString() + ".png", bytes);
                 }
@@ -178,7 +179,7 @@ public class ParticleCapture : MonoBehaviour
                 {
                     Debug.Log("Screen = " + Screen.width + " " + Screen.height);
                     Debug.Log("Texture = " + tex.width + " " + tex.height);
-                    tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+                    tex.ReadPixels(new Rect(0, 0, m_resolutionX, m_resolutionY), 0, 0);
                     byte[] bytes = tex.EncodeToPNG();
                     System.IO.File.WriteAllBytes(m_path + m_number.ToString() + ".png", bytes);
                     Debug.Log("Texture Created");
@@ -206,6 +207,7 @@ public class ParticleCapture : MonoBehaviour
 
                 tex.SetPixels(x, y, texArray[i].width, texArray[i].height, pixels);
                 tex.Apply();
+                Object.Destroy(texArray[i]);
             }
 
             

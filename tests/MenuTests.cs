@@ -240,13 +240,16 @@ public class MenuTests : GameTest
         Assert.Equal(Enumerable.Range(0, list.Count), list.Select(c => c.Id));
         Assert.False(editor.SetIdToOrder || editor.SortByID || editor.SortByName);
 
-        InputHost.Key(KeyCode.Space);
-        Wait(2f);
-        string shots = Path.Combine(Application.dataPath, "ScreenShots");
-        Assert.Equal(new[] { "0.png", "1.png", "2.png" }, Directory.GetFiles(Path.Combine(shots, "Frames")).Select(Path.GetFileName).OrderBy(f => f));
-        Assert.Equal((8, 8), PngSize(Path.Combine(shots, "Frames", "0.png")));
-        Assert.Equal((16, 16), PngSize(Path.Combine(shots, "Atlas", "Burst.png"))); // 4 frames of 8 x 8
-        Assert.Empty(Engine.Exceptions);
+        for (int capture = 0; capture < 2; capture++) // a second capture counts its frames from 0 again
+        {
+            InputHost.Key(KeyCode.Space);
+            Wait(2f);
+            string shots = Path.Combine(Application.dataPath, "ScreenShots");
+            Assert.Equal(new[] { "0.png", "1.png", "2.png" }, Directory.GetFiles(Path.Combine(shots, "Frames")).Select(Path.GetFileName).OrderBy(f => f));
+            Assert.Equal((8, 8), PngSize(Path.Combine(shots, "Frames", "0.png")));
+            Assert.Equal((16, 16), PngSize(Path.Combine(shots, "Atlas", "Burst.png"))); // 4 frames of 8 x 8
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 
     // ---------------------------------------------------------------------------------------
