@@ -1,5 +1,5 @@
 /*
- * Reschedules the game's local reminders. Settings are first copied from PlayerPrefs into static
+ * Reschedules the game's local reminders. Settings and saved values are first copied into static
  * fields. Then, on the calling thread or a pool thread, every id up to the last stored one is
  * cancelled, and a daily loot box reminder plus one of three daily reminders are sent with ids
  * counted from 0. Finally the main thread saves the new count. _alreadyNotifying blocks
@@ -77,14 +77,20 @@ public class NotificationManager
 
     private static bool _alreadyNotifying = false;
     private static int _currentIdTmp = 0;
+    private static string _dailyLootTime;
+    private static float _bestRun;
+    private static int _dailyPick;
 
     public static void CalculateAndPushNotifications()
     {
-        // Settings are read here, so the worker only reads plain static fields.
+        // Settings and saved values are read here, so the worker only reads plain static fields.
         _maxId = CurrentId;
         PushAllowed = NotificationEnabled;
         PushSoundEnable = SoundEnabled;
         PushVibrationEnable = VibrationEnabled;
+        _dailyLootTime = ObscuredPrefs.GetString("lootDaily", DateTime.Now.ToString());
+        _bestRun = ObscuredPrefs.GetFloat("BestRun");
+        _dailyPick = UnityEngine.Random.Range(0, 3);
         CalculateAndPushNotifOnThread(null);
     }
 
@@ -94,6 +100,9 @@ public class NotificationManager
         PushAllowed = NotificationEnabled;
         PushSoundEnable = SoundEnabled;
         PushVibrationEnable = VibrationEnabled;
+        _dailyLootTime = ObscuredPrefs.GetString("lootDaily", DateTime.Now.ToString());
+        _bestRun = ObscuredPrefs.GetFloat("BestRun");
+        _dailyPick = UnityEngine.Random.Range(0, 3);
         ThreadPool.QueueUserWorkItem(CalculateAndPushNotifOnThread);
     }
 
@@ -121,7 +130,7 @@ public class NotificationManager
 
     private static void PushDailyLootBoxNotification()
     {
-        var DailyLootTime = ObscuredPrefs.GetString("lootDaily", DateTime.Now.ToString());
+        var DailyLootTime = _dailyLootTime;
         // With no stored time the default is now, so nothing is pushed. A stored future time
         // schedules the reminder that many seconds ahead.
         var secondsLeft = (DateTime.Parse(DailyLootTime) - DateTime.Now).TotalSeconds;
@@ -133,11 +142,11 @@ public class NotificationManager
 
 
         var c = LocalSaveData.instance.AsteroidRemainingCount;
-        var w = (int) PlanetTools.WaveFromMeter((int) ObscuredPrefs.GetFloat("BestRun")) + 1;
+        var w = (int) PlanetTools.WaveFromMeter((int) _bestRun) + 1;
 
-        // The upper bound of Range is exclusive. With no asteroids left the id is always 0 and
-        // Daily1 is sent; otherwise 0, 1 and 2 pick Daily1, Daily2 or Daily3.
-        var id = UnityEngine.Random.Range(0, c <= 0 ? 1 : 3);
+        // With no asteroids left the id is always 0 and Daily1 is sent; otherwise the pick made on
+        // the main thread, 0, 1 or 2, chooses Daily1, Daily2 or Daily3.
+        var id = c <= 0 ? 0 : _dailyPick;
 
         if (id > 1)
         {
