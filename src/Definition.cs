@@ -44,6 +44,7 @@ public class Definition : System.IComparable<Definition>
         Key = clef;
         Trad = trad;
         Description = desc;
+        System.DateTime.TryParse(date, out Date);
     }
 
     public int CompareTo(Definition other)

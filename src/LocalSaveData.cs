@@ -62,7 +62,7 @@ public class LocalSaveData : MonoBehaviour
                 deathBetween.Add(death);
         }
 
-        if (deathBetween.Count > 15)
+        while (deathBetween.Count > 15)
             deathBetween.RemoveAt(0);
         return deathBetween;
     }

@@ -231,7 +231,7 @@ public class SaveManager : MonoBehaviour
 
     static void MergeDate(string key, string value)
     {
-        string oldDate = ObscuredPrefs.GetString(key, string.Empty);
+        string oldDate = ObscuredPrefs.GetString(key, System.DateTime.MinValue.ToString());
 
         if(!string.IsNullOrEmpty(value) && !string.IsNullOrEmpty(oldDate))
         {
