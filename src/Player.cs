@@ -853,6 +853,7 @@ public class Player : MonoBehaviour
 
         Instantiate<GameObject>(HyperJumpFeedback, FeetPosition.position, FeetPosition.rotation);
         m_hyperFlyEvt.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+        m_hyperFlyEvt.release();
         m_hyperFlyEvt = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_HyperFly_01");
         m_hyperFlyEvt.start();
 
