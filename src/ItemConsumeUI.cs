@@ -302,8 +302,11 @@ public class ItemConsumeUI : MonoBehaviour
         m_inAnimation = false;
 
         // Stops the shield sound with a fade-out and releases it. No other item creates this instance.
-        if (m_itemSound.isValid()) m_itemSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
-        if (m_itemSound.isValid()) m_itemSound.release();
+        if (m_itemSound.isValid())
+        {
+            m_itemSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            m_itemSound.release();
+        }
 
         if (!m_shopMode && m_curentItem == ItemConsumeType.BONUS_SHIELD)
         {
