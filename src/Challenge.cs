@@ -34,11 +34,11 @@ public class Challenge
 
     public float GetCompletionRate()
     {
-        return Mathf.Clamp01((float)curentDataCount / (float)Data.Datatreshold);
+        return Mathf.Clamp01((float)curentDataCount / Data.Datatreshold);
     }
 
     public float GetInitialCompletionRate()
     {
-        return Mathf.Clamp01((float)StartRunData / (float)Data.Datatreshold);
+        return Mathf.Clamp01((float)StartRunData / Data.Datatreshold);
     }
 }

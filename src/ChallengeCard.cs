@@ -47,7 +47,7 @@ public class ChallengeCard : MonoBehaviour
 
 		Description.text = string.Format("CHALLENGE_{0:d3}", challenge.Data.Id);
 		int currentValue = Mathf.Clamp(initialValue ? challenge.StartRunData : challenge.curentDataCount, 0, challenge.Data.Datatreshold);
-		float fillValue = Mathf.Clamp01(((float)(initialValue ? challenge.StartRunData : challenge.curentDataCount)) / (float)challenge.Data.Datatreshold);
+		float fillValue = Mathf.Clamp01((float)(initialValue ? challenge.StartRunData : challenge.curentDataCount) / challenge.Data.Datatreshold);
 		Counter.text = currentValue + "/" + challenge.Data.Datatreshold;
 
 		for(int i = 0; i < m_stars.Count; ++i)

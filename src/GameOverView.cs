@@ -142,7 +142,7 @@ public class GameOverView : MonoBehaviour
 
         m_player.OnContinue();
 
-        m_lootPanel = Instantiate(LootPanelPrefab) as LootboxPanel;
+        m_lootPanel = Instantiate(LootPanelPrefab);
         m_lootPanel.Initialise(m_player);
         m_lootPanel.forceAd = true;
 
@@ -222,11 +222,11 @@ public class GameOverView : MonoBehaviour
 
         DeathReason.text = string.Empty;
 
-        m_lootPanel = Instantiate(LootPanelPrefab) as LootboxPanel;
+        m_lootPanel = Instantiate(LootPanelPrefab);
         m_lootPanel.Initialise(player);
         m_lootPanel.forceAd = true;
 
-        Challenge = Instantiate(Challenge) as ChallengeViewPanel;
+        Challenge = Instantiate(Challenge);
         Challenge.Initialise(player);
         CardRoot.SetActive(false);
 
@@ -631,7 +631,7 @@ public class GameOverView : MonoBehaviour
             }
 
             boulonText_Daily.text = PlanetTools.GetReadableInt(player.DailyCollectibleCount);
-            ProgressGauge.sizeDelta = new Vector2(m_defaultProgressGauge.x * ((float)player.DailyCollectibleCount / (float)collectibleCount), m_defaultProgressGauge.y);
+            ProgressGauge.sizeDelta = new Vector2(m_defaultProgressGauge.x * ((float)player.DailyCollectibleCount / collectibleCount), m_defaultProgressGauge.y);
 
             yield return new WaitForSeconds(0.5f);
 

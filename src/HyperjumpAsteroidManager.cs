@@ -56,7 +56,7 @@ public class HyperJumpAsteroidManager : MonoBehaviour
     {
         for (int i=0; i<asteroidsCount; i++)
         {
-            GameObject asteroid = GameObject.Instantiate(AsteroidPrefab, transform) as GameObject;
+            GameObject asteroid = GameObject.Instantiate(AsteroidPrefab, transform);
             asteroid.SetActive(false);
             _pooledAsteroids.Add(asteroid);
         }

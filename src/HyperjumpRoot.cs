@@ -152,7 +152,7 @@ public class HyperjumpRoot : MonoBehaviour
 
         //* Scale background to prevent seeing beyond borders
         float height = m_camera.orthographicSize * 2;
-        float width = height * ((float)Screen.width / (float)Screen.height);
+        float width = height * ((float)Screen.width / Screen.height);
         // The scale is non-uniform so that both axes fill the view, and the margin adds extra
         // cover. Example: orthographicSize 5 on a 16:9 screen gives 10 × 17.78 world units; a 1024
         // px sprite at 100 ppu is 10.24 wide, so the scale is about (1.74, 0.98) plus the margin.

@@ -16,7 +16,7 @@ internal class LocalNotification
 
     public static void SendNotification(int id, TimeSpan delay, string title, string message)
     {
-        SendNotification(id, (long)(int)delay.TotalSeconds, title, message, true,true,true);
+        SendNotification(id, (int)delay.TotalSeconds, title, message, true,true,true);
     }
 
     public static void SendNotification(int id, long delay,	string title, string message, bool sound = true, bool vibrate = true, bool lights = true)
@@ -33,8 +33,8 @@ internal class LocalNotification
             notification.CallStatic("SetNotification", id, delay * 1000, title, message,
                 message, (sound ? 1 : 0), (vibrate ? 1 : 0), (lights ? 1 : 0),
                 AndroidBigIcon, AndroidSmallIcon,
-                (int)AndroidBgColor.a<<24 | (int)AndroidBgColor.r<<16 | (int)AndroidBgColor.g<<8 | (int)AndroidBgColor.b,
-                (int)AndroidLightColor.a <<24 | (int)AndroidLightColor.r<<16 | (int)AndroidLightColor.g<<8 | (int)AndroidLightColor.b,
+                AndroidBgColor.a<<24 | AndroidBgColor.r<<16 | AndroidBgColor.g<<8 | AndroidBgColor.b,
+                AndroidLightColor.a <<24 | AndroidLightColor.r<<16 | AndroidLightColor.g<<8 | AndroidLightColor.b,
                 MainActivityClassName);
         }
     }
@@ -66,10 +66,10 @@ internal class LocalNotification
             var notification = new AndroidJavaClass(FullClassName);
             notification.CallStatic("SetRepeatingNotification",
                 id, delay * 1000, title, message,
-                message, (long)timeout * 1000, (sound ? 1 : 0), (vibrate ? 1 : 0),
+                message, timeout * 1000, (sound ? 1 : 0), (vibrate ? 1 : 0),
                 (lights ? 1 : 0), AndroidBigIcon, AndroidSmallIcon,
-                (int)AndroidBgColor.a<<24 | (int)AndroidBgColor.r<<16 | (int)AndroidBgColor.g<<8 | (int)AndroidBgColor.b,
-                (int)AndroidLightColor.a <<24 | (int)AndroidLightColor.r<<16 | (int)AndroidLightColor.g<<8 | (int)AndroidLightColor.b,
+                AndroidBgColor.a<<24 | AndroidBgColor.r<<16 | AndroidBgColor.g<<8 | AndroidBgColor.b,
+                AndroidLightColor.a <<24 | AndroidLightColor.r<<16 | AndroidLightColor.g<<8 | AndroidLightColor.b,
                 MainActivityClassName);
         }
     }

@@ -142,7 +142,7 @@ public class NotificationManager
 
 
         var c = LocalSaveData.instance.AsteroidRemainingCount;
-        var w = (int) PlanetTools.WaveFromMeter((int) _bestRun) + 1;
+        var w = PlanetTools.WaveFromMeter((int) _bestRun) + 1;
 
         // With no asteroids left the id is always 0 and Daily1 is sent; otherwise the pick made on
         // the main thread, 0, 1 or 2, chooses Daily1, Daily2 or Daily3.

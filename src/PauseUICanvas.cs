@@ -103,7 +103,7 @@ public class PauseUICanvas : MonoBehaviour
 
     public void Restart()
     {
-        Popup popInstance = GameObject.Instantiate(PopupPrefab) as Popup;
+        Popup popInstance = GameObject.Instantiate(PopupPrefab);
 
         popInstance.MessageLabel.text = TranslationBase.Instance.GetTranslationFor("PAUSE_RESTART", new string[0]); ;
         popInstance.ValidateAction = RestartConfirmed;

@@ -29,7 +29,7 @@ public class PlanetTools : MonoBehaviour
 	public static int GetPatternLength(int wave, int wavePatternCount)
 	{
 		float lengthMeterOfWave = Mathf.Pow(wave + 1, 2) * 1000 - 500 - Mathf.Pow(wave, 2) * 1000;
-		return (int) (lengthMeterOfWave / (float)wavePatternCount);
+		return (int) (lengthMeterOfWave / wavePatternCount);
 	}
 
 	public static UpgradeButtonType PowerUpToUpgrade(PowerUpType powerUp)

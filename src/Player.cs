@@ -1638,7 +1638,7 @@ public class Player : MonoBehaviour
             TweenCameraSize.AddTween(m_cameraRoot.mainCamera.gameObject,m_cameraRoot.mainCamera.orthographicSize,20,0.2f);
         } else if(m_powerup.PowerType == PowerUpType.invador) {
             SetState(PlayerState.Flying);
-            _rigidbody.AddForce(new Vector3(0f, (float) (m_powerup as Invador).Speed, 0), ForceMode2D.Impulse);
+            _rigidbody.AddForce(new Vector3(0f, (m_powerup as Invador).Speed, 0), ForceMode2D.Impulse);
             m_cameraRoot.SetTarget(transform,CameraTriggerType.Player, new Vector3(0,20,0));
             m_cameraRoot.SetCinematiqueMode(false);
             TweenCameraSize.AddTween(m_cameraRoot.mainCamera.gameObject,m_cameraRoot.mainCamera.orthographicSize,20,0.2f);

@@ -27,7 +27,7 @@ public class ProgressionUIRoot : MonoBehaviour
         int meatpat = PlanetTools.MeterfromPattern(m_waveID, 0, m_patternCount);
         int maxmeterpat = PlanetTools.MeterfromPattern(m_waveID, m_patternCount, m_patternCount);
 
-        float currentNormalizedMetter = ((float)meters - (float)meatpat) / ((float)maxmeterpat - (float)meatpat);
+        float currentNormalizedMetter = (meters - meatpat) / (maxmeterpat - meatpat);
         currentNormalizedMetter = Mathf.Clamp01(currentNormalizedMetter);
 
         // Maps 0..1 to plus or minus half the bar width. Start 100 m, end 300 m and 250 m give

@@ -65,7 +65,7 @@ public class ReactorUIRoot : MonoBehaviour
         }
         m_instanciatedMarkers.Clear();
 
-        int actuelCharges = (int)m_player.Reactor.MaxReactorCharge;
+        int actuelCharges = m_player.Reactor.MaxReactorCharge;
         if (!usebonus)
             actuelCharges -= m_player.Reactor.ReactorChargeBonus;
         for (int i = 0; i < actuelCharges; ++i)
@@ -73,7 +73,7 @@ public class ReactorUIRoot : MonoBehaviour
             ReactorGauge newRoot = Object.Instantiate<ReactorGauge>(SubGauge, SubGauge.transform.parent);
             newRoot.gameObject.SetActive(true);
             m_instanciatedMarkers.Add(newRoot);
-            float sizeY = 1.0F / (int)actuelCharges;
+            float sizeY = 1.0F / actuelCharges;
             newRoot.Initialise(new Vector2(BGGauge.rectTransform.rect.width, sizeY* BGGauge.rectTransform.rect.height));
             newRoot.transform.localPosition = 
 				-(float)i*sizeY*new Vector3(0, BGGauge.rectTransform.rect.height, 0);
@@ -95,11 +95,11 @@ public class ReactorUIRoot : MonoBehaviour
         }
 
         float currentRestAmount = currentAmout;
-        if (m_instanciatedMarkers.Count < (int)maxAmount / 100)
+        if (m_instanciatedMarkers.Count < maxAmount / 100)
         {
             BuildUI();
         }
-        for (int i = 0;i< (int)maxAmount / 100; ++i)
+        for (int i = 0;i< maxAmount / 100; ++i)
         {
             float ratio =  Mathf.Clamp01(currentRestAmount / 100.0f);
             if (m_instanciatedMarkers.Count > i)
