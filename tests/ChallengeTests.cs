@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>C1-C4 challenges, C5 daily challenge entry, C6 daily leaderboards, C7 sign-in and achievements.</summary>
+/// <summary>Challenges, the daily challenge entry, the daily leaderboards, sign-in and achievements.</summary>
 public class ChallengeTests : GameTest
 {
     /// <summary>From a fresh start to the Endless start menu with these saved values.</summary>

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>R16 death and game-over report, R17 continue after a rewarded ad, R19 daily-challenge result, G2 rate-us.</summary>
+/// <summary>Death and the game-over report, continuing after a rewarded ad, the daily-challenge result, rate-us.</summary>
 public class GameOverTests : GameTest
 {
     /// <summary>Waits for the pad, takes off and lands on the first planet; returns once input is free again.</summary>

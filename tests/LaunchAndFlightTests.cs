@@ -8,7 +8,7 @@ using UnityStandIn;
 using Xunit;
 
 /// <summary>
-/// The run, part 1 (R1-R8): from the pad up through the first patterns of the Endless level. The
+/// The run, first part: from the pad up through the first patterns of the Endless level. The
 /// bot is flown as a player would, tapping when it faces where it should go; a lone planet, which
 /// the patterns do not bring, is laid in its way, and pickups already on its way are touched as the
 /// physics would report it.

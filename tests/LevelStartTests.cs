@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>S4 level bootstrap.</summary>
+/// <summary>Level bootstrap.</summary>
 public class LevelStartTests : GameTest
 {
     [Fact]

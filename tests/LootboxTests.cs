@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>L1 daily box, L2 opening a lootbox, L3 bonus counters.</summary>
+/// <summary>The daily box, opening a lootbox, bonus counters.</summary>
 public class LootboxTests : GameTest
 {
     static readonly string[] Counters = { "Gold", "Shield", "FuelBonus", "Cash", "Drink", "Revive" };

@@ -9,7 +9,7 @@ using UnityStandIn;
 using Xunit;
 using Host.Scenes;
 
-/// <summary>S7 start menu, S8 mode switch, S9 pause, S11 scene helpers, the menu's drag and drop, the tools.</summary>
+/// <summary>The start menu, the mode switch, pause, the scene helpers, the menu's drag and drop, the tools.</summary>
 public class MenuTests : GameTest
 {
     [Fact]

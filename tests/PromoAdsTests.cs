@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>G3 promotions, G4 ads, G6 analytics.</summary>
+/// <summary>Promotions, ads, analytics.</summary>
 public class PromoAdsTests : GameTest
 {
     /// <summary>To the Endless start menu after that many runs, with these saves.</summary>

@@ -8,7 +8,7 @@ using UnityStandIn;
 using Xunit;
 
 /// <summary>
-/// The run, part 2 (R9–R15, K1): what the bot meets on the way. Runs start on the pad of the
+/// The run, second part: what the bot meets on the way. Runs start on the pad of the
 /// Endless level; those that need the last waves start there through the level's debug start
 /// wave, as the options' level field sets it. Contacts with a given object are delivered as the
 /// physics would deliver them when the bot reaches it.

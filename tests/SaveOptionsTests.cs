@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>P1 statistics, P2 cloud save string and its way through the platform's cloud, P3 options, P4 delete save, P5 language, P6 music, E2 encyclopedia.</summary>
+/// <summary>Statistics, the cloud save string and its way through the platform's cloud, options, deleting the save, language, music, the encyclopedia.</summary>
 public class SaveOptionsTests : GameTest
 {
     const string SplashMusic = "event:/MUSIC/MUS_SplashScreen_01", RunMusic = "event:/MUSIC/MUS_Cosmobot_01";

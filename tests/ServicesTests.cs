@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>G1 Facebook share, G5 local notifications (G2 rate-us is in GameOverTests).</summary>
+/// <summary>Facebook share, local notifications (rate-us is in GameOverTests).</summary>
 public class ServicesTests : GameTest
 {
     /// <summary>To the Endless start menu after that many runs, with these saves.</summary>

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>H1-H6: the shop, its store items, restore, skins and eyes.</summary>
+/// <summary>The shop, its store items, restore, skins and eyes.</summary>
 public class ShopTests : GameTest
 {
     /// <summary>To the Endless start menu with these saves (set before the level reads them).</summary>
@@ -51,8 +51,6 @@ public class ShopTests : GameTest
         PlayerPrefs.SetString("NextPromotionDate", DateTime.Now.AddHours(12).ToString());
     }
 
-    // H1 -------------------------------------------------------------------------------------
-
     [Fact]
     public void TheShopForcesTheFirstFuelTankUpgradeBeforeItCanClose()
     {
@@ -88,8 +86,6 @@ public class ShopTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Engine.Exceptions);
     }
-
-    // H2 -------------------------------------------------------------------------------------
 
     [Fact]
     public void BuyingAGoldUpgradeSpendsItsCostAndRaisesItsLevel()
@@ -138,8 +134,6 @@ public class ShopTests : GameTest
         Assert.False(popup.Root.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
-
-    // H3 -------------------------------------------------------------------------------------
 
     [Fact]
     public void AStoreItemShowsItsPriceAndIsGrantedOnlyWhenPaid()
@@ -225,8 +219,6 @@ public class ShopTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    // H4 -------------------------------------------------------------------------------------
-
     [Fact]
     public void RestoreIsAskedOfTheStoreOnApplePlatformsOnly()
     {
@@ -249,8 +241,6 @@ public class ShopTests : GameTest
         Assert.Empty(SdkHost.Purchases);
         Assert.Empty(Engine.Exceptions);
     }
-
-    // H5 -------------------------------------------------------------------------------------
 
     [Fact]
     public void TheSkinPanelEquipsOwnedSkinsOnly()
@@ -288,8 +278,6 @@ public class ShopTests : GameTest
         Assert.Equal("30%", opener.CompletionText.text);
         Assert.Empty(Engine.Exceptions);
     }
-
-    // H6 -------------------------------------------------------------------------------------
 
     [Fact]
     public void OnlyOwnedEyesCanBeEquipped()

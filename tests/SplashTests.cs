@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
 
-/// <summary>S2 splash screen, S3 loading screen, E1 translation.</summary>
+/// <summary>The splash screen, the loading screen, translation.</summary>
 public class SplashTests : GameTest
 {
     void ToSplash()

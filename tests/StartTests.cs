@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>S1 boot.</summary>
+/// <summary>Boot.</summary>
 public class StartTests : GameTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityStandIn;
 using Xunit;
 using static Host.Scenes.LevelComponentScene;
 
-/// <summary>S5 tutorial intro, S6 tips and story progression, S10 wave dialogue and world card.</summary>
+/// <summary>The tutorial intro, tips and story progression, the wave dialogue and world card.</summary>
 public class StoryTests : GameTest
 {
     [Fact]
