@@ -135,7 +135,7 @@ public class PlayerStatistique : ScriptableObject {
         var reactorLevel = ObscuredPrefs.GetInt("ReactorLevel", 0);
         var reactorAmpliLevel = ObscuredPrefs.GetInt("ReactorAmpliLevel", 0);
         var bottleLevel = ObscuredPrefs.GetInt("BottleLevel", 0);
-        int MarkLevel = ObscuredPrefs.GetInt("MAGNETOR");
+        int MagnetorLevel = ObscuredPrefs.GetInt("MAGNETOR");
         int DestructorLEvel = ObscuredPrefs.GetInt("DESTRUCTOR");
         int EnginLevel = ObscuredPrefs.GetInt("PROPULSOR");
         int MeteorLevel = ObscuredPrefs.GetInt("METEOR");
@@ -157,7 +157,7 @@ public class PlayerStatistique : ScriptableObject {
         this.m_typeToLevel.Add(UpgradeButtonType.REACTOR, reactorLevel);
         this.m_typeToLevel.Add(UpgradeButtonType.REACTOR_AMPLI, reactorAmpliLevel);
         this.m_typeToLevel.Add(UpgradeButtonType.BOTTLE, bottleLevel);
-        this.m_typeToLevel.Add(UpgradeButtonType.MAGNETOR, MarkLevel);
+        this.m_typeToLevel.Add(UpgradeButtonType.MAGNETOR, MagnetorLevel);
         this.m_typeToLevel.Add(UpgradeButtonType.DESTRUCTOR, DestructorLEvel);
         this.m_typeToLevel.Add(UpgradeButtonType.PROPULSOR, EnginLevel);
         this.m_typeToLevel.Add(UpgradeButtonType.METEOR, MeteorLevel);
