@@ -248,8 +248,8 @@ public class PlayerUIRoot : MonoBehaviour
         value = Mathf.Round(value * 100f) / 100f;
 
         string seconds = Mathf.Floor(value).ToString("00");
-        string milliseconds = ((value % 1f) * 100f).ToString("00");
-        m_chronoText.text = seconds + ":" + milliseconds;
+        string hundredths = ((value % 1f) * 100f).ToString("00");
+        m_chronoText.text = seconds + ":" + hundredths;
     }
 
     IEnumerator ChronoBlinkCoroutine()
