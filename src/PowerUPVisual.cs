@@ -23,10 +23,10 @@ public class PowerUPVisual : MonoBehaviour
 
     public void SetRemaingTime(float remining, float total)
     {
-        float covered = remining - 1.5f;
-        float remaining01 = covered / (total - 1.5f);
+        float remainingBeforeBlink = remining - 1.5f;
+        float remaining01 = remainingBeforeBlink / (total - 1.5f);
 
-        if (covered < 0 && !m_onEnd)
+        if (remainingBeforeBlink < 0 && !m_onEnd)
         {
             m_onEnd = true;
         }
