@@ -24,10 +24,10 @@ public class ProgressionUIRoot : MonoBehaviour
 
     public void SetProgression(float meters)
     {
-        int meatpat = PlanetTools.MeterfromPattern(m_waveID, 0, m_patternCount);
+        int minmeterpat = PlanetTools.MeterfromPattern(m_waveID, 0, m_patternCount);
         int maxmeterpat = PlanetTools.MeterfromPattern(m_waveID, m_patternCount, m_patternCount);
 
-        float currentNormalizedMetter = (meters - meatpat) / (maxmeterpat - meatpat);
+        float currentNormalizedMetter = (meters - minmeterpat) / (maxmeterpat - minmeterpat);
         currentNormalizedMetter = Mathf.Clamp01(currentNormalizedMetter);
 
         // Maps 0..1 to plus or minus half the bar width. Start 100 m, end 300 m and 250 m give
