@@ -26,10 +26,10 @@ public class ReactorUIPastille : MonoBehaviour
         viewportPoint.x = Mathf.Clamp01((viewportPoint.x - 0.5f) / screenRatio + 0.5f);
         viewportPoint.y = Mathf.Clamp01((viewportPoint.y - 0.5f) / screenRatio + 0.5f);
 
-        Vector3 screenPoint = camera.ViewportToWorldPoint(viewportPoint);
-        screenPoint.z = 0;
+        Vector3 worldPoint = camera.ViewportToWorldPoint(viewportPoint);
+        worldPoint.z = 0;
 
-        transform.position = screenPoint;
+        transform.position = worldPoint;
 
         transform.rotation = SetRotation(target.position - player.transform.position);
 
