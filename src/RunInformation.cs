@@ -93,12 +93,12 @@ public class RunInformation
         m_gold = 0;
     }
 
-    public string GetKillReason(KillReason space)
+    public string GetKillReason(KillReason killReason)
     {
         string reason = string.Empty;
         int act = (int)(Random.value * 4);
 
-        switch (space)
+        switch (killReason)
         {
             case KillReason.ASTEROID:
                 reason = "GO_ASTEROID_" + string.Format("{0:D3}", act);
