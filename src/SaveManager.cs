@@ -235,10 +235,10 @@ public class SaveManager : MonoBehaviour
 
         if(!string.IsNullOrEmpty(value) && !string.IsNullOrEmpty(oldDate))
         {
-            System.DateTime recievedDateTime = System.DateTime.Parse(oldDate);
+            System.DateTime oldDateTime = System.DateTime.Parse(oldDate);
             System.DateTime incomingDateTime = System.DateTime.Parse(value);
 
-            if(incomingDateTime > recievedDateTime)
+            if(incomingDateTime > oldDateTime)
             {
                 ObscuredPrefs.SetString(key, value);
             }
