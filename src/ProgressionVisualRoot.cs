@@ -46,8 +46,7 @@ public class ProgressionVisualRoot : MonoBehaviour
         StarRoot.SetActive(false);
 
         float bestRun = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetFloat("BestRun", 0f);
-        string words = PlanetTools.GetReadableInt((int)bestRun)+ " m";
-        BestText.text = words;
+        BestText.text = PlanetTools.GetReadableInt((int)bestRun)+ " m";
 
         int curentLevel = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("BestWave")+1;
 
