@@ -39,15 +39,15 @@ public class ChallengeManager : ScriptableObject
 			int challengeId = 0;
 			if (int.TryParse(challengeData[1], out challengeId))
 			{
-				int challengeData2 = 0;
-				int.TryParse(challengeData[2], out challengeData2);
+				int dataCount = 0;
+				int.TryParse(challengeData[2], out dataCount);
 
 				Challenge challengeTemp = GetChallenge(challengeId);
 				if (challengeTemp == null)
 				{
 					continue;
 				}
-				challengeTemp.curentDataCount = challengeData2;
+				challengeTemp.curentDataCount = dataCount;
 				challengeTemp.OnStartRun();
 
 				m_activeChallenges.Add(challengeTemp);
