@@ -210,12 +210,12 @@ public class ChallengeUIRoot : MonoBehaviour
         }
     }
 
-    private void InitializeStars(int startCount, int completedStarCount)
+    private void InitializeStars(int starCount, int completedStarCount)
     {
         for (int i = 0; i < m_stars.Length; i++)
         {
             ChallengeStarUI star = m_stars[i];
-            star.gameObject.SetActive(i < startCount);
+            star.gameObject.SetActive(i < starCount);
             star.Completed.gameObject.SetActive(i < completedStarCount);
         }
     }
