@@ -114,7 +114,7 @@ public class ChallengeCard : MonoBehaviour
 		if (currentCompletionRate >= 1.0f)
 		{
 			//step 2 : go to white
-			Color tempColor = new Color(1.0f, 1.0f, currentCompletionRate, 1.0f);
+			Color whiteColor = new Color(1.0f, 1.0f, currentCompletionRate, 1.0f);
 			for (float t = 0.0f; t < 1.0f; t += Time.unscaledDeltaTime / 0.25f)
 			{
 				if (m_root.GetSkiped() == true)
@@ -122,10 +122,10 @@ public class ChallengeCard : MonoBehaviour
 					break;
 				}
 
-				GaugeFill.color = Color.Lerp(filledColor, tempColor, t);
+				GaugeFill.color = Color.Lerp(filledColor, whiteColor, t);
 				yield return wait;
 			}
-			GaugeFill.color = tempColor;
+			GaugeFill.color = whiteColor;
 			//step 3: go back full blue
 			Color endColor = new Color(0.0f, 0.0f, currentCompletionRate, 1.0f);
 			for (float t = 0.0f; t < 1.0f; t += Time.unscaledDeltaTime / 0.25f)
@@ -135,7 +135,7 @@ public class ChallengeCard : MonoBehaviour
 					break;
 				}
 
-				GaugeFill.color = Color.Lerp(tempColor, endColor, t);
+				GaugeFill.color = Color.Lerp(whiteColor, endColor, t);
 				yield return wait;
 			}
 			GaugeFill.color = endColor;			
