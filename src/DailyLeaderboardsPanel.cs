@@ -59,13 +59,13 @@ public class DailyLeaderboardsPanel : MonoBehaviour
         Leaderboard.text = "Loading...";
     }
 
-    void OnScoresListLoaded(GK_LeaderboardResult obj)
+    void OnScoresListLoaded(GK_LeaderboardResult result)
     {
         GameCenterManager.OnScoresListLoaded -= OnScoresListLoaded;
         _loading = false;
-        if (obj.IsSucceeded)
+        if (result.IsSucceeded)
         {
-            var leaderboard = obj.Leaderboard;
+            var leaderboard = result.Leaderboard;
             var info = leaderboard.Info;
             var collection = _currentUserScope == UserScope.FriendsOnly ? leaderboard.SocsialCollection : leaderboard.GlobalCollection;
             var s = "Leaderboard loading: " + info.Identifier + " count = " + collection.TodayScores.Count;
@@ -83,7 +83,7 @@ public class DailyLeaderboardsPanel : MonoBehaviour
         {
             Debug.LogError("[GC] Can't load leaderboard");
 
-            Leaderboard.text = "Can't load leaderboard : " + obj.Error?.ToString() + " / " + obj.Error.Message;
+            Leaderboard.text = "Can't load leaderboard : " + result.Error?.ToString() + " / " + result.Error.Message;
         }
     }
 
