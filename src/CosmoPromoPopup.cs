@@ -120,9 +120,9 @@ public class CosmoPromoPopup : MonoBehaviour
         StartCoroutine(DisableDelay(0.2f));
     }
 
-    private System.Collections.IEnumerator DisableDelay(float f)
+    private System.Collections.IEnumerator DisableDelay(float delay)
     {
-        yield return new WaitForSecondsRealtime(f);
+        yield return new WaitForSecondsRealtime(delay);
         gameObject.SetActive(false);
     }
 
