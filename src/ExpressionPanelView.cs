@@ -16,11 +16,11 @@ public class ExpressionPanelView : ShopPanel
     {
         for (int i = 0; i < player.Eyes.Eyes.Count; i++)
         {
-            Sprite view = player.Eyes.Eyes[i];
-            EyeUIView newReward = Instantiate(ViewPrefab, ViewPrefab.transform.parent);
-            newReward.Visual.sprite = view;
-            newReward.ID = i;
-            newReward.Initialise(recap, player.Eyes.Eyes.Count - 1);
+            Sprite eyeSprite = player.Eyes.Eyes[i];
+            EyeUIView newView = Instantiate(ViewPrefab, ViewPrefab.transform.parent);
+            newView.Visual.sprite = eyeSprite;
+            newView.ID = i;
+            newView.Initialise(recap, player.Eyes.Eyes.Count - 1);
         }
         StartCoroutine(ResizeContent());
 
