@@ -20,8 +20,8 @@ public static class ADHelper
         Advertisement.Banner.Show(BannerPlacement);
     }
 
-    public static void HideBanner(bool b)
+    public static void HideBanner(bool destroy)
     {
-        Advertisement.Banner.Hide(b);
+        Advertisement.Banner.Hide(destroy);
     }
 }
