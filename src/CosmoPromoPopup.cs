@@ -95,13 +95,12 @@ public class CosmoPromoPopup : MonoBehaviour
             if (string.Equals(promo.Product, "com.pelnerix.cosmobot.starterpack"))
             {
                 NewPrice.text = Purchaser.instance.GetPricefor(promo.Product);
-                float f = 0;
-                f += Purchaser.instance.GetfloatPricefor(Purchaser.s_adCleaner);
-                f += Purchaser.instance.GetfloatPricefor(Purchaser.s_skinAstrobot);
-                f += Purchaser.instance.GetfloatPricefor(Purchaser.s_skinLicornobot);
+                float separatePrices = 0;
+                separatePrices += Purchaser.instance.GetfloatPricefor(Purchaser.s_adCleaner);
+                separatePrices += Purchaser.instance.GetfloatPricefor(Purchaser.s_skinAstrobot);
+                separatePrices += Purchaser.instance.GetfloatPricefor(Purchaser.s_skinLicornobot);
 
-                string somestring = NewPrice.text.Replace(Purchaser.instance.GetfloatPricefor(promo.Product).ToString().Replace(".", ","), f.ToString());
-                OldPrice.text = somestring;
+                OldPrice.text = NewPrice.text.Replace(Purchaser.instance.GetfloatPricefor(promo.Product).ToString().Replace(".", ","), separatePrices.ToString());
             }
             else
             {
