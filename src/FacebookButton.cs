@@ -49,10 +49,10 @@ public class FacebookButton : MonoBehaviour
     private void PostRenderCallback(Texture2D snap)
     {
         button.interactable = true;
-        WWWForm wWWForm = new WWWForm();
-        wWWForm.AddBinaryData("image", snap.EncodeToPNG(), "Cosmobot.png");
+        WWWForm form = new WWWForm();
+        form.AddBinaryData("image", snap.EncodeToPNG(), "Cosmobot.png");
 
-        FB.API("me/photos", HttpMethod.POST, OnShareIMG, wWWForm);
+        FB.API("me/photos", HttpMethod.POST, OnShareIMG, form);
     }
 
     private void OnShareIMG(IGraphResult result)
