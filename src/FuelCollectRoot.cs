@@ -78,9 +78,9 @@ public class FuelCollectRoot : MonoBehaviour {
     /// <param name="player"></param>
     public void SetData(Player player)
     {
-        FuelTanker shield = player.Tanker;
-        m_maxGaugeValue = shield.MaxFuelCharge;
-        OnCollectFuel(shield.CurrentFuelCharge);
+        FuelTanker tanker = player.Tanker;
+        m_maxGaugeValue = tanker.MaxFuelCharge;
+        OnCollectFuel(tanker.CurrentFuelCharge);
     }
 
     /// <summary>
