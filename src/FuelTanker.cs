@@ -89,8 +89,8 @@ public class FuelTanker : MonoBehaviour
     {
         // Spawns two units out along the direction, then hands the direction and player to
         // SetRepulse.
-        var col = Instantiate(BatteryFollower, SpawnPosition + direction * 2f, Quaternion.identity);
-        col.SetRepulse(direction, player);
+        var follower = Instantiate(BatteryFollower, SpawnPosition + direction * 2f, Quaternion.identity);
+        follower.SetRepulse(direction, player);
     }
 
     public void ModifyHyperJumpFuel(float fuelWon)
