@@ -133,14 +133,14 @@ public class HyperJumpAsteroidManager : MonoBehaviour
         else
         {
             // asteroid type before gold, 1 == normal, 2 == gold
-            List<int> goldsIndex = new List<int>();
+            List<int> normalsIndex = new List<int>();
             for (int i = 0; i < AsteroidBySquare; i++)
             {
-                goldsIndex.Add(i);
+                normalsIndex.Add(i);
             }
             for (int i = 0; i < goldCount; i++)
             {
-                goldsIndex.RemoveAt((int)(Random.value * goldsIndex.Count));
+                normalsIndex.RemoveAt((int)(Random.value * normalsIndex.Count));
             }
 
             // end gold
@@ -151,7 +151,7 @@ public class HyperJumpAsteroidManager : MonoBehaviour
                 // Spawn asteroids
                 for (int i = 0; i < AsteroidBySquare; i++)
                 {
-                    asteroids.Add(goldsIndex.Contains(i) ? 1 : 2);
+                    asteroids.Add(normalsIndex.Contains(i) ? 1 : 2);
                 }
                 AsteroidCountBySquare.Add(asteroids);
             }
