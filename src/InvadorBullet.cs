@@ -36,13 +36,13 @@ public class InvadorBullet : MonoBehaviour
         Hit(collision.gameObject);
     }
 
-    private void Hit(GameObject Other)
+    private void Hit(GameObject other)
     {
-        var other = Other.GetComponent<BaseEnemy>();
+        var enemy = other.GetComponent<BaseEnemy>();
 
-        if (other != null)
+        if (enemy != null)
         {
-            other.Hit(Strength);
+            enemy.Hit(Strength);
             Destroy(gameObject);
         }
     }
