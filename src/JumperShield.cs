@@ -48,8 +48,7 @@ public class JumperShield : MonoBehaviour
         TweenAlpha.AddTween(Visual.gameObject, 1, 0, 0.5f);
         StartCoroutine(HideShieldRoutine());
 
-        int f =ReactorChargePerLevel[(int)player.Charac.GetCurrentShieldLevel()];
-        player.Reactor.Refill(f);
+        player.Reactor.Refill(ReactorChargePerLevel[(int)player.Charac.GetCurrentShieldLevel()]);
         for (int i=0;i<5;i++)
         {
             player.Reactor.SpawnCharger(player, transform.position);
