@@ -85,11 +85,11 @@ public class GameOverView : MonoBehaviour
             star.SetActive(false);
         }
 
-        GameObject tf = GameObject.Find("TotalCoinLabel");
+        GameObject totalCoinGO = GameObject.Find("TotalCoinLabel");
 
-        if (tf != null)
+        if (totalCoinGO != null)
         {
-            Text label = tf.GetComponent<UnityEngine.UI.Text>();
+            Text label = totalCoinGO.GetComponent<UnityEngine.UI.Text>();
 
             if (label != null)
             {
@@ -97,11 +97,11 @@ public class GameOverView : MonoBehaviour
             }
         }
 
-        GameObject tf2 = GameObject.Find("Best new");
+        GameObject bestNewGO = GameObject.Find("Best new");
 
-        if (tf2 != null)
+        if (bestNewGO != null)
         {
-            Text label = tf2.GetComponent<UnityEngine.UI.Text>();
+            Text label = bestNewGO.GetComponent<UnityEngine.UI.Text>();
 
             if (label != null)
             {
