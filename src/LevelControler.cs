@@ -197,15 +197,14 @@ public class LevelControler : MonoBehaviour
         
     public IEnumerator StartFirstJump(float Percent, float worldTargetMax)
     {
-        var max1 = worldTargetMax * 2;
-        var val = (int)(max1 * Percent);
+        var halfWaveIndex = (int)(worldTargetMax * 2 * Percent);
         if (Percent == 1)
         {
-            val = (int)Math.Max(worldTargetMax * 2 - 1, 0);
+            halfWaveIndex = (int)Math.Max(worldTargetMax * 2 - 1, 0);
         }
 
-        var pack = val / 2;
-        var rest = val - 2 * pack;
+        var pack = halfWaveIndex / 2;
+        var rest = halfWaveIndex - 2 * pack;
 
         //POWER UP
         BuildAvailablePowerUp();
