@@ -572,9 +572,9 @@ public class LevelControler : MonoBehaviour
                 goPos.x             *= Flip;
                 go.transform.localPosition = goPos;
 
-                Coin  myCoje     = go.GetComponent<Coin>();
+                Coin  coin     = go.GetComponent<Coin>();
                 bool  lastOfWave = info_child.PatternID >= 0 && info_child.CoinID == maxCoinsForPattern[info_child.PatternID];
-                myCoje.Initialise(info_child.CoinID, info_child.PatternID, lastOfWave, GetCoinMultiplicator);
+                coin.Initialise(info_child.CoinID, info_child.PatternID, lastOfWave, GetCoinMultiplicator);
 
                 Destroy(info_child.gameObject);
             }
@@ -928,10 +928,10 @@ public class LevelControler : MonoBehaviour
         m_spawnPosition = m_player.transform.position + new Vector3(0, 50, 0);
         //Remove UseLess Pattern
         int index = 3;
-        int iNum = m_patterns.Count;
+        int oldPatternCount = m_patterns.Count;
         for (int i = m_patterns.Count - 1; i >= 0; i--)
         {
-            if (State == LevelState.DailyChallenge && i >= iNum - index && m_patterns[i].Bonus == BonusType.FUEL)
+            if (State == LevelState.DailyChallenge && i >= oldPatternCount - index && m_patterns[i].Bonus == BonusType.FUEL)
             {
                 int dailyCount = m_patterns[i].GetComponentsInChildren<Daily_Collectible>().Length;
                 m_player.DailyCollectibleCount -= (index - dailyCount);
