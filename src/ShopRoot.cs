@@ -69,16 +69,16 @@ public class ShopRoot : MonoBehaviour, ICollectionPastille
             cst = 0.9f;
         TweenScale.AddTween(Root, Vector3.zero, Vector3.one * cst, 0.2f, TweenTools.GetStampKeys()).UnscaledTime = true;
         int btnId = 0;
-        int num = TabRoot.SetFirstByableSelected(out btnId);
-        if (num >= 0)
+        int tabId = TabRoot.SetFirstByableSelected(out btnId);
+        if (tabId >= 0)
         {
             if (!m_hasMagnetor)
             {
-                num = 0;
+                tabId = 0;
                 btnId = 3;
             }
-            Debug.Log("------------------num: " + num + " buttonID: " + btnId);
-            TabRoot.ForceClicOnId(num, btnId);
+            Debug.Log("------------------num: " + tabId + " buttonID: " + btnId);
+            TabRoot.ForceClicOnId(tabId, btnId);
         }
         else
             TabRoot.ForceClicOnId(0);
@@ -90,10 +90,10 @@ public class ShopRoot : MonoBehaviour, ICollectionPastille
             {
                 TabRoot.NeedShowPastille(false);
                 PanelRoot.NeedShowPastille(false);
-                num = 0;
+                tabId = 0;
                 btnId = 2;
-                Debug.Log("------------------num: " + num + " buttonID: " + btnId);
-                TabRoot.ForceClicOnId(num, btnId);
+                Debug.Log("------------------num: " + tabId + " buttonID: " + btnId);
+                TabRoot.ForceClicOnId(tabId, btnId);
                 PurchaseRoot.EnbaleDesc(false);
                 Hand.SetActive(true);
             }
@@ -103,11 +103,11 @@ public class ShopRoot : MonoBehaviour, ICollectionPastille
 
     public void ClicOnProduct(string productName)
     {
-        int num;
-        int btnId = TabRoot.GetProduct(productName, out num);
-        if (btnId >= 0)
+        int btnId;
+        int tabId = TabRoot.GetProduct(productName, out btnId);
+        if (tabId >= 0)
         {
-            TabRoot.ForceClicOnId(btnId, num);
+            TabRoot.ForceClicOnId(tabId, btnId);
         }
     }
 
