@@ -23,9 +23,9 @@ public class SkinPanelView : ShopPanel
         for (int i = 0; i < Skins.Count; i++)
         {
             Skin skin = Skins[i];
-            SkinUIView go = GameObject.Instantiate(ViewPrefab, ViewPrefab.transform.parent);
-            go.Skin = skin;
-            go.Build(m_recapView, SkinVisuals[i]);
+            SkinUIView view = GameObject.Instantiate(ViewPrefab, ViewPrefab.transform.parent);
+            view.Skin = skin;
+            view.Build(m_recapView, SkinVisuals[i]);
         }
 
         StartCoroutine(ResizeContent());
@@ -38,10 +38,10 @@ public class SkinPanelView : ShopPanel
     {
         yield return new WaitForSecondsRealtime(.5f);
 
-        ContentSizeFitter size = GetComponentInChildren<ContentSizeFitter>();
-        size.SetLayoutHorizontal();
-        size.horizontalFit = ContentSizeFitter.FitMode.Unconstrained;
-        RectTransform rect = size.GetComponent<RectTransform>();
+        ContentSizeFitter fitter = GetComponentInChildren<ContentSizeFitter>();
+        fitter.SetLayoutHorizontal();
+        fitter.horizontalFit = ContentSizeFitter.FitMode.Unconstrained;
+        RectTransform rect = fitter.GetComponent<RectTransform>();
         Vector2 newSize = rect.sizeDelta;
         newSize.x += 60;
         rect.sizeDelta = newSize;
