@@ -26,15 +26,15 @@ public class TweenPosition : TweenBase {
 
     public static TweenPosition AddTween(GameObject target, Vector3 from, Vector3 to, float duration, Keyframe[] keys)
     {
-        var pos = target.AddComponent<TweenPosition>();
-        pos.Target = target;
-        pos.From = from;
-        pos.To = to;
-        pos.Duration = duration;
-        pos.Curve = new AnimationCurve();
-        pos.Curve.keys = keys;
+        var tween = target.AddComponent<TweenPosition>();
+        tween.Target = target;
+        tween.From = from;
+        tween.To = to;
+        tween.Duration = duration;
+        tween.Curve = new AnimationCurve();
+        tween.Curve.keys = keys;
 
-        return pos;
+        return tween;
 
     }
 
@@ -43,10 +43,10 @@ public class TweenPosition : TweenBase {
         // Blends From and To linearly: with From (0,0,0), To (4,0,0) and evaluation 0.25 the
         // result is (1,0,0); values beyond 0 to 1 extrapolate, with the From weight floored at -10
         // and the To weight at 0.
-        float valueA = Mathf.Max(1 - evaluation, -10) ;
-        float valueB = Mathf.Max(evaluation, 0);
+        float initialEvaluation = Mathf.Max(1 - evaluation, -10) ;
+        float targetEvaluation = Mathf.Max(evaluation, 0);
 
-        Vector3 result = To * valueB + From * valueA;
+        Vector3 result = To * targetEvaluation + From * initialEvaluation;
         if (World)
         {
             Target.transform.position = result;
