@@ -38,7 +38,7 @@ public class TweenRotation : TweenBase
         float initialEvaluation = Mathf.Max( 1.0f - evaluation, 0 );
         float targetEvaluation = Mathf.Max( evaluation, 0 );
 
-        Vector3 vector = this.To * targetEvaluation + this.From * initialEvaluation;
-        this.Target.transform.localRotation = Quaternion.Euler( vector );
+        Vector3 eulerAngles = this.To * targetEvaluation + this.From * initialEvaluation;
+        this.Target.transform.localRotation = Quaternion.Euler( eulerAngles );
     }
 }

@@ -33,8 +33,8 @@ public class TweenScale : TweenBase
         float initialEvaluation = Mathf.Max( 1.0f - evaluation, 0 );
         float targetEvaluation = Mathf.Max( evaluation, 0 );
 
-        Vector3 vector = this.To * targetEvaluation + this.From * initialEvaluation;
-        this.Target.transform.localScale = vector;
+        Vector3 scale = this.To * targetEvaluation + this.From * initialEvaluation;
+        this.Target.transform.localScale = scale;
     }
 
 }

@@ -44,8 +44,8 @@ public class TweenScaleTime : TweenBase
             Initialise();
         }
 
-        float vector = Mathf.Lerp( From, To, evaluation );
-        m_time.SetTimeScale( vector, float.MaxValue );
+        float timeScale = Mathf.Lerp( From, To, evaluation );
+        m_time.SetTimeScale( timeScale, float.MaxValue );
     }
 
 }
