@@ -55,8 +55,8 @@ public class SteppedScrollPanel : MonoBehaviour
 
     public void OnRelease()
     {
-        float lastStepX = Content.transform.position.x;
-        float direction = lastStepX - m_lastX;
+        float actualX = Content.transform.position.x;
+        float direction = actualX - m_lastX;
         m_curentID = GetNearestId(direction, true);
 
         m_pressed = false;
@@ -94,8 +94,8 @@ public class SteppedScrollPanel : MonoBehaviour
         m_stoped = true;
         m_scrollRect.inertia = false;
 
-        float lastStepX = Content.transform.position.x;
-        float direction = lastStepX - m_lastX;
+        float actualX = Content.transform.position.x;
+        float direction = actualX - m_lastX;
 
         int nearestStepId = GetNearestId(direction, false);
         // A quick flick, released less than 0.2 s after the press, that stays on the current item
