@@ -90,9 +90,9 @@ public class Popup : MonoBehaviour
         }
     }
 
-    IEnumerator DisableDelay(float f)
+    IEnumerator DisableDelay(float delay)
     {
-        yield return new WaitForSecondsRealtime(f);
+        yield return new WaitForSecondsRealtime(delay);
         gameObject.SetActive(false);
     }
 
