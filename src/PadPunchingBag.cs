@@ -15,8 +15,7 @@ public class PadPunchingBag : MonoBehaviour, IJumperCollider
 
     public void Start()
     {
-        GameObject obj = GameObject.FindGameObjectWithTag("Player");
-        m_player = obj.GetComponent<Player>();
+        m_player = GameObject.FindGameObjectWithTag("Player").GetComponent<Player>();
 
         m_currentContent = m_player.Charac.CurrentPunchingLevel;
 

@@ -516,8 +516,7 @@ public class Player : MonoBehaviour
             {
                 foreach(var item in m_previousDistToGrappin)
                 {
-                    var f = item;
-                    if(f > dist)
+                    if(item > dist)
                     {
                         m_previousDistToGrappin.Add(dist);
                         if(m_previousDistToGrappin.Count > 10)
