@@ -1127,7 +1127,7 @@ public class Player : MonoBehaviour
         Vector3 fromPlanet = transform.position - planetCollider.transform.position;
         float radius = planetCollider.radius;
         Vector3 scale = planetCollider.transform.lossyScale;
-        float planetRadius = (float)radius * scale.x;
+        float planetRadius = radius * scale.x;
         CircleCollider2D collider = GetComponentInChildren<CircleCollider2D>();
         float botColliderRadius = collider.radius * 0.1f;
         transform.position = planetCollider.transform.position + fromPlanet.normalized * (planetRadius + botColliderRadius + OrbitOffset);
@@ -1515,7 +1515,7 @@ public class Player : MonoBehaviour
         if(m_state == PlayerState.Flying && collider.CompareTag("Gravity")) {
             float planetRadius = (collider as CircleCollider2D).radius;
             Vector3 scale = collider.transform.lossyScale;
-            float colliderRadius = (float)planetRadius * scale.x;
+            float colliderRadius = planetRadius * scale.x;
             PlanetGravity planetGravity = collider.GetComponent<PlanetGravity>();
 
             if(planetGravity.AutoSnap) {
