@@ -37,11 +37,11 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         if (!lootPage.DragItem)
         {
             Vector2 delta = eventData.delta;
-            float absX = delta.x;
+            float deltaX = delta.x;
             delta = eventData.delta;
-            float absY = delta.y;
-            if (Mathf.Abs(absY) >
-                Mathf.Abs(absX))
+            float deltaY = delta.y;
+            if (Mathf.Abs(deltaY) >
+                Mathf.Abs(deltaX))
             {
                 BeginDrag(eventData);
                 return;
