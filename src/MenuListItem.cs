@@ -25,16 +25,16 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     }
     public void OnPointerDown(PointerEventData eventData)
     {
-        MenuDialog lootPage = GetComponentInParent<MenuDialog>();
-        if (!lootPage.DragItem)
+        MenuDialog menuDialog = GetComponentInParent<MenuDialog>();
+        if (!menuDialog.DragItem)
         {
             _scrollRect.StopMovement();
         }
     }
     public void OnBeginDrag(PointerEventData eventData)
     {
-        MenuDialog lootPage = GetComponentInParent<MenuDialog>();
-        if (!lootPage.DragItem)
+        MenuDialog menuDialog = GetComponentInParent<MenuDialog>();
+        if (!menuDialog.DragItem)
         {
             Vector2 delta = eventData.delta;
             float deltaX = delta.x;
@@ -51,8 +51,8 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     }
     public void OnDrag(PointerEventData eventData)
     {
-        MenuDialog lootPage = GetComponentInParent<MenuDialog>();
-        if (!lootPage.DragItem || lootPage.DragItem == ImgItem)
+        MenuDialog menuDialog = GetComponentInParent<MenuDialog>();
+        if (!menuDialog.DragItem || menuDialog.DragItem == ImgItem)
         {
             if (_draggingToScene)
             {
@@ -66,8 +66,8 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     }
     public void OnEndDrag(PointerEventData eventData)
     {
-        MenuDialog lootPage = GetComponentInParent<MenuDialog>();
-        if (!lootPage.DragItem || lootPage.DragItem == ImgItem)
+        MenuDialog menuDialog = GetComponentInParent<MenuDialog>();
+        if (!menuDialog.DragItem || menuDialog.DragItem == ImgItem)
         {
             if (_draggingToScene)
             {
@@ -83,12 +83,12 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     private void BeginDrag(PointerEventData eventData)
     {
         _draggingToScene = true;
-        MenuDialog lootPage = GetComponentInParent<MenuDialog>();
-        lootPage.DragItem = ImgItem;
+        MenuDialog menuDialog = GetComponentInParent<MenuDialog>();
+        menuDialog.DragItem = ImgItem;
 
         // Set dragItem as a child of the dialog. It will be rendered in front of everything that is part of the canvas, but behind all the 3D objects in the world
         _imgParent = ImgItem.transform.parent;
-        ImgItem.transform.SetParent(lootPage.transform, true);
+        ImgItem.transform.SetParent(menuDialog.transform, true);
 
         // Instantiate the patch
         _patch = new GameObject();
@@ -109,8 +109,8 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
     private void EndDrag(PointerEventData eventData)
     {
         _draggingToScene = false;
-        MenuDialog lootPage = GetComponentInParent<MenuDialog>();
-        lootPage.DragItem = null;
+        MenuDialog menuDialog = GetComponentInParent<MenuDialog>();
+        menuDialog.DragItem = null;
         ImgItem.transform.SetParent(_imgParent, true);
 
         Vector3 dragCursor = Camera.main.ScreenToWorldPoint(eventData.position);
