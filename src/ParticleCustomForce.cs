@@ -60,7 +60,7 @@ public class ParticleCustomForce : MonoBehaviour
 
         for (int i = 0; i < pSystems.Length; i++)
         {
-            float divider = Time.deltaTime;
+            float deltaTime = Time.deltaTime;
 
             if (m_particles == null || m_particles.Length < pSystems[i].particleCount)
                 m_particles = new ParticleSystem.Particle[pSystems[i].particleCount];
@@ -71,19 +71,19 @@ public class ParticleCustomForce : MonoBehaviour
             {
                 if (m_directionalForce)
                 {
-                    Vector3 force = m_trsf.forward * divider / (1 + m_particles[j].remainingLifetime * m_directionalForceDamp) * m_directionalForceAmout;
+                    Vector3 force = m_trsf.forward * deltaTime / (1 + m_particles[j].remainingLifetime * m_directionalForceDamp) * m_directionalForceAmout;
                     m_particles[j].velocity += force;
                 }
 
                 if (m_pointForce)
                 {
-                    Vector3 force = (m_particles[j].position - point).normalized * divider * m_pointForceAmout / (1 + m_particles[j].remainingLifetime * m_pointForceDamp);
+                    Vector3 force = (m_particles[j].position - point).normalized * deltaTime * m_pointForceAmout / (1 + m_particles[j].remainingLifetime * m_pointForceDamp);
                     m_particles[j].velocity += force;
                 }
 
                 if (m_centrifugalForce)
                 {
-                    Vector3 force = Vector3.Cross((m_particles[j].position - point).normalized, m_trsf.forward) * m_centrifugalForceAmout * divider / (1 + m_particles[j].remainingLifetime * m_centrifugalForceDamp);
+                    Vector3 force = Vector3.Cross((m_particles[j].position - point).normalized, m_trsf.forward) * m_centrifugalForceAmout * deltaTime / (1 + m_particles[j].remainingLifetime * m_centrifugalForceDamp);
                     m_particles[j].velocity -= force;
                 }
 
