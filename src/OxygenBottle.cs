@@ -23,15 +23,15 @@ public class OxygenBottle : MonoBehaviour
         if (!ConsumeOxygen)
             return true;
 
-        bool fill = m_currentFill < 1.5f;
-        if (fill && !m_lowOxygen)
+        bool lowOxygen = m_currentFill < 1.5f;
+        if (lowOxygen && !m_lowOxygen)
         {
             m_warningSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_Death_Warning_01");
             m_warningSound.start();
             m_warningSound.release();
         }
-        m_lowOxygen = fill;
-        Visual.SetActive(fill && hasReactor);
+        m_lowOxygen = lowOxygen;
+        Visual.SetActive(lowOxygen && hasReactor);
 
         m_currentFill -= Time.deltaTime;
 
