@@ -82,10 +82,10 @@ public class OptionUICanvas : MonoBehaviour
             inputField.SetActive(false);
     }
 
-    private void OnLevelDebugChange(string arg0)
+    private void OnLevelDebugChange(string levelText)
     {
         int level;
-        int.TryParse(arg0, out level);
+        int.TryParse(levelText, out level);
 
         FindObjectOfType<LevelControler>().GoToSpecificWorld = level;
     }

@@ -30,8 +30,8 @@ public class PermissionGranterAndNotificationTest : MonoBehaviour
 		NotificationManager.CancelNotifications ();
 	}
 
-	void OnYes (string obj)
+	void OnYes (string result)
 	{
-		StatusText.text = "Permission granted !\n" + obj;
+		StatusText.text = "Permission granted !\n" + result;
 	}
 }
