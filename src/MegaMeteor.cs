@@ -116,13 +116,13 @@ public class MegaMeteor : MonoBehaviour
         Group.alpha = 1f;
 
         Color gaugeStartColor = lifeGauge.color;
-        Color gaugeEndColor3 = new Color(1, 0, m_life / (float)MaxMeteorLife, 1f);
-        Color gaugeEndColor2 = new Color(0,0, gaugeEndColor3.b, 1);
+        Color gaugeMidColor = new Color(1, 0, m_life / (float)MaxMeteorLife, 1f);
+        Color gaugeEndColor = new Color(0,0, gaugeMidColor.b, 1);
 
         t = 0f;
         while (t < 1f)
         {
-            lifeGauge.color = Color.Lerp(gaugeStartColor, gaugeEndColor3, t);
+            lifeGauge.color = Color.Lerp(gaugeStartColor, gaugeMidColor, t);
 
             yield return waitEndOfFrame;
 
@@ -132,14 +132,14 @@ public class MegaMeteor : MonoBehaviour
         t = 0f;
         while (t < 1f)
         {
-            lifeGauge.color = Color.Lerp(gaugeEndColor3, gaugeEndColor2, t);
+            lifeGauge.color = Color.Lerp(gaugeMidColor, gaugeEndColor, t);
 
             yield return waitEndOfFrame;
 
             t += Time.deltaTime / 0.25f;
         }
 
-        lifeGauge.color = gaugeEndColor2;
+        lifeGauge.color = gaugeEndColor;
 
         yield return new WaitForSeconds(1f);
 
