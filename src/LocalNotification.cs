@@ -29,8 +29,8 @@ internal class LocalNotification
             vibrate &= NotificationManager.PushVibrationEnable;
             sound &= NotificationManager.PushSoundEnable;
 
-            var notification = new AndroidJavaClass(FullClassName);
-            notification.CallStatic("SetNotification", id, delay * 1000, title, message,
+            var pluginClass = new AndroidJavaClass(FullClassName);
+            pluginClass.CallStatic("SetNotification", id, delay * 1000, title, message,
                 message, (sound ? 1 : 0), (vibrate ? 1 : 0), (lights ? 1 : 0),
                 AndroidBigIcon, AndroidSmallIcon,
                 AndroidBgColor.a<<24 | AndroidBgColor.r<<16 | AndroidBgColor.g<<8 | AndroidBgColor.b,
@@ -63,8 +63,8 @@ internal class LocalNotification
             vibrate &= NotificationManager.VibrationEnabled;
             sound &= NotificationManager.SoundEnabled;
 
-            var notification = new AndroidJavaClass(FullClassName);
-            notification.CallStatic("SetRepeatingNotification",
+            var pluginClass = new AndroidJavaClass(FullClassName);
+            pluginClass.CallStatic("SetRepeatingNotification",
                 id, delay * 1000, title, message,
                 message, timeout * 1000, (sound ? 1 : 0), (vibrate ? 1 : 0),
                 (lights ? 1 : 0), AndroidBigIcon, AndroidSmallIcon,
@@ -76,13 +76,13 @@ internal class LocalNotification
 
     public static void CancelNotification(int id)
     {
-        var notification = new AndroidJavaClass(FullClassName);
-        notification.CallStatic("CancelNotification", id);
+        var pluginClass = new AndroidJavaClass(FullClassName);
+        pluginClass.CallStatic("CancelNotification", id);
     }
 
     public static void DeleteAllNotifications()
     {
-        var notification = new AndroidJavaClass(FullClassName);
-        notification.CallStatic("CancelAll");
+        var pluginClass = new AndroidJavaClass(FullClassName);
+        pluginClass.CallStatic("CancelAll");
     }
 }
