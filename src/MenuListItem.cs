@@ -37,11 +37,8 @@ public class MenuListItem : MonoBehaviour, IBeginDragHandler, IDragHandler, IEnd
         if (!menuDialog.DragItem)
         {
             Vector2 delta = eventData.delta;
-            float deltaX = delta.x;
-            delta = eventData.delta;
-            float deltaY = delta.y;
-            if (Mathf.Abs(deltaY) >
-                Mathf.Abs(deltaX))
+            if (Mathf.Abs(delta.y) >
+                Mathf.Abs(delta.x))
             {
                 BeginDrag(eventData);
                 return;
